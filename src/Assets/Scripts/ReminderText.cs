@@ -1,0 +1,9 @@
+using TMPro;
+using UnityEngine;
+
+public class ReminderText : MonoBehaviour
+{
+    public TextMeshPro text;
+    public PingPongTextFader fader;
+    public PingPongMover mover;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class ButtonQuit : MonoBehaviour
+{
+    void LoadMainMenu()
+    {
+        Singleton<Game>.Instance.LoadMainMenu();
+    }
+}
