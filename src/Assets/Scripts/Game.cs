@@ -412,6 +412,9 @@ public class Game : Singleton<Game> {
             oxygenTooltip.textToShow = "You require two oxygen for each exposed colonist at the end of the turn.";
         }
 
+        if (IsTutorialMode()) {
+            Singleton<TutorialManager>.Instance.StartTutorial(gameMode);
+        }
     }
 
     void UpdateAccesibilityMode() {

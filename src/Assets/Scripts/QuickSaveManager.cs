@@ -415,16 +415,16 @@ public class QuickSaveManager  : Singleton<QuickSaveManager>
             }
         }
         cards = SaveManager.GetString("currentScavenge", string.Empty).Split(new char[]{','});
+        Cost cost = new Cost(0, 0, 0, 0, 0);
         for (int i = 0; i < cards.Length - 1; i++)
         {
-            Cost cost = new Cost(0, 0, 0, 0, 0);
             int numCost = 0;
             int.TryParse(cards[i], out numCost);
             cost.values[i] = numCost;
-            if (cost.HasCost())
-            {
-                Card.scavengesList.Insert(0, cost);
-            }
+        }
+        if (cost.HasCost())
+        {
+            Card.scavengesList.Insert(0, cost);
         }
         Singleton<Game>.Instance.UpdateDeckDiscardText();
     }

@@ -17,6 +17,7 @@ public class ScreenUnlocks : MainMenuScreen
     protected override void OnEnable()
     {
         base.OnEnable();
+        Init();
     }
 
     protected override void Update()

@@ -1,0 +1,262 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+// The grid of sectors. The colony ship stands at the centre (4, 2), the homeworld at (3, 2); every other sector
+// starts face down. A sector d steps from the centre lies under a military block of d - 3 (none near the centre,
+// 1 to 3 further out); the corners, under 3, hold deep space.
+public class Board : Singleton<Board>
+{
+    public const int WIDTH = 9;
+    public const int HEIGHT = 5;
+    const float CELL_WIDTH = 230f;
+    const float CELL_HEIGHT = 300f;
+
+    static readonly Color PLACEMENT_COLOR = Helpers.HexToColor("D8C415FF");
+    static readonly Color CHOOSE_COLOR = Helpers.HexToColor("D88215FF");
+    static readonly Color ACTOR_COLOR = Helpers.HexToColor("C0392BFF");
+
+    [NonSerialized]
+    public Actor selectedActor;
+    [NonSerialized]
+    public RectCell exploreCell;
+    [NonSerialized]
+    public Action endOfMoveAction;
+    [NonSerialized]
+    public List<RectCell> highlightedCells = new List<RectCell>();
+    [NonSerialized]
+    List<RectCell> cells = new List<RectCell>();
+
+    public List<Actor> actorsOnBoard
+    {
+        get { return cells.SelectMany(x => x.colonists).ToList(); }
+    }
+
+    public void Init()
+    {
+        if (cells.Count == 0)
+        {
+            for (int y = 0; y < HEIGHT; y++)
+            {
+                for (int x = 0; x < WIDTH; x++)
+                {
+                    RectCell cell = new GameObject(string.Format("Cell {0},{1}", x, y)).AddComponent<RectCell>();
+                    cell.transform.SetParent(transform, false);
+                    cell.transform.localPosition = new Vector3((x - WIDTH / 2) * CELL_WIDTH + 45f, (y - HEIGHT / 2) * CELL_HEIGHT + 275f, 0);
+                    cell.point = new Vector2(x, y);
+                    cells.Add(cell);
+                }
+            }
+        }
+        ClearBoard();
+        exploreCell = null;
+        endOfMoveAction = null;
+        bool tutorial = Game.gameMode == GameMode.Tutorial;
+        RectCell center = GetCenterCell();
+        foreach (RectCell cell in cells)
+        {
+            int distance = (int)(Mathf.Abs(cell.point.x - center.point.x) + Mathf.Abs(cell.point.y - center.point.y));
+            cell.SetMilitaryBlock(Mathf.Max(0, distance - 3));
+            if (tutorial && cell.faceDownCardType == CardType.WaterWorld)
+            {
+                cell.faceDownCardType = CardType.JungleWorld; // the tutorial's only Water World is the one by the homeworld
+            }
+        }
+        center.SetCardType(CardType.ColonyShip, null, false);
+        center.SpawnColonists(1, true, true);
+        GetCell(3, 2).SetCardType(tutorial ? CardType.Novalis : Card.GetNextHomeworld(), null, false);
+        if (tutorial)
+        {
+            GetCell(2, 2).faceDownCardType = CardType.RockWorld;
+            GetCell(3, 1).faceDownCardType = CardType.WaterWorld;
+        }
+        Singleton<Player>.Instance.UpdateResourceDisplay();
+    }
+
+    // Deals a face-down card for a sector: deep space under a military block of 3 or more.
+    internal CardType DealFaceDown(int militaryBlock)
+    {
+        bool deep = militaryBlock >= 3;
+        List<CardType> deck = deep ? Singleton<CardManager>.Instance.midExploreDeck : Singleton<CardManager>.Instance.exploreDeck;
+        if (deck.Count < 1)
+        {
+            deck.Add(deep ? Card.GetNextDeepSpaceCard() : Card.GetNextExploreCard());
+        }
+        CardType type = deck[0];
+        deck.RemoveAt(0);
+        return type;
+    }
+
+    public void ClearBoard()
+    {
+        RemoveSelection();
+        selectedActor = null;
+        foreach (RectCell cell in cells)
+        {
+            cell.Clear();
+        }
+    }
+
+    public List<RectCell> AllCells()
+    {
+        return cells;
+    }
+
+    public RectCell GetCell(int x, int y)
+    {
+        if (x < 0 || y < 0 || x >= WIDTH || y >= HEIGHT || cells.Count == 0)
+        {
+            return null;
+        }
+        return cells[y * WIDTH + x];
+    }
+
+    public RectCell GetCenterCell()
+    {
+        return GetCell(WIDTH / 2, HEIGHT / 2);
+    }
+
+    public int NumSettled()
+    {
+        return cells.Sum(x => x.numSettled);
+    }
+
+    public int NumReadyColonists()
+    {
+        return cells.Sum(x => x.NumReadyUnits());
+    }
+
+    // Colonists standing on the board: settled colonists live in habitats and need no oxygen.
+    public int NumExposedColonists()
+    {
+        return cells.Sum(x => x.NumColonists());
+    }
+
+    // World types count by foundation (a Mining Colony is a Rock World; the Yin Shrine counts as every world).
+    public int NumCardPlayed(CardType type)
+    {
+        if (Card.IsWorldType(type))
+        {
+            return cells.Count(x => x.GetCardType() == type || Card.GetFoundationCategory(x.GetCardType()) == type || x.GetCardType() == CardType.YinShrine);
+        }
+        return cells.Count(x => x.GetCardType() == type);
+    }
+
+    public bool HasCardPlayed(CardType type)
+    {
+        return NumCardPlayed(type) > 0;
+    }
+
+    public static bool HasCardPlayedInternal(CardType type)
+    {
+        return Singleton<Board>.HasPrivateInstance() && Singleton<Board>.Instance.HasCardPlayed(type);
+    }
+
+    public int TotalMilitary()
+    {
+        return cells.Sum(x => Card.GetNumMilitary(x.GetCardType(), x));
+    }
+
+    public bool CanActivateColonist()
+    {
+        return cells.Any(x => x.HasReadyUnit() && Card.CanActivateAbility(x.GetCardType(), x, x.NumColonists()));
+    }
+
+    public List<RectCell> GetProductionAbilityCells()
+    {
+        return cells.Where(x => Card.HasProductionAbility(x.GetCardType())).ToList();
+    }
+
+    public void ShowSelection(Vector2 point, Color color)
+    {
+        RectCell cell = GetCell((int)point.x, (int)point.y);
+        if (cell == null)
+        {
+            return;
+        }
+        cell.highlight.enabled = true;
+        cell.highlight.color = color;
+        if (!highlightedCells.Contains(cell))
+        {
+            highlightedCells.Add(cell);
+        }
+    }
+
+    public void RemoveSelection()
+    {
+        foreach (RectCell cell in highlightedCells)
+        {
+            cell.highlight.enabled = false;
+        }
+        highlightedCells.Clear();
+    }
+
+    public void RemoveCellVisuals()
+    {
+        RemoveSelection();
+        foreach (RectCell cell in cells)
+        {
+            cell.UpdateCellDisplay();
+        }
+    }
+
+    public void RemoveActorZoom()
+    {
+        foreach (Actor actor in actorsOnBoard)
+        {
+            actor.transform.localScale = Vector3.one;
+        }
+    }
+
+    void ShowCells(Func<RectCell, bool> condition, Color color)
+    {
+        foreach (RectCell cell in cells.Where(condition).ToList())
+        {
+            ShowSelection(cell.point, color);
+        }
+    }
+
+    // The sectors a card may be built on: its foundation types, a stack of 3 or more cards for "DevelopedWorld"
+    // ("- Stack 3+ -"), and the Shifting Vista, which takes any card.
+    public void ShowPlacementsForCard(CardType type)
+    {
+        List<CardType> allowed = Card.GetBuildableCardTypes(type);
+        ShowCells(x => x.GetCardType() != CardType.None && (allowed.Contains(x.GetCardType()) || x.GetCardType() == CardType.ShiftingVista ||
+            (allowed.Contains(CardType.DevelopedWorld) && x.stackSize >= 3)), PLACEMENT_COLOR);
+    }
+
+    public void ShowActorCells()
+    {
+        ShowCells(x => x.hasPlayerUnit, ACTOR_COLOR);
+    }
+
+    // Yang'ti: O. Space > Gas > Rock > Water > Jungle.
+    public void ShowChangeWorldCells()
+    {
+        CardType[] changeable = { CardType.OpenSpace, CardType.GasWorld, CardType.RockWorld, CardType.WaterWorld };
+        ShowCells(x => changeable.Contains(x.GetCardType()), CHOOSE_COLOR);
+    }
+
+    public void ShowAllExplorable()
+    {
+        ShowCells(x => x.GetCardType() == CardType.None, CHOOSE_COLOR);
+    }
+
+    public void ShowAllRefreshable()
+    {
+        ShowCells(x => x.NumReadyUnits() < x.NumColonists(), CHOOSE_COLOR);
+    }
+
+    // Habitat Factory: a sector that has habitats, at most maxHabitats of them ("Must be <5").
+    public void ShowAllHabitats(int maxHabitats)
+    {
+        ShowCells(x => x.GetNumHouses() > 0 && x.GetNumHouses() <= maxHabitats, CHOOSE_COLOR);
+    }
+
+    // Origin: the bare worlds (Jungle, Water, Rock, Gas).
+    public void ShowDestoryWorldCells()
+    {
+        ShowCells(x => (int)x.GetCardType() >= (int)CardType.JungleWorld && (int)x.GetCardType() <= Card.MAX_EXPLORE, CHOOSE_COLOR);
+    }
+}

@@ -1,0 +1,7 @@
+public enum GameMode
+{
+    Ranked,
+    PlacementMatch,
+    IzuMode,
+    Tutorial
+}

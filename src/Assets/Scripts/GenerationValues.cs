@@ -1,0 +1,15 @@
+using UnityEngine;
+
+// Per rank: the colonists to settle (rising by 2 a rank) and the rounds to do it in (8 to 12).
+public static class GenerationValues
+{
+    public static int PlayerScoreGoal(int rank)
+    {
+        return 6 + 2 * Mathf.Max(rank, 1);
+    }
+
+    public static int GetNumRounds(int rank)
+    {
+        return Mathf.Clamp(8 + (rank - 1) / 2, 8, 12);
+    }
+}

@@ -1,0 +1,9 @@
+public enum InputState
+{
+    Playing,
+    CastingCard,
+    UnitSelected,
+    Suffocating,
+    ChooseCellForCard,
+    EnemyTurn
+}

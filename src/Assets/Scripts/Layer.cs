@@ -1,0 +1,5 @@
+public enum Layer
+{
+    Default = 0,
+    TransparentFX = 1
+}

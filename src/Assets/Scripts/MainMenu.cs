@@ -1,0 +1,117 @@
+using System;
+using TMPro;
+using UnityEngine;
+
+// The main menu: the race to play, Play (or continue the saved game), and the screens it shows.
+public class MainMenu : Singleton<MainMenu>
+{
+    public TextMeshPro raceTextMesh;
+    public TextMeshPro playText;
+    public tk2dUIItem playButton;
+    // the menu's screens, inactive until shown: linked by the scene builder (a blank filled in would be an extra, active screen)
+    [NonSerialized]
+    public ScreenIzu screenIzu;
+    [NonSerialized]
+    public ScreenUnlocks screenUnlocks;
+    [NonSerialized]
+    public ScreenLeaderboards screenLeaderboards;
+
+    void Start()
+    {
+        ShowScreen(null);
+        Game.hardcoreMode = SaveManager.GetBool("hardcoreModeEnabled", false);
+        Game.currentRace = (RaceType)SaveManager.GetInt("currentRace", (int)RaceType.Human);
+        if (!UnlockManager.IsUnlocked(Game.currentRace))
+        {
+            Game.currentRace = RaceType.Human;
+        }
+        RaceManager.GenerateWeeklyCards();   //the weekly screen and a weekly game need them (made before a saved weekly game's mode is taken up); a save from a past week is abandoned
+        UseSavedGame();
+        playButton.OnClick += LoadGame;
+        UpdateRaceText();
+    }
+
+    // A saved game is continued as it was played.
+    static void UseSavedGame()
+    {
+        if (QuickSaveManager.SaveExists())
+        {
+            Game.gameMode = (GameMode)SaveManager.GetInt("gameMode", (int)Game.gameMode);
+            Game.currentRace = (RaceType)SaveManager.GetInt("currentQuickSaveRace", (int)Game.currentRace);
+            Game.randomClicked = SaveManager.GetBool("randomClicked", false);
+        }
+    }
+
+    void UpdateRaceText()
+    {
+        raceTextMesh.text = Game.gameMode == GameMode.IzuMode ? "Weekly Challenge" : RaceManager.GetRaceName(Game.currentRace);
+        if (Game.randomClicked && Game.gameMode != GameMode.IzuMode)
+        {
+            raceTextMesh.text += " (Random)";
+        }
+        playText.text = QuickSaveManager.SaveExists() ? "Continue" : "Play";
+        UpdateHardcoreColors();
+    }
+
+    public void UpdateHardcoreColors()
+    {
+        raceTextMesh.color = Game.hardcoreMode ? Helpers.HexToColor("4EB785FF") : Color.white;
+        playText.color = raceTextMesh.color;
+    }
+
+    public void LoadGame()
+    {
+        UseSavedGame();
+        Application.LoadLevel("game");
+    }
+
+    // Gives up the saved game; a ranked game in progress counts as a loss.
+    public void Abandon()
+    {
+        UseSavedGame();
+        QuickSaveManager.DeleteSave();
+        RankManager.gameInProgress = true;
+        Singleton<RankManager>.Instance.Exit();
+        UpdateRaceText();
+    }
+
+    public static void ShowCurrentQuestPopup()
+    {
+        Singleton<PopupManager>.Instance.ShowPopupQuests(UnlockManager.CurrentQuestNumber());
+    }
+
+    void ShowQuestPopup()
+    {
+        ShowCurrentQuestPopup();
+    }
+
+    public void ShowIzu()
+    {
+        ShowScreen(screenIzu);
+    }
+
+    public void ShowUnlocks()
+    {
+        ShowScreen(screenUnlocks);   //ScreenUnlocks fills itself when enabled
+    }
+
+    public void ShowLeaderboards()
+    {
+        ShowScreen(screenLeaderboards);
+    }
+
+    void ShowScreen(MainMenuScreen screen)
+    {
+        SetShown(screenIzu, screen);
+        SetShown(screenUnlocks, screen);
+        SetShown(screenLeaderboards, screen);
+    }
+
+    static void SetShown(MainMenuScreen screen, MainMenuScreen shown)
+    {
+        if (screen != null)
+        {
+            screen.gameObject.SetActive(screen == shown);
+        }
+    }
+}

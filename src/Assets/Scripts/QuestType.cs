@@ -1,0 +1,9 @@
+public enum QuestType
+{
+    WinHuman,
+    WinFormids,
+    WinRakThun,
+    WinYon,
+    WinKuldas,
+    RandomRace
+}

@@ -1,0 +1,11 @@
+public enum RaceType
+{
+    None,
+    Human,
+    Formids,
+    RakThun,
+    Yon,
+    Kuldas,
+    Therlunai,
+    Void
+}

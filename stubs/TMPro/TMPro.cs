@@ -1,0 +1,52 @@
+// Stand-in for TextMesh Pro (TMPro): text components that hold their text for the screen print-out.
+using UnityEngine;
+
+namespace TMPro
+{
+    public enum TextAlignmentOptions
+    {
+        TopLeft, Top, TopRight, TopJustified, Left, Center, Right, Justified,
+        BottomLeft, Bottom, BottomRight, BottomJustified, MidlineLeft, Midline, MidlineRight,
+        BaselineLeft, Baseline, BaselineRight, CaplineLeft, Capline, CaplineRight
+    }
+
+    public class TMP_Text : MonoBehaviour, IScreenText
+    {
+        string content = "";
+        public Color color = Color.white;
+        public TextAlignmentOptions alignment = TextAlignmentOptions.TopLeft;
+        public float fontSize = 36f;
+        public bool enableWordWrapping = true;
+
+        public string text
+        {
+            get { return content; }
+            set { content = value ?? ""; }
+        }
+
+        public string ScreenText
+        {
+            get { return content; }
+        }
+    }
+
+    public class TextMeshPro : TMP_Text
+    {
+    }
+
+    public class TMP_InputField : MonoBehaviour, IScreenText
+    {
+        string content = "";
+
+        public string text
+        {
+            get { return content; }
+            set { content = value ?? ""; }
+        }
+
+        public string ScreenText
+        {
+            get { return content; }
+        }
+    }
+}

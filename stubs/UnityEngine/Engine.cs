@@ -1,0 +1,112 @@
+// Stand-in for Unity's engine services: Debug (prints), Time (the host's fixed step), Application and
+// SceneManager (scene loading through the host's builders), PlayerPrefs (in memory) and Resources.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message) => Console.WriteLine(message);
+
+        public static void Log(string format, params object[] args)
+        {
+            if (args == null || args.Length == 0)
+            {
+                Console.WriteLine(format);
+                return;
+            }
+            try
+            {
+                Console.WriteLine(string.Format(format, args));
+            }
+            catch (FormatException)
+            {
+                Console.WriteLine(format + " " + string.Join(" ", args));
+            }
+        }
+
+        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
+
+        public static void LogError(object message) => Console.WriteLine("Error: " + message);
+    }
+
+    public static class Time
+    {
+        public static float time { get; internal set; }
+        public static float timeScale { get; set; } = 1f;
+
+        public static float deltaTime => Host.step * timeScale;
+    }
+
+    public enum RuntimePlatform
+    {
+        LinuxPlayer,
+        WindowsPlayer,
+        OSXPlayer,
+        WindowsEditor,
+        OSXEditor,
+        LinuxEditor,
+        WebGLPlayer,
+        IPhonePlayer,
+        Android
+    }
+
+    public static class Application
+    {
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+
+        // The scene changes at the end of the frame.
+        public static void LoadLevel(string name) => Host.pendingScene = name;
+
+        public static void Quit() => Host.quit = true;
+    }
+
+    public static class PlayerPrefs
+    {
+        internal static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        static T Get<T>(string key, T defaultValue) => values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
+
+        public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
+        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
+        public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
+        public static void SetInt(string key, int value) { values[key] = value; }
+        public static void SetFloat(string key, float value) { values[key] = value; }
+        public static void SetString(string key, string value) { values[key] = value; }
+        public static bool HasKey(string key) { return values.ContainsKey(key); }
+        public static void DeleteKey(string key) { values.Remove(key); }
+        public static void DeleteAll() { values.Clear(); }
+        public static void Save() { }
+    }
+
+    // Assets are placeholders: a blank sprite named after the path, or a prefab (blank, or the one the host registered).
+    public static class Resources
+    {
+        public static T Load<T>(string path) where T : Object
+        {
+            if (typeof(T) == typeof(Sprite)) return (T)(Object)new Sprite { name = path };
+            var prefab = Host.Prefab(path);
+            if (typeof(T).IsAssignableFrom(typeof(GameObject))) return (T)(Object)prefab;
+            if (!typeof(Component).IsAssignableFrom(typeof(T))) return null;
+            return (T)(Object)(prefab.GetComponent(typeof(T)) ?? prefab.AddComponent(typeof(T)));
+        }
+
+        public static Object Load(string path) => Host.Prefab(path);
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+    }
+
+    public static class SceneManager
+    {
+        public static Scene GetActiveScene() => new Scene { name = Host.activeScene };
+
+        public static void LoadScene(string sceneName) => Application.LoadLevel(sceneName);
+    }
+}

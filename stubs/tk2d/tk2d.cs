@@ -1,0 +1,92 @@
+// Stand-in for 2D Toolkit (tk2d*): buttons, the UI manager, a progress bar, sprites and a text mesh.
+using System;
+using UnityEngine;
+
+public class tk2dUIItem : MonoBehaviour
+{
+    public event Action OnClick;
+    [NonSerialized]
+    public GameObject sendMessageTarget;
+    public string SendMessageOnClickMethodName = "";
+
+    // A tap on the button: raises OnClick and sends the click message to its target when both are set.
+    public void SimulateClick()
+    {
+        if (OnClick != null) OnClick();
+        if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnClickMethodName))
+        {
+            sendMessageTarget.SendMessage(SendMessageOnClickMethodName);
+        }
+    }
+}
+
+public class tk2dUIManager : MonoBehaviour
+{
+    static tk2dUIManager instance;
+    [NonSerialized]
+    public tk2dUIItem pressedUIItem;
+    [NonSerialized]
+    public tk2dUIItem hitUIItem;
+
+    public static tk2dUIManager Instance
+    {
+        get
+        {
+            if (instance == null) instance = new GameObject("tk2dUIManager").AddComponent<tk2dUIManager>();
+            return instance;
+        }
+    }
+
+    void Awake()
+    {
+        if (instance == null) instance = this;
+    }
+}
+
+public class tk2dBaseSprite : MonoBehaviour
+{
+    public Color color = Color.white;
+    string spriteName;
+
+    public void SetSprite(string name)
+    {
+        spriteName = name;
+    }
+}
+
+public class tk2dSlicedSprite : tk2dBaseSprite
+{
+}
+
+public class tk2dSprite : tk2dBaseSprite
+{
+}
+
+public class tk2dUIProgressBar : MonoBehaviour
+{
+    float value;
+    public tk2dSlicedSprite slicedSpriteBar;
+
+    public float Value
+    {
+        get { return value; }
+        set { this.value = Mathf.Clamp01(value); }
+    }
+}
+
+public class tk2dTextMesh : MonoBehaviour, IScreenText
+{
+    string content = "";
+    public Color color = Color.white;
+
+    public string text
+    {
+        get { return content; }
+        set { content = value ?? ""; }
+    }
+
+    public string ScreenText
+    {
+        get { return content; }
+    }
+}

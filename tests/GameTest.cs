@@ -1,0 +1,83 @@
+// The base of every test: one at a time, each from a freshly loaded scene, empty PlayerPrefs and the
+// statics of the game's code as a new program has them.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest
+{
+    static readonly List<(FieldInfo field, object value)> statics = new List<(FieldInfo, object)>();
+
+    static GameTest()
+    {
+        Scenes.Register();
+        foreach (Type type in typeof(Game).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (!field.IsLiteral && !field.IsInitOnly)
+                {
+                    statics.Add((field, Copy(field.GetValue(null))));
+                }
+            }
+        }
+    }
+
+    static object Copy(object value)
+    {
+        return value is IList list && value.GetType().IsGenericType ? Activator.CreateInstance(value.GetType(), list) : value;
+    }
+
+    protected GameTest()
+    {
+        Host.Reset();
+        foreach ((FieldInfo field, object value) in statics)
+        {
+            field.SetValue(null, Copy(value));
+        }
+    }
+
+    // the game scene as the menu's LoadGame starts it, run until its first turn has begun
+    protected static Game StartGame(GameMode mode = GameMode.Ranked, RaceType race = RaceType.Human)
+    {
+        Game.gameMode = mode;
+        Game.currentRace = race;
+        Host.LoadScene("game");
+        Host.Run(1.5f);
+        return Singleton<Game>.Instance;
+    }
+
+    protected static List<string> Screen()
+    {
+        return Host.ScreenText();
+    }
+
+    protected static bool OnScreen(string text)
+    {
+        return Host.ScreenText().Any(x => x.Contains(text));
+    }
+
+    // the one popup showing, tapped on the button that the popup sends the message for
+    protected static void TapPopup(string message)
+    {
+        Popup popup = Singleton<PopupManager>.Instance.mCurrentPopup;
+        Assert.True(popup != null, "no popup to tap " + message);
+        popup.gameObject.SendMessage(message);
+        Host.Frame();
+    }
+
+    protected static void DismissAllPopups()
+    {
+        for (int i = 0; i < 20 && Singleton<PopupManager>.Instance.IsShowingPopup(); i++)
+        {
+            Singleton<PopupManager>.Instance.DismissPopup();
+            Host.Frame();
+        }
+    }
+}
