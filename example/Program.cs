@@ -59,6 +59,7 @@ public static class Example
         }
     }
 
+    // as the menu's buttons do: Show... shows one screen at a time, Back hides it
     static void ShowScreen(string name, bool show)
     {
         MainMenu menu = UnityEngine.Object.FindObjectOfType<MainMenu>();
@@ -66,8 +67,14 @@ public static class Example
         if (screen == null)
         {
             Console.WriteLine("no screen " + name);
-            return;
         }
-        screen.gameObject.SetActive(show);
+        else if (show)
+        {
+            menu.SendMessage("Show" + name.Substring("Screen".Length));
+        }
+        else
+        {
+            screen.HandleBackClicked();
+        }
     }
 }

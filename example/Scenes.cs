@@ -54,9 +54,13 @@ public static class Scenes
     {
         Game game = new GameObject("Game").AddComponent<Game>();
         game.mainCamera.gameObject.AddComponent<CameraDrag>();
+        game.tutorialQuitPopup.SetActive(false);
         tk2dUIItem quit = game.unlockScreen.buttonQuit;
         quit.gameObject.AddComponent<ButtonQuit>();
         quit.sendMessageTarget = quit.gameObject;
         quit.SendMessageOnClickMethodName = "LoadMainMenu";
+        tk2dUIItem okay = game.unlockScreen.buttonOkay;
+        okay.sendMessageTarget = game.gameObject;
+        okay.SendMessageOnClickMethodName = "GoToNextGame";
     }
 }

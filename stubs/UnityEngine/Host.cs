@@ -115,6 +115,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            RunDestroys();   // what a call between frames (a tap, the host) destroyed goes first, as at the end of its frame
             frameCount++;
             clock += Time.deltaTime;
             Time.time = (float)clock;
@@ -135,13 +136,18 @@ namespace UnityEngine
             RunCoroutines();
             RunInvokes();
             DG.Tweening.DOTween.Step(Time.deltaTime);
+            RunDestroys();
+            if (pendingScene != null) LoadScene(pendingScene);
+        }
+
+        static void RunDestroys()
+        {
             for (int i; (i = destroyQueue.FindIndex(e => e.Value <= Time.time + 1e-4f)) >= 0;)
             {
                 var obj = destroyQueue[i].Key;
                 destroyQueue.RemoveAt(i);
                 DestroyNow(obj);
             }
-            if (pendingScene != null) LoadScene(pendingScene);
         }
 
         // Runs frames for the given time (stops early when the game quits).

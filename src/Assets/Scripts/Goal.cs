@@ -147,13 +147,22 @@ public class Goal
             return false;
         }
         int value = CurrentValue();
-        if (watching && value > lastValue)
+        bool rose = watching && value > lastValue;
+        if (rose)
         {
             goalProgress += value - lastValue;
         }
         watching = true;
         lastValue = value;
-        return goalProgress >= GetConditionThreshold();
+        if (goalProgress >= GetConditionThreshold())
+        {
+            return true;
+        }
+        if (rose)
+        {
+            Singleton<Game>.Instance.UpdateGoalDisplay();   // show the new progress
+        }
+        return false;
     }
 
     public static void ProcessReward(Goal goal)

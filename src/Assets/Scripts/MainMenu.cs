@@ -27,6 +27,7 @@ public class MainMenu : Singleton<MainMenu>
         }
         RaceManager.GenerateWeeklyCards();   //the weekly screen and a weekly game need them (made before a saved weekly game's mode is taken up); a save from a past week is abandoned
         UseSavedGame();
+        LeaveWeeklyMode();
         playButton.OnClick += LoadGame;
         UpdateRaceText();
     }
@@ -39,6 +40,15 @@ public class MainMenu : Singleton<MainMenu>
             Game.gameMode = (GameMode)SaveManager.GetInt("gameMode", (int)Game.gameMode);
             Game.currentRace = (RaceType)SaveManager.GetInt("currentQuickSaveRace", (int)Game.currentRace);
             Game.randomClicked = SaveManager.GetBool("randomClicked", false);
+        }
+    }
+
+    // With no saved game, Play is a ranked game: a weekly game starts from its screen (ScreenIzu.PlayIzuMode).
+    static void LeaveWeeklyMode()
+    {
+        if (!QuickSaveManager.SaveExists() && Game.gameMode == GameMode.IzuMode)
+        {
+            Game.gameMode = GameMode.Ranked;
         }
     }
 
@@ -65,6 +75,13 @@ public class MainMenu : Singleton<MainMenu>
         Application.LoadLevel("game");
     }
 
+    // The tutorial's game: TutorialManager takes the player through it, then a ranked game follows.
+    public void LoadTutorial()
+    {
+        Game.gameMode = GameMode.Tutorial;
+        Application.LoadLevel("game");
+    }
+
     // Gives up the saved game; a ranked game in progress counts as a loss.
     public void Abandon()
     {
@@ -72,6 +89,7 @@ public class MainMenu : Singleton<MainMenu>
         QuickSaveManager.DeleteSave();
         RankManager.gameInProgress = true;
         Singleton<RankManager>.Instance.Exit();
+        LeaveWeeklyMode();
         UpdateRaceText();
     }
 

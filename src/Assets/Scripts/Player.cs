@@ -126,7 +126,7 @@ public class Player : Singleton<Player>
         game.readyColonistsText.text = string.Format("{0}/{1}", board.NumReadyColonists(), board.NumExposedColonists());
         game.oxygenDepletionText.text = string.Format("-{0}", board.NumExposedColonists() * Game.GetColonistOxygenAmount());
         // what a goal watches changed: check it (shared/GAPS.md gap 5)
-        game.UpdateGoalDisplay();
+        game.CheckGoalCompletion();
     }
 
     // An event: a choice of two plans, one of which goes into the hand (CardManager.ChooseCardType).

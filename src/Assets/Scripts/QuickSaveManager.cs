@@ -263,10 +263,6 @@ public class QuickSaveManager  : Singleton<QuickSaveManager>
 
     private void SaveCards()
     {
-        if (CardManager.Instance.hand.Count < 1)
-        {
-            return;
-        }
         string hand = string.Empty;
         foreach (CardType c in CardManager.Instance.hand)
         {

@@ -57,9 +57,16 @@ public static class UnlockManager
     }
 
     // A new game deals from decks rebuilt with the saved unlocks (and the showcase card first).
+    // Abandoned games give XP 3 times a day (Game.Abandon counts them down): a new day gives 3 again.
     public static void Init()
     {
         Card.ResetLists();
+        string today = DateTime.Today.ToString("yyyy-MM-dd");
+        if (SaveManager.GetString("abandonXPDay", string.Empty) != today)
+        {
+            SaveManager.SetString("abandonXPDay", today);
+            SaveManager.SetInt("numAbandonXPGames", 3);
+        }
     }
 
     static string Key(UnlockType unlockType)
@@ -149,7 +156,8 @@ public static class UnlockManager
         }
         int required = GetUnlockGamesRequiredForRace(race);
         RankManager rankManager = Singleton<RankManager>.Instance;
-        bool rankWin = playedPreviousRace && Game.gameMode == GameMode.Ranked && rankManager.lastResultPlayerWon && rankManager.currentRank >= required;
+        bool rankWin = playedPreviousRace && Game.gameMode == GameMode.Ranked && rankManager.lastResultPlayerWon &&
+            rankManager.currentRank - (rankManager.rankedUp ? 1 : 0) >= required;   //the rank the game was played at
         if (SaveManager.GetInt("raceUnlocksGamesTotal", 0) < required && !rankWin)
         {
             return UnlockType.None;

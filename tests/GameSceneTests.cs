@@ -1,0 +1,232 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static GameMode;
+using static InputState;
+
+public class GameSceneTests : GameTest, System.IDisposable
+{
+    public void Dispose() => Assert.Empty(Host.exceptions);
+
+    static Game G => Singleton<Game>.Instance;
+    static Board B => Singleton<Board>.Instance;
+    static Player P => Singleton<Player>.Instance;
+    static PopupManager Pm => Singleton<PopupManager>.Instance;
+    static RectCell C => B.GetCenterCell();
+    static RectCell Home => B.GetCell(3, 2);
+    static string Reminder => G.currentReminderText.text.text;
+    static bool EndTurnShown => G.endTurnButtonUp.transform.parent.gameObject.activeSelf;
+    static bool Saved => QuickSaveManager.SaveExists();
+
+    static void See(string text) => Assert.True(OnScreen(text), text);
+    static void Ok() => TapPopup("ButtonOneClicked");
+    static void Start(GameMode mode = 0) { StartGame(mode); DismissAllPopups(); }
+    static void EndTurn() { G.gameObject.SendMessage("EndTurnButtonClicked"); Host.Frame(); }
+    static void Over(bool won) { G.GameOver(won); Host.Frame(); }
+    static void Escape() { Host.PressKey(KeyCode.Escape); Host.Run(0.3f); }
+    static void Lit(InputState state, params RectCell[] cells)
+    {
+        G.GoToState(state);
+        Assert.Equal(cells.OrderBy(c => c.name), B.highlightedCells.OrderBy(c => c.name));
+    }
+
+    [Fact]
+    public void StartTipsRoundTextSave()
+    {
+        Game.currentRace = RaceType.Human;
+        Host.LoadScene("game");
+        Host.Run(1.2f);
+        Assert.True(Saved);
+        Assert.Equal((8, 8), (G.playerScoreGoal, G.finalRound));
+        Assert.Contains("Round 1", Screen());
+        See("Rank 1: Settle 8");
+        Ok(); See("TIP: You can pinch");
+        Host.Run(3f);
+        Assert.DoesNotContain("Round 1", Screen());
+    }
+
+    [Fact]
+    public void StartExpertPlacementAccessible()
+    {
+        Game.hardcoreMode = true;
+        SaveManager.SetBool("accessibilityModeEnabled", true);
+        Game.gameMode = PlacementMatch;
+        Host.LoadScene("game");
+        GameObject space = new GameObject("Stars");
+        space.transform.SetParent(G.spaceSceneManager.transform);
+        Host.Run(1.5f);
+        Assert.False(space.activeSelf || G.bloom.enabled);
+        Assert.Equal((GenerationValues.PlayerScoreGoal(10), Helpers.HexToColor("4EB785FF")), (G.playerScoreGoal, G.roundText.color));
+        Assert.StartsWith("You require two oxygen", G.oxygenTooltip.textToShow);
+        Assert.EndsWith(" (Expert)", G.raceText.text);
+        See("Settle as many colonists");
+        Ok(); Assert.IsType<PopupGoals>(Pm.mCurrentPopup);
+    }
+
+    [Fact]
+    public void EndTurnOxygenProductionNextRound()
+    {
+        Start();
+        Assert.False(G.goalTitleText.transform.parent.gameObject.activeSelf || G.raceSprite.gameObject.activeSelf);
+        EndTurn(); See("You have 1 ready colonists.");
+        Ok(); Assert.Equal((EnemyTurn, 1, false), (G.inputState, P.oxygen, EndTurnShown));
+        Host.Run(4.5f);
+        Assert.Equal((Playing, 2, 2, 1), (G.inputState, G.currentRound, B.NumReadyColonists(), P.NumResource(ResourceType.Card)));
+        Assert.Contains("Round 2", Screen());
+        Host.Run(4f);
+        Assert.True(EndTurnShown);
+    }
+
+    [Fact]
+    public void EndTurnSuffocateExpertFinalRound()
+    {
+        Start();
+        G.GoToState(CastingCard);
+        EndTurn(); Assert.Equal("Finish your action first", Reminder);
+        G.GoToBaseState();
+        C.colonists[0].SetReady(false);
+        C.SpawnColonists(2, false);
+        EndTurn(); Assert.Equal((Suffocating, -1), (G.inputState, P.oxygen));
+        Lit(Suffocating, C);
+        Assert.Contains("! 1 more suffocate!", Reminder);
+
+        Game.hardcoreMode = true;
+        B.GetCell(5, 2).SetCardType(CardType.Reptilius);
+        Home.numSettled = 1;
+        P.GainResource(ResourceType.Oxygen, 9);
+        G.GoToNextTurn();
+        Host.Run(6.5f);
+        Assert.Equal((1, 2), (P.oxygen, G.currentRound));
+        G.currentRound = G.finalRound;
+        EndTurn(); Ok(); Host.Frame();
+        See("deemed incapable");
+    }
+
+    [Fact]
+    public void InputStateHighlights()
+    {
+        Start();
+        RectCell space = B.GetCell(5, 2), rock = B.GetCell(4, 1);
+        space.SetCardType(CardType.OpenSpace);
+        rock.SetCardType(CardType.RockWorld);
+        Lit(Playing, C);
+        Assert.Equal(Helpers.HexToColor("D88215FF"), G.endTurnButtonUp.color);
+        Singleton<CardManager>.Instance.castingCardType = CardType.OrbitalLab;
+        Lit(CastingCard, space);
+        B.selectedActor = C.colonists[0];
+        Lit(UnitSelected, Home, space, rock);
+        P.SpendResource(ResourceType.Hydrogen, 5);
+        Lit(UnitSelected);
+        Assert.Contains("left to move with!", Reminder);
+        G.chooseCellCardType = CardType.YangTi;
+        Lit(ChooseCellForCard, space, rock);
+        C.colonists[0].SetReady(false);
+        Lit(Playing);
+        Assert.Equal(Color.green, G.endTurnButtonUp.color);
+    }
+
+    [Fact]
+    public void GoalChoiceProgressReward()
+    {
+        StartGame(0, RaceType.Formids);
+        DismissAllPopups();
+        Goal.CompleteGoal();
+        Goal card = new Goal(RewardType.Card, 0, 0), gain = new Goal(RewardType.Resources, 0, 0);
+        card.conditionType = gain.conditionType = ConditionType.GainMetal;
+        Pm.ShowPopupGoalChoices(card, gain);
+        TapPopup("ChooseGoalOne");
+        P.GainResource(ResourceType.Metal, 3);
+        Assert.EndsWith("(3/4)", G.currentGoalText.text);
+        P.GainResource(ResourceType.Metal, 1);
+        Assert.Equal(("Goal Achieved!", "New Goal Next Turn"), (Reminder, G.currentGoalText.text));
+        Assert.Contains(card.rewardCardType, Singleton<CardManager>.Instance.hand);
+        Pm.ShowPopupGoalChoices(card, gain);
+        TapPopup("ChooseGoalTwo");
+        Assert.StartsWith("Gain:", G.rewardContainer.GetComponentsInChildren<CardObject>().Last().passiveText.text);
+        Goal.CompleteGoal();
+        G.GoToNextTurn(); Host.Run(4f);
+        PopupGoals popup = (PopupGoals)Pm.mCurrentPopup;
+        Assert.NotEqual(popup.goalOneText.text, popup.goalTwoText.text);
+        TapPopup("ChooseGoalOne");
+        Assert.EndsWith("(0/" + G.currentGoal.GetConditionThreshold() + ")", G.currentGoalText.text);
+    }
+
+    [Fact]
+    public void EscapeSaveCancelAbandon()
+    {
+        Start();
+        Escape(); See("quit?\n\n(Quitting a game in progress counts as a loss.)");
+        TapPopup("ButtonTwoClicked");
+        Escape(); TapPopup("ButtonThreeClicked");
+        Assert.True(Host.activeScene == "mainmenu" && Saved);
+
+        Start();
+        Escape(); Ok();
+        Assert.True(Host.activeScene == "mainmenu" && !Saved);
+
+        Start();
+        EndTurn(); Ok(); Host.Run(5f);
+        Escape(); Ok(); Host.Frame();
+        See("deemed incapable");
+        Assert.Equal((2, 2), (SaveManager.GetInt("numAbandonXPGames", 3), SaveManager.GetInt("Losses_Ranked_Human", 0)));
+    }
+
+    [Fact]
+    public void EscapeOtherModes()
+    {
+        RaceManager.GenerateWeeklyCards();
+        Start(IzuMode);
+        Home.numSettled = 2;
+        Escape(); See("submit your score: 2.");
+        Ok(); Assert.True(G.unlockScreen.gameObject.activeSelf && !Saved);
+
+        Start(PlacementMatch);
+        Home.numSettled = 11;
+        Escape(); See("set your rank to 3.");
+        Ok(); Assert.Equal(3, RankManager.GetRank(0, RaceType.Human));
+
+        StartGame();
+        Start();
+        Escape(); See("You have already loaded this save.");
+
+        StartGame(Tutorial);
+        Escape(); Assert.True(G.tutorialQuitPopup.activeSelf);
+    }
+
+    [Fact]
+    public void GameOverWonPracticeWeekly()
+    {
+        Start();
+        Over(true);
+        Assert.False(Saved);
+        Assert.Contains(QuestType.WinHuman, UnlockManager.questConditionsMet);
+        Assert.Equal(1, RankManager.GetNumWins(0, RaceType.Human));
+        See("Game Over!");
+        Ok(); Assert.True(G.unlockScreen.gameObject.activeSelf);
+
+        SaveManager.SetBool("practiceModeEnabled", true);
+        UnlockManager.UnlockAll();
+        Game.randomClicked = true;
+        Start();
+        Over(false); See("Practice Mode Defeat! (Rank not adjusted)");
+        Ok(); See("Play again?");
+        Ok(); Assert.False(G.IsGameOver());
+        Assert.True(G.raceText.text.EndsWith(" (Random)") && G.raceSprite.gameObject.activeSelf);
+
+        RaceManager.GenerateWeeklyCards();
+        Start(IzuMode);
+        Over(true); See("You settled 0 happy");
+    }
+
+    [Fact]
+    public void HoverCardReminderText()
+    {
+        Start();
+        CardObject card = G.ShowHoveredCard(CardType.Origin, Home);
+        ReminderText first = G.ShowReminderText("one");
+        Host.Tap("raceTooltip", null);
+        Host.Frame();
+        Assert.Equal(("Origin", 1, true, "Humans:"), (card.titleText.text, G.hoverCardContainer.childCount, first == null, Reminder[..7]));
+        Assert.StartsWith("Destroy Resources:", G.additionalCardInfoTextMesh.text);
+    }
+}

@@ -1,0 +1,216 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TutorialTests : GameTest
+{
+    static Board Board => Singleton<Board>.Instance;
+    static Player Player => Singleton<Player>.Instance;
+    static CardManager Cards => Singleton<CardManager>.Instance;
+    static TutorialManager Tutorial => Singleton<TutorialManager>.Instance;
+
+    // The board's taps, as its unwritten tap code would do them.
+    static void Move(RectCell from, RectCell to)
+    {
+        Actor actor = from.colonists.First(a => a.ready);
+        from.colonists.Remove(actor);
+        actor.transform.SetParent(to.transform, false);
+        actor.cell = to;
+        to.colonists.Add(actor);
+        Player.SpendResource(ResourceType.Hydrogen, 1);
+        from.UpdateCellDisplay();
+        to.UpdateCellDisplay();
+    }
+
+    static void Activate(RectCell cell)
+    {
+        Card.DoAbility(cell.GetCardType(), cell.NumColonists(), cell);
+        cell.colonists.First(a => a.ready).SetReady(false);
+    }
+
+    static void Settle(RectCell cell)
+    {
+        Actor actor = cell.colonists.First(a => a.ready);
+        cell.colonists.Remove(actor);
+        Object.Destroy(actor.gameObject);
+        cell.numSettled++;
+        Card.DoSettleAbility(cell.GetCardType(), cell.NumColonists(), cell);
+        cell.UpdateCellDisplay();
+    }
+
+    static void Place(RectCell cell)
+    {
+        CardType type = Cards.hand[0];
+        cell.SetCardType(type, null, false);
+        Card.DoComesIntoPlayAbility(type, cell);
+        Cards.hand.RemoveAt(0);
+        Object.Destroy(Cards.handCardObjects[0].gameObject);
+        Cards.handCardObjects.RemoveAt(0);
+        Cost cost = Card.GetCost(type);
+        Player.SpendResource(ResourceType.Oxygen, cost.Get(ResourceType.Oxygen));
+        Player.SpendResource(ResourceType.Metal, cost.Get(ResourceType.Metal));
+        Singleton<Game>.Instance.HandleCardPlayed(type);
+    }
+
+    // colonists chosen until the oxygen is paid, then the turn goes on
+    static void Suffocate()
+    {
+        for (; Player.NumResource(ResourceType.Oxygen) < 0; Host.Frame())
+        {
+            Object.Destroy(Board.AllCells().First(c => c.hasPlayerUnit).colonists[0].gameObject);
+            Player.GainResource(ResourceType.Oxygen, 1);
+        }
+        Singleton<Game>.Instance.GoToNextTurn();
+    }
+
+    static void EndTurn() => Singleton<Game>.Instance.gameObject.SendMessage("EndTurnButtonClicked");
+
+    // what each step without a continue button asks for
+    static void Act(int step)
+    {
+        RectCell ship = Board.GetCenterCell(), novalis = Board.GetCell(3, 2), rock = Board.GetCell(2, 2), water = Board.GetCell(3, 1);
+        switch (step)
+        {
+            case 6: Move(ship, novalis); break;
+            case 7: rock.SetCardType(rock.faceDownCardType, null, true); break;
+            case 9: Move(novalis, rock); break;
+            case 11: case 30: Activate(rock); break;
+            case 13: Move(ship, novalis); water.SetCardType(water.faceDownCardType, null, true); Activate(novalis); break;
+            case 14: Move(ship, novalis); Settle(novalis); break;
+            case 19: EndTurn(); break;
+            case 25: Move(novalis, water); Move(novalis, water); break;
+            case 29: Activate(water); Activate(water); break;
+            case 31: Place(rock); break;
+            case 33:
+                EndTurn();
+                Host.Run(1.2f);
+                Assert.True(OnScreen("Choose a colonist to suffocate."));
+                Suffocate();
+                break;
+            case 34: Player.GainResource(Cards.handCardObjects[0].discardResourceType, 1); Cards.DiscardTo(0); break;
+        }
+    }
+
+    // plays on until step `last` shows (39: past the end)
+    static void PlayTo(int last)
+    {
+        while (TutorialManager.currentTutorialStep < last)
+        {
+            int step = TutorialManager.currentTutorialStep;
+            Host.Run(0.5f);
+            if (TutorialManager.currentTutorialStep != step)
+                continue;   // step 35 goes on as soon as it shows
+            if (TutorialManager.GetTutorialStepContinueButton(step))
+                TapPopup("ContinueClicked");
+            else
+                Act(step);
+            for (int i = 0; i < 20 && TutorialManager.currentTutorialStep == step; i++)
+                Host.Run(0.5f);
+            Assert.True(TutorialManager.currentTutorialStep > step, "the tutorial stays at step " + step);
+        }
+        Host.Run(0.5f);
+    }
+
+    [Fact]
+    public void TutorialGameWalksFromStartToEnd()
+    {
+        Game game = StartGame(GameMode.Tutorial);
+        Assert.False(game.xpButton.gameObject.activeSelf || game.helpButton.gameObject.activeSelf);
+        Assert.Equal(725, game.mainCamera.orthographicSize);
+        Assert.True(OnScreen("I am COM-78"));
+        PlayTo(4);
+        Assert.True(OnScreen(string.Format("for {0} colonists", game.playerScoreGoal)));
+        PlayTo(6);
+        Assert.Equal(new[] { Board.GetCenterCell().transform, Board.GetCell(3, 2).transform }, Tutorial.tutorialArrows.Select(a => a.transform.parent));
+        PlayTo(13);
+        Assert.Equal(2, Board.GetCenterCell().NumColonists());
+        PlayTo(21);
+        Assert.True(OnScreen(string.Format("only {0} rounds", game.finalRound)));
+        Assert.Equal(new[] { CardType.MilitarySettlement }, Cards.hand);
+        PlayTo(34);
+        Assert.Equal(new[] { CardType.Metropolis }, Cards.hand);
+        Assert.Equal(3, game.currentRound);
+        Assert.Equal(1, Board.NumSettled());
+        PlayTo(36);
+        Assert.Equal(Board.AllCells().Count(c => c.militaryBlock > 1), Tutorial.tutorialArrows.Count);
+        Assert.All(Tutorial.tutorialArrows, a => Assert.False(a.mover.enabled));
+        PlayTo(39);
+        Assert.True(SaveManager.GetBool("achievement" + Achievement.FinishTutorials, false));
+        Assert.Equal(GameMode.Ranked, Game.gameMode);
+        Assert.True(game == null && Singleton<Game>.Instance != null, "the game scene loads again");
+        Assert.True(OnScreen("Rank 1: Settle"));
+        Assert.Empty(Host.exceptions);
+    }
+
+    [Fact]
+    public void EndTurnWorksOnlyAtStepsNineteenAndThirtyThree()
+    {
+        Game game = StartGame(GameMode.Tutorial);
+        EndTurn();
+        Assert.Equal("Follow the tutorial instructions.", game.currentReminderText.text.text);
+        Assert.Equal(1, game.currentRound);
+        PlayTo(19);
+        EndTurn();
+        Assert.Equal(2, game.currentRound);
+        EndTurn();
+        Assert.Equal("Follow the tutorial instructions.", game.currentReminderText.text.text);
+        Assert.Equal(2, game.currentRound);
+        Assert.Empty(Host.exceptions);
+    }
+
+    [Fact]
+    public void TutorialStepsGateTheBoard()
+    {
+        StartGame();
+        Assert.False(Tutorial.TutorialBefore(SpecialTutorialStep.MoveToWaterWorld), "only in the tutorial");
+        Host.Reset();
+        StartGame(GameMode.Tutorial);
+        PopupManager popups = Singleton<PopupManager>.Instance;
+        Assert.True(popups.BlockBoardActions(), "a talking step blocks the board");
+        PlayTo(6);
+        Assert.False(popups.BlockBoardActions(), "a step that asks for a move leaves the board open");
+        Assert.True(Tutorial.TutorialBefore(SpecialTutorialStep.MoveToWaterWorld));
+        Assert.False(Tutorial.IsSpecialStep(SpecialTutorialStep.EndTurnOne));
+        PlayTo(19);
+        Assert.True(Tutorial.IsSpecialStep(SpecialTutorialStep.EndTurnOne));
+        EndTurn();
+        Assert.True(popups.BlockBoardActions(), "the board waits while the turn ends");
+        PlayTo(21);
+        Assert.False(Tutorial.TutorialBefore(SpecialTutorialStep.MoveToWaterWorld));
+        PlayTo(33);
+        EndTurn();
+        Assert.False(popups.BlockBoardActions(), "suffocating colonists are chosen on the board");
+        Assert.Empty(Host.exceptions);
+    }
+
+    [Fact]
+    public void UndoShowsAtStepEightAndActionStepsIgnoreContinue()
+    {
+        StartGame(GameMode.Tutorial);
+        PlayTo(7);
+        PopupTutorial popup = (PopupTutorial)Singleton<PopupManager>.Instance.mCurrentPopup;
+        popup.gameObject.SendMessage("ContinueClicked");
+        Host.Run(1.5f);
+        Assert.Equal(7, TutorialManager.currentTutorialStep);
+        Tutorial.TutorialMoveDone();
+        Assert.False(popup.undoButton.gameObject.activeSelf);
+        PlayTo(8);
+        popup = (PopupTutorial)Singleton<PopupManager>.Instance.mCurrentPopup;
+        Tutorial.TutorialMoveDone();
+        Assert.True(popup.undoButton.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void EscapeTogglesTheTutorialQuitPopup()
+    {
+        Game game = StartGame(GameMode.Tutorial);
+        Assert.False(game.tutorialQuitPopup.activeSelf);
+        Host.PressKey(KeyCode.Escape);
+        Host.Run(0.2f);
+        Assert.True(game.tutorialQuitPopup.activeSelf);
+        Assert.IsType<PopupTutorial>(Singleton<PopupManager>.Instance.mCurrentPopup);
+        Host.PressKey(KeyCode.Escape);
+        Host.Run(0.2f);
+        Assert.False(game.tutorialQuitPopup.activeSelf);
+    }
+}
