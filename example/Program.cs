@@ -33,8 +33,15 @@ public static class Example
                     }
                     break;
                 case "key":
-                    Host.PressKey(Enum.Parse<KeyCode>(words[1], true));
-                    Host.Frame();
+                    if (words.Length > 1 && Enum.TryParse(words[1], true, out KeyCode key))
+                    {
+                        Host.PressKey(key);
+                        Host.Frame();
+                    }
+                    else
+                    {
+                        Console.WriteLine("no such key");
+                    }
                     break;
                 case "show":
                 case "hide":

@@ -30,7 +30,7 @@ public class CardTests : GameTest, IDisposable
         return Card.lastActivatedCell = cell;
     }
 
-    static void Lit(params RectCell[] cells) => Assert.Equal(cells.OrderBy(c => c.name), B.highlightedCells.OrderBy(c => c.name));
+    static void Lit(params RectCell[] cells) => Assert.Equal(cells.OrderBy(c => c.name), B.AllCells().Where(c => c.highlight.enabled).OrderBy(c => c.name));
 
     static void Showcase(T type)
     {

@@ -27,7 +27,7 @@ public class GameSceneTests : GameTest, System.IDisposable
     static void Lit(InputState state, params RectCell[] cells)
     {
         G.GoToState(state);
-        Assert.Equal(cells.OrderBy(c => c.name), B.highlightedCells.OrderBy(c => c.name));
+        Assert.Equal(cells.OrderBy(c => c.name), B.AllCells().Where(c => c.highlight.enabled).OrderBy(c => c.name));
     }
 
     [Fact]
@@ -71,7 +71,7 @@ public class GameSceneTests : GameTest, System.IDisposable
         EndTurn(); See("You have 1 ready colonists.");
         Ok(); Assert.Equal((EnemyTurn, 1, false), (G.inputState, P.oxygen, EndTurnShown));
         Host.Run(4.5f);
-        Assert.Equal((Playing, 2, 2, 1), (G.inputState, G.currentRound, B.NumReadyColonists(), P.NumResource(ResourceType.Card)));
+        Assert.Equal((Playing, 2, 2, 1), (G.inputState, G.currentRound, B.NumReadyColonists(), Singleton<CardManager>.Instance.hand.Count));
         Assert.Contains("Round 2", Screen());
         Host.Run(4f);
         Assert.True(EndTurnShown);
@@ -161,14 +161,17 @@ public class GameSceneTests : GameTest, System.IDisposable
         Assert.True(Host.activeScene == "mainmenu" && Saved);
 
         Start();
+        LeaderboardService.submitted.Clear();
         Escape(); Ok();
         Assert.True(Host.activeScene == "mainmenu" && !Saved);
+        Assert.Single(LeaderboardService.submitted);   // the loss is processed
 
         Start();
+        LeaderboardService.submitted.Clear();
         EndTurn(); Ok(); Host.Run(5f);
         Escape(); Ok(); Host.Frame();
         See("deemed incapable");
-        Assert.Equal((2, 2), (SaveManager.GetInt("numAbandonXPGames", 3), SaveManager.GetInt("Losses_Ranked_Human", 0)));
+        Assert.Equal((2, 1), (SaveManager.GetInt("numAbandonXPGames", 3), LeaderboardService.submitted.Count));
     }
 
     [Fact]

@@ -27,12 +27,11 @@ public class MenuTests : GameTest
     {
         StartGame().LoadMainMenu();
         Host.Run(0.2f);
-        MainMenu menu = Singleton<MainMenu>.Instance;
-        Assert.Equal("Continue", menu.playText.text);
+        Assert.True(QuickSaveManager.SaveExists());
+        LeaderboardService.submitted.Clear();
         Host.Tap("MainMenu", "Abandon");
         Assert.False(QuickSaveManager.SaveExists());
-        Assert.Equal("Play", menu.playText.text);
-        Assert.Equal(1, PlayerPrefs.GetInt("Losses_Ranked_Human"));
+        Assert.Equal(1, LeaderboardService.submitted[RaceManager.GetLeaderboardName(RaceType.Human)]);   // the loss is processed
         Assert.Empty(Host.exceptions);
     }
 
@@ -42,20 +41,20 @@ public class MenuTests : GameTest
         PlayerPrefs.SetInt("currentRace", (int)RaceType.Void);   // not unlocked: Human
         MainMenu menu = Menu();
         Assert.Equal("Human", menu.raceTextMesh.text);
-        Assert.Equal(Color.white, menu.playText.color);
+        Assert.Equal(Color.white, menu.raceTextMesh.color);
         Game.hardcoreMode = true;
         menu.UpdateHardcoreColors();
         Assert.Equal(Helpers.HexToColor("4EB785FF"), menu.raceTextMesh.color);
-        Assert.Equal(menu.raceTextMesh.color, menu.playText.color);
 
         StartGame(GameMode.IzuMode);
         PlayerPrefs.SetInt("randomClicked", 1);
         menu = Menu();
         Assert.Equal("Weekly Challenge", menu.raceTextMesh.text);
-        Assert.Equal("Continue", menu.playText.text);
+        Assert.True(QuickSaveManager.SaveExists());
+        LeaderboardService.submitted.Clear();
         Host.Tap("MainMenu", "Abandon");
         Assert.Equal("Human (Random)", menu.raceTextMesh.text);
-        Assert.Equal(0, PlayerPrefs.GetInt("Losses_IzuMode_Human"));
+        Assert.Empty(LeaderboardService.submitted);   // no loss for a weekly game
     }
 
     [Fact]
@@ -68,9 +67,7 @@ public class MenuTests : GameTest
         Host.Tap("MainMenu", "ShowLeaderboards");
         Assert.False(menu.screenUnlocks.gameObject.activeSelf);
         Transform board = menu.screenLeaderboards.transform;
-        Assert.Equal(-100f, board.localPosition.y);
-        Host.Run(0.3f);
-        Assert.Equal(0f, board.localPosition.y);
+        Assert.True(board.gameObject.activeSelf);
         Host.PressKey(KeyCode.Escape);
         Host.Frame();
         Assert.False(board.gameObject.activeSelf);

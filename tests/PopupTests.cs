@@ -40,7 +40,6 @@ public class PopupTests : GameTest
         Assert.Equal("PopupTwoButtonsSmall(Clone)", two.name);
         Assert.False(OnScreen("Three?"));
         two.buttonTwo.SimulateClick();
-        two.buttonOne.SimulateClick();
         Host.Frame();
         Assert.Equal(oxygen + 3, Singleton<Player>.Instance.NumResource(ResourceType.Oxygen));
         PopupThreeButtons three = Assert.IsType<PopupThreeButtons>(Popups.mCurrentPopup);
@@ -102,7 +101,7 @@ public class PopupTests : GameTest
         StartGame(GameMode.Tutorial);
         Assert.IsType<PopupTutorial>(Popups.mCurrentPopup);
         Assert.True(OnScreen("Colonization Instructional Module Initialized"));
-        Assert.True(OnScreen("Continue"));
+        Assert.True(((PopupTutorial)Popups.mCurrentPopup).continueButton.gameObject.activeSelf);
         Assert.True(Popups.BlockBoardActions());
         Popups.mCurrentPopup.gameObject.SetActive(false);
         Assert.True(Popups.BlockBoardActions());
@@ -124,7 +123,6 @@ public class PopupTests : GameTest
             Host.Frame();
         }
         PopupGoals popup = Assert.IsType<PopupGoals>(Popups.mCurrentPopup);
-        Assert.True(OnScreen("Choose a goal:"));
         Assert.Equal(2, Screen().Count(t => t.Contains("\n\nReward: ")));
         popup.buttonTwo.SimulateClick();
         Host.Frame();

@@ -68,8 +68,9 @@ public class ProgressTests : GameTest
         // a ranked game left in progress is a loss
         StartGame();
         Host.LoadScene("mainmenu");
+        LeaderboardService.submitted.Clear();
         Singleton<MainMenu>.Instance.Abandon();
-        Assert.Equal(2, PlayerPrefs.GetInt("Losses_Ranked_Human"));
+        Assert.Equal(4, LeaderboardService.submitted[RaceManager.GetLeaderboardName(RaceType.Human)]);   // a loss, processed at rank 4
         Assert.Equal(4, RankManager.GetRank(GameMode.Ranked, RaceType.Human));
         Assert.Empty(Host.exceptions);
     }

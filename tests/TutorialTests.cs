@@ -57,7 +57,9 @@ public class TutorialTests : GameTest
     {
         for (; Player.NumResource(ResourceType.Oxygen) < 0; Host.Frame())
         {
-            Object.Destroy(Board.AllCells().First(c => c.hasPlayerUnit).colonists[0].gameObject);
+            RectCell cell = Board.AllCells().First(c => c.hasPlayerUnit);
+            Object.Destroy(cell.colonists[0].gameObject);
+            cell.colonists.RemoveAt(0);
             Player.GainResource(ResourceType.Oxygen, 1);
         }
         Singleton<Game>.Instance.GoToNextTurn();
@@ -189,9 +191,7 @@ public class TutorialTests : GameTest
         StartGame(GameMode.Tutorial);
         PlayTo(7);
         PopupTutorial popup = (PopupTutorial)Singleton<PopupManager>.Instance.mCurrentPopup;
-        popup.gameObject.SendMessage("ContinueClicked");
-        Host.Run(1.5f);
-        Assert.Equal(7, TutorialManager.currentTutorialStep);
+        Assert.False(popup.continueButton.gameObject.activeSelf);
         Tutorial.TutorialMoveDone();
         Assert.False(popup.undoButton.gameObject.activeSelf);
         PlayTo(8);

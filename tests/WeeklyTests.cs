@@ -128,9 +128,10 @@ public class WeeklyTests : GameTest
         Restart();
         PlayWeekly();
         Restart();
-        Assert.Equal("Continue", Menu(Tuesday.AddDays(5)).playText.text);
+        Menu(Tuesday.AddDays(5));
+        Assert.True(QuickSaveManager.SaveExists());
         Restart();
-        Assert.Equal("Play", Menu(Tuesday.AddDays(7)).playText.text);
+        Menu(Tuesday.AddDays(7));
         Assert.False(QuickSaveManager.SaveExists());
         Assert.True(OnScreen("Saved game from previous Weekly Challenge reset."));
         StartGame();

@@ -10,19 +10,12 @@ namespace DG.Tweening
     public delegate void TweenCallback();
     public delegate void TweenCallback<in T>(T value);
 
-    public enum Ease
-    {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InExpo, OutExpo, InOutExpo, InBack, OutBack, InOutBack, InElastic, OutElastic, InOutElastic,
-        InBounce, OutBounce, InOutBounce
-    }
-
     public abstract class Tween
     {
         public float timeScale = 1f;
         internal TweenCallback onComplete;
-        internal float delay, elapsed;
-        internal bool alive = true, nested;
+        internal float elapsed;
+        internal bool alive = true;
         internal UnityEngine.Object target;
 
         internal Tween()
@@ -51,32 +44,20 @@ namespace DG.Tweening
             return (object)target != null && target == null;
         }
 
-        // Moves the tween on by dt; false once it is over (finished, killed or its target gone).
-        internal bool Update(float dt)
+        // Moves a live tween on by dt; it is over once finished, killed or its target gone.
+        internal void Update(float dt)
         {
-            if (!alive) return false;
             if (TargetGone())
             {
                 alive = false;
-                return false;
             }
-            dt *= timeScale;
-            if (delay > 0f)
+            else if (Advance(dt * timeScale) && alive)
             {
-                float d = Math.Min(delay, dt);
-                delay -= d;
-                dt -= d;
-                if (delay > 0f) return true;
+                alive = false;
+                DOTween.Safe(onComplete);
             }
-            bool finished = Advance(dt);
-            if (!alive) return false;
-            if (!finished) return true;
-            alive = false;
-            DOTween.Safe(onComplete);
-            return false;
         }
 
-        internal abstract float Length { get; }
         internal abstract bool Advance(float dt);
         internal abstract void Finish();
     }
@@ -94,11 +75,6 @@ namespace DG.Tweening
             this.duration = duration;
             this.begin = begin;
             this.apply = apply;
-        }
-
-        internal override float Length
-        {
-            get { return delay + duration; }
         }
 
         internal override bool Advance(float dt)
@@ -131,20 +107,14 @@ namespace DG.Tweening
         {
             public float at;
             public TweenCallback call;
-            public Tween tween;
             public bool done;
         }
 
         readonly List<Item> items = new List<Item>();
-        float duration, lastStart;
+        float duration;
 
         internal Sequence()
         {
-        }
-
-        internal override float Length
-        {
-            get { return delay + duration; }
         }
 
         public Sequence AppendInterval(float interval)
@@ -159,30 +129,8 @@ namespace DG.Tweening
             return this;
         }
 
-        public Sequence Append(Tween t)
-        {
-            lastStart = duration;
-            Add(t, duration);
-            return this;
-        }
-
-        public Sequence Join(Tween t)
-        {
-            Add(t, lastStart);
-            return this;
-        }
-
-        void Add(Tween t, float at)
-        {
-            t.nested = true;
-            DOTween.running.Remove(t);
-            items.Add(new Item { at = at, tween = t });
-            duration = Math.Max(duration, at + t.Length);
-        }
-
         internal override bool Advance(float dt)
         {
-            float prev = elapsed;
             elapsed += dt;
             bool done = elapsed >= duration;
             for (int k = 0; k < items.Count && alive; k++)
@@ -194,16 +142,8 @@ namespace DG.Tweening
                     done = false;
                     continue;
                 }
-                if (it.tween == null)
-                {
-                    it.done = true;
-                    DOTween.Safe(it.call);
-                }
-                else
-                {
-                    it.done = !it.tween.Update(elapsed - Math.Max(prev, it.at));
-                    if (!it.done) done = false;
-                }
+                it.done = true;
+                DOTween.Safe(it.call);
             }
             return done;
         }
@@ -214,8 +154,7 @@ namespace DG.Tweening
             {
                 if (it.done) continue;
                 it.done = true;
-                if (it.tween == null) DOTween.Safe(it.call);
-                else it.tween.Kill(true);
+                DOTween.Safe(it.call);
             }
         }
     }
@@ -229,9 +168,9 @@ namespace DG.Tweening
             return new Sequence();
         }
 
-        public static void KillAll(bool complete = false)
+        public static void KillAll()
         {
-            foreach (Tween t in running.ToArray()) t.Kill(complete);
+            foreach (Tween t in running.ToArray()) t.Kill();
             running.Clear();
         }
 
@@ -240,9 +179,9 @@ namespace DG.Tweening
         {
             foreach (Tween t in running.ToArray())
             {
-                if (t.alive && !t.nested) t.Update(deltaTime);
+                if (t.alive) t.Update(deltaTime);
             }
-            running.RemoveAll(t => !t.alive || t.nested);
+            running.RemoveAll(t => !t.alive);
         }
 
         internal static void Safe(TweenCallback callback)
@@ -276,18 +215,7 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
-        {
-            t.delay = delay;
-            return t;
-        }
-
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            return t;
-        }
-
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
             return t;
         }
@@ -312,44 +240,29 @@ namespace DG.Tweening
             return new Tweener(t, duration, () => from = get(), p => set(Snap(Vector3.Lerp(from, end(from), p), snapping)));
         }
 
-        static Tweener World(Transform t, float duration, Func<Vector3, Vector3> end, bool snapping)
-        {
-            return To(t, duration, () => t.position, v => t.position = v, end, snapping);
-        }
-
         static Tweener Local(Transform t, float duration, Func<Vector3, Vector3> end, bool snapping)
         {
             return To(t, duration, () => t.localPosition, v => t.localPosition = v, end, snapping);
         }
 
-        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping)
         {
-            return World(t, duration, v => endValue, snapping);
+            return To(t, duration, () => t.position, v => t.position = v, v => endValue, snapping);
         }
 
-        public static Tweener DOMoveX(this Transform t, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration)
         {
-            return World(t, duration, v => new Vector3(endValue, v.y, v.z), snapping);
+            return Local(t, duration, v => endValue, false);
         }
 
-        public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false)
-        {
-            return World(t, duration, v => new Vector3(v.x, endValue, v.z), snapping);
-        }
-
-        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
-        {
-            return Local(t, duration, v => endValue, snapping);
-        }
-
-        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping)
         {
             return Local(t, duration, v => new Vector3(endValue, v.y, v.z), snapping);
         }
 
-        public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration)
         {
-            return Local(t, duration, v => new Vector3(v.x, endValue, v.z), snapping);
+            return Local(t, duration, v => new Vector3(v.x, endValue, v.z), false);
         }
 
         public static Tweener DOScale(this Transform t, Vector3 endValue, float duration)
@@ -357,13 +270,8 @@ namespace DG.Tweening
             return To(t, duration, () => t.localScale, v => t.localScale = v, v => endValue, false);
         }
 
-        public static Tweener DOScale(this Transform t, float endValue, float duration)
-        {
-            return t.DOScale(new Vector3(endValue, endValue, endValue), duration);
-        }
-
         // Shakes around the start position with a fading swing, vibrato swings a second, and ends on it.
-        public static Tweener DOShakePosition(this Transform t, float duration, float strength = 1f, int vibrato = 10)
+        public static Tweener DOShakePosition(this Transform t, float duration, float strength, int vibrato)
         {
             Vector3 from = Vector3.zero;
             return new Tweener(t, duration, () => from = t.localPosition, p =>

@@ -5,18 +5,15 @@ namespace TMPro
 {
     public enum TextAlignmentOptions
     {
-        TopLeft, Top, TopRight, TopJustified, Left, Center, Right, Justified,
-        BottomLeft, Bottom, BottomRight, BottomJustified, MidlineLeft, Midline, MidlineRight,
-        BaselineLeft, Baseline, BaselineRight, CaplineLeft, Capline, CaplineRight
+        TopLeft, Center
     }
 
-    public class TMP_Text : MonoBehaviour, IScreenText
+    public class TextMeshPro : MonoBehaviour, IScreenText
     {
         string content = "";
         public Color color = Color.white;
         public TextAlignmentOptions alignment = TextAlignmentOptions.TopLeft;
         public float fontSize = 36f;
-        public bool enableWordWrapping = true;
 
         public string text
         {
@@ -28,10 +25,6 @@ namespace TMPro
         {
             get { return content; }
         }
-    }
-
-    public class TextMeshPro : TMP_Text
-    {
     }
 
     public class TMP_InputField : MonoBehaviour, IScreenText

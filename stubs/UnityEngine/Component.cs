@@ -1,8 +1,7 @@
 // Stand-in for Unity's Component, Behaviour and MonoBehaviour: parts attached to a GameObject;
-// behaviours can be enabled, and MonoBehaviours get messages, coroutines and Invoke (see Host).
-using System;
+// behaviours can be enabled, and MonoBehaviours get messages and coroutines (see Host).
 using System.Collections;
-using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -20,22 +19,13 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
+        public T GetComponentInChildren<T>() => gameObject.GetComponentsInChildren<T>().FirstOrDefault();
 
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 
         public void SendMessage(string methodName)
         {
             gameObject.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            gameObject.SendMessage(methodName, value);
         }
     }
 
@@ -53,8 +43,6 @@ namespace UnityEngine
                 Host.RefreshComponent(this);
             }
         }
-
-        public bool isActiveAndEnabled => enabledFlag && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -79,23 +67,13 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            var method = Host.FindMethod(GetType(), methodName, 0);
+            var method = Host.FindMethod(GetType(), methodName);
             if (method == null)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started");
                 return null;
             }
             return StartCoroutine(method.Invoke(this, null) as IEnumerator);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Host.StopCoroutines(this);
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            Host.invokes.Add(new Host.Invocation { target = this, method = methodName, time = Time.time + time });
         }
     }
 

@@ -26,30 +26,20 @@ namespace UnityEngine
             }
         }
 
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
     public static class Time
     {
         public static float time { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
 
-        public static float deltaTime => Host.step * timeScale;
+        public static float deltaTime => Host.step;
     }
 
     public enum RuntimePlatform
     {
         LinuxPlayer,
-        WindowsPlayer,
-        OSXPlayer,
-        WindowsEditor,
-        OSXEditor,
-        LinuxEditor,
-        WebGLPlayer,
-        IPhonePlayer,
-        Android
+        WebGLPlayer
     }
 
     public static class Application
@@ -69,15 +59,9 @@ namespace UnityEngine
         static T Get<T>(string key, T defaultValue) => values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
 
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
-        public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
+        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static void SetInt(string key, int value) { values[key] = value; }
-        public static void SetFloat(string key, float value) { values[key] = value; }
         public static void SetString(string key, string value) { values[key] = value; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
-        public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
     }
 
     // Assets are placeholders: a blank sprite named after the path, or a prefab (blank, or the one the host registered).
@@ -91,8 +75,6 @@ namespace UnityEngine
             if (!typeof(Component).IsAssignableFrom(typeof(T))) return null;
             return (T)(Object)(prefab.GetComponent(typeof(T)) ?? prefab.AddComponent(typeof(T)));
         }
-
-        public static Object Load(string path) => Host.Prefab(path);
     }
 }
 
@@ -106,7 +88,5 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static Scene GetActiveScene() => new Scene { name = Host.activeScene };
-
-        public static void LoadScene(string sceneName) => Application.LoadLevel(sceneName);
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         internal bool prefab;   // lives outside the scene (a prefab asset): no messages, not found
 
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object")
         {
@@ -62,10 +61,8 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (var needed in require.types)
-                {
-                    if (needed != null && !needed.IsAbstract && GetComponent(needed) == null) AddComponent(needed);
-                }
+                var needed = require.type;
+                if (needed != null && !needed.IsAbstract && GetComponent(needed) == null) AddComponent(needed);
             }
             var component = (Component)Activator.CreateInstance(type, true);
             component.gameObject = this;
@@ -88,22 +85,21 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        // The active ones, this object's first, then its children's depth first.
+        public T[] GetComponentsInChildren<T>()
         {
             var found = new List<T>();
-            CollectInChildren(this, includeInactive, found);
+            CollectInChildren(this, found);
             return found.ToArray();
         }
 
-        static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> found)
+        static void CollectInChildren<T>(GameObject go, List<T> found)
         {
-            if (go.destroyed || (!includeInactive && !go.activeInHierarchy)) return;
+            if (go.destroyed || !go.activeInHierarchy) return;
             found.AddRange(go.GetComponents<T>());
             foreach (var child in go.transform.children.ToArray())
             {
-                CollectInChildren(child.gameObject, includeInactive, found);
+                CollectInChildren(child.gameObject, found);
             }
         }
 
@@ -111,23 +107,18 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
-            Send(methodName, null);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            Send(methodName, new[] { value });
+            Send(methodName);
         }
 
         // Calls the method on every MonoBehaviour of this object that has it; false when none has it.
-        internal bool Send(string methodName, object[] args)
+        internal bool Send(string methodName)
         {
             bool received = false;
             if (activeInHierarchy)
             {
                 foreach (var c in components.ToArray())
                 {
-                    if (c is MonoBehaviour && !c.destroyed && (Host.Call(c, methodName, args) || (args != null && Host.Call(c, methodName, null))))
+                    if (c is MonoBehaviour && !c.destroyed && Host.Call(c, methodName))
                     {
                         received = true;
                     }

@@ -13,12 +13,11 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<string, Action<GameObject>> prefabFills = new Dictionary<string, Action<GameObject>>();
         static readonly List<KeyValuePair<Type, string>> leftEmpty = new List<KeyValuePair<Type, string>>();
-        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         internal static int buildingPrefab;
         internal static string pendingScene;
@@ -39,13 +38,6 @@ namespace UnityEngine
 
         // Exceptions thrown by the game's messages and coroutines (logged and swallowed, as Unity does).
         public static readonly List<Exception> exceptions = new List<Exception>();
-
-        internal class Invocation
-        {
-            public MonoBehaviour target;
-            public string method;
-            public float time;
-        }
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
@@ -69,7 +61,6 @@ namespace UnityEngine
             prefabs.Clear();
             destroyQueue.Clear();
             coroutines.Clear();
-            invokes.Clear();
             exceptions.Clear();
             Cloner.filling.Clear();
             buildingPrefab = 0;
@@ -79,8 +70,7 @@ namespace UnityEngine
             frameCount = 0;
             clock = 0;
             Time.time = 0f;
-            Time.timeScale = 1f;
-            PlayerPrefs.DeleteAll();
+            PlayerPrefs.values.Clear();
             pressed.Clear();
             holding.Clear();
             mouseNext = new bool[3];
@@ -100,7 +90,6 @@ namespace UnityEngine
                 foreach (var go in roots.ToArray()) DestroyNow(go);
             }
             coroutines.RemoveAll(c => c.owner == null);
-            invokes.RemoveAll(i => i.target == null);
         }
 
         // Destroys every scene object, then builds the named scene with its registered builder.
@@ -126,15 +115,14 @@ namespace UnityEngine
                 if (mb.isOn && !mb.destroyed && !mb.started)
                 {
                     mb.started = true;
-                    Call(mb, "Start", null);
+                    Call(mb, "Start");
                 }
             }
             foreach (var mb in behaviours)
             {
-                if (mb.isOn && !mb.destroyed && mb.started) Call(mb, "Update", null);
+                if (mb.isOn && !mb.destroyed && mb.started) Call(mb, "Update");
             }
             RunCoroutines();
-            RunInvokes();
             DG.Tweening.DOTween.Step(Time.deltaTime);
             RunDestroys();
             if (pendingScene != null) LoadScene(pendingScene);
@@ -204,8 +192,6 @@ namespace UnityEngine
             touchesNext = null;
         }
 
-        public static List<GameObject> Roots() => roots.ToList();
-
         // The scene's objects depth first (only active ones when asked).
         internal static List<GameObject> SceneObjects(bool activeOnly)
         {
@@ -247,7 +233,7 @@ namespace UnityEngine
                 Console.WriteLine("no object " + objectName);
                 return false;
             }
-            if (!string.IsNullOrEmpty(message)) return go.Send(message, null);
+            if (!string.IsNullOrEmpty(message)) return go.Send(message);
             var item = go.GetComponent<tk2dUIItem>();
             if (item == null)
             {
@@ -306,18 +292,18 @@ namespace UnityEngine
             if (!mb.awoken && go.inScene && go.activeInHierarchy)
             {
                 mb.awoken = true;
-                Call(mb, "Awake", null);
+                Call(mb, "Awake");
             }
             bool on = mb.awoken && !mb.destroyed && go.inScene && go.activeInHierarchy && mb.enabledFlag;
             if (on && !mb.isOn)
             {
                 mb.isOn = true;
-                Call(mb, "OnEnable", null);
+                Call(mb, "OnEnable");
             }
             else if (!on && mb.isOn)
             {
                 mb.isOn = false;
-                Call(mb, "OnDisable", null);
+                Call(mb, "OnDisable");
                 if (!go.inScene || !go.activeInHierarchy) StopCoroutines(mb);
             }
         }
@@ -345,12 +331,12 @@ namespace UnityEngine
                     if (mb.isOn)
                     {
                         mb.isOn = false;
-                        Call(mb, "OnDisable", null);
+                        Call(mb, "OnDisable");
                     }
                 }
                 foreach (var mb in behaviours)
                 {
-                    if (mb.awoken) Call(mb, "OnDestroy", null);
+                    if (mb.awoken) Call(mb, "OnDestroy");
                 }
                 go.transform.Detach();
                 foreach (var g in all)
@@ -366,9 +352,9 @@ namespace UnityEngine
                     if (mb.isOn)
                     {
                         mb.isOn = false;
-                        Call(mb, "OnDisable", null);
+                        Call(mb, "OnDisable");
                     }
-                    if (mb.awoken) Call(mb, "OnDestroy", null);
+                    if (mb.awoken) Call(mb, "OnDestroy");
                 }
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
@@ -379,37 +365,33 @@ namespace UnityEngine
             }
         }
 
-        // The most-derived instance method of that name and parameter count, public or private.
-        internal static MethodInfo FindMethod(Type type, string name, int parameters)
+        // The most-derived instance method of that name without parameters, public or private.
+        internal static MethodInfo FindMethod(Type type, string name)
         {
-            var key = (type, name, parameters);
+            var key = (type, name);
             if (methods.TryGetValue(key, out var found)) return found;
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (var t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
-                found = t.GetMethods(flags).FirstOrDefault(m => m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == parameters);
+                found = t.GetMethods(flags).FirstOrDefault(m => m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == 0);
             }
             methods[key] = found;
             return found;
         }
 
         // Calls a message if the component has it (false if not); its exceptions are logged, as Unity does.
-        internal static bool Call(Component c, string name, object[] args)
+        internal static bool Call(Component c, string name)
         {
-            var method = FindMethod(c.GetType(), name, args == null ? 0 : args.Length);
+            var method = FindMethod(c.GetType(), name);
             if (method == null) return false;
             try
             {
-                var result = method.Invoke(c, args);
+                var result = method.Invoke(c, null);
                 if (result is System.Collections.IEnumerator routine && c is MonoBehaviour mb) mb.StartCoroutine(routine);
             }
             catch (TargetInvocationException e)
             {
                 Report(e.InnerException);
-            }
-            catch (ArgumentException e)
-            {
-                Report(e);
             }
             return true;
         }
@@ -482,19 +464,6 @@ namespace UnityEngine
             foreach (var co in coroutines)
             {
                 if (ReferenceEquals(co.owner, mb)) co.done = true;
-            }
-        }
-
-        static void RunInvokes()
-        {
-            var due = invokes.Where(i => i.time <= Time.time + 1e-4f).ToList();
-            invokes.RemoveAll(due.Contains);
-            foreach (var inv in due)
-            {
-                if (inv.target != null && !Call(inv.target, inv.method, null))
-                {
-                    Debug.LogError("Invoke: no method " + inv.method + " on " + inv.target.name);
-                }
             }
         }
     }

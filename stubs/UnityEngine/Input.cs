@@ -7,24 +7,15 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None,
-        Backspace,
-        Tab,
-        Return,
         Escape,
-        Space,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow, DownArrow, RightArrow, LeftArrow
+        Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha8, Alpha9,
+        E, F, G, L, M, N, P, R, T, U, W, Y
     }
 
     public enum TouchPhase
     {
         Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Moved
     }
 
     public struct Touch
@@ -59,14 +50,7 @@ namespace UnityEngine
 
     public enum TouchScreenKeyboardType
     {
-        Default,
-        ASCIICapable,
-        NumbersAndPunctuation,
-        URL,
-        NumberPad,
-        PhonePad,
-        NamePhonePad,
-        EmailAddress
+        Default
     }
 
     // The on-screen keyboard: the first time it is asked whether it is done, it reads one line from the terminal.
@@ -101,7 +85,6 @@ namespace UnityEngine
                 Read();
                 return typed;
             }
-            set { typed = value; }
         }
     }
 }

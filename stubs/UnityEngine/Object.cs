@@ -21,35 +21,14 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => string.Format("{0} ({1})", name, GetType().Name);
 
-        internal Object ShallowCopy()
+        public static void Destroy(Object obj)
         {
-            var copy = (Object)MemberwiseClone();
-            copy.destroyed = false;
-            return copy;
+            if ((object)obj != null) Host.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time));
         }
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-
-        public static void Destroy(Object obj, float t)
-        {
-            if ((object)obj != null) Host.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
-        }
-
-        public static void DontDestroyOnLoad(Object obj) { }
-
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, true);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Cloner.Instantiate(original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, true);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Instantiate(original, parent, worldPositionStays);
 
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return Host.SceneObjects(true).SelectMany(go => go.components.OfType<T>()).ToArray();
-        }
+        public static T FindObjectOfType<T>() where T : Object => Host.SceneObjects(true).SelectMany(go => go.components.OfType<T>()).FirstOrDefault();
     }
 
     // A component that shows text on screen; Host.ScreenText() collects them.
@@ -58,27 +37,13 @@ namespace UnityEngine
         string ScreenText { get; }
     }
 
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : Attribute
-    {
-        public TextAreaAttribute() { }
-        public TextAreaAttribute(int minLines, int maxLines) { }
-    }
-
-    // The component types listed here are added first when the attributed component is added.
+    // The component type named here is added first when the attributed component is added.
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public class RequireComponent : Attribute
     {
-        public readonly Type[] types;
+        public readonly Type type;
 
-        public RequireComponent(Type type) { types = new[] { type }; }
-        public RequireComponent(Type type, Type type2) { types = new[] { type, type2 }; }
-        public RequireComponent(Type type, Type type2, Type type3) { types = new[] { type, type2, type3 }; }
+        public RequireComponent(Type type) { this.type = type; }
     }
 }
 

@@ -1,5 +1,5 @@
-// Stand-in for Unity's built-in parts that the game touches: Camera, Renderer/SpriteRenderer, Sprite,
-// Collider/BoxCollider (plain data), and WWW (a real HTTP GET in the background).
+// Stand-in for Unity's built-in parts that the game touches: Camera, SpriteRenderer, Sprite,
+// BoxCollider (plain data), and WWW (a real HTTP GET in the background).
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -13,20 +13,13 @@ namespace UnityEngine
 
         public float orthographicSize = 500f;
 
-        // The first camera in the scene.
-        public static Camera main => FindObjectOfType<Camera>();
-
         public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / screenWidth, position.y / screenHeight, position.z);
     }
 
-    public class Renderer : Component
+    public class SpriteRenderer : Component
     {
         public bool enabled = true;
         public int sortingOrder;
-    }
-
-    public class SpriteRenderer : Renderer
-    {
         public Sprite sprite;
         public Color color = Color.white;
     }
@@ -35,15 +28,10 @@ namespace UnityEngine
     {
     }
 
-    public class Collider : Component
+    public class BoxCollider : Component
     {
         public bool enabled = true;
-    }
-
-    public class BoxCollider : Collider
-    {
         public Vector3 size = Vector3.one;
-        public Vector3 center;
     }
 
     public class WWW
@@ -56,8 +44,6 @@ namespace UnityEngine
             request = Task.Run(() => client.GetStringAsync(url));
         }
 
-        public bool isDone => request.IsCompleted;
-
         // Waits for the answer (or the failure); the frame loop uses it so that runs do not hang on real time.
         internal bool Finish()
         {
@@ -67,15 +53,5 @@ namespace UnityEngine
 
         // The body, or "" when the request failed or has not ended.
         public string text => request.IsCompletedSuccessfully ? request.Result : "";
-
-        public string error
-        {
-            get
-            {
-                if (!request.IsCompleted || request.IsCompletedSuccessfully) return null;
-                var e = request.Exception?.GetBaseException();
-                return e != null ? e.Message : "request failed";
-            }
-        }
     }
 }

@@ -26,7 +26,7 @@ namespace UnityEngine
             }
         }
 
-        static bool IsSerialized(FieldInfo f) => !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+        static bool IsSerialized(FieldInfo f) => !f.IsInitOnly && !f.IsNotSerialized && f.IsPublic;
 
         // Serialized fields, and every field of the stand-ins (which keep their state in private fields).
         static bool IsCopied(FieldInfo f) => IsSerialized(f) || (!f.IsInitOnly && !f.IsNotSerialized && f.DeclaringType.Assembly == typeof(Object).Assembly);
@@ -34,7 +34,6 @@ namespace UnityEngine
         internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (!(original is GameObject) && !(original is Component)) return original.ShallowCopy();
             var source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var root = CloneTree(source, map);
@@ -45,11 +44,7 @@ namespace UnityEngine
             root.name = source.name + "(Clone)";
             Host.SetPrefab(root, Host.buildingPrefab > 0);
             root.transform.Attach(parent);
-            if (parent == null || worldPositionStays)
-            {
-                root.transform.position = source.transform.position;
-                root.transform.eulerAngles = source.transform.eulerAngles;
-            }
+            if (parent == null || worldPositionStays) root.transform.position = source.transform.position;
             Host.Refresh(root);
             return original is Component ? (Object)map[original] : root;
         }
@@ -57,7 +52,7 @@ namespace UnityEngine
         // A detached copy of the tree with fresh components of the same types (fields not yet copied).
         static GameObject CloneTree(GameObject source, Dictionary<object, object> map)
         {
-            var go = new GameObject(source.name, true) { activeSelfFlag = source.activeSelfFlag, layer = source.layer, tag = source.tag };
+            var go = new GameObject(source.name, true) { activeSelfFlag = source.activeSelfFlag, layer = source.layer };
             map[source] = go;
             map[source.transform] = go.transform;
             go.transform.localPosition = source.transform.localPosition;

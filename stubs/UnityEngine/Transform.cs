@@ -7,8 +7,7 @@ namespace UnityEngine
 {
     public enum Space
     {
-        World,
-        Self
+        World
     }
 
     public class Transform : Component, IEnumerable
@@ -24,12 +23,6 @@ namespace UnityEngine
         {
             get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
             set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return parentTransform == null ? localEulerAngles : parentTransform.eulerAngles + localEulerAngles; }
-            set { localEulerAngles = parentTransform == null ? value : value - parentTransform.eulerAngles; }
         }
 
         public Transform parent
@@ -54,14 +47,9 @@ namespace UnityEngine
                 }
             }
             var world = position;
-            var worldAngles = eulerAngles;
             Detach();
             Attach(newParent);
-            if (worldPositionStays)
-            {
-                position = world;
-                eulerAngles = worldAngles;
-            }
+            if (worldPositionStays) position = world;
             Host.Refresh(gameObject);
         }
 
@@ -87,11 +75,6 @@ namespace UnityEngine
             }
         }
 
-        public void Translate(Vector3 translation)
-        {
-            localPosition += translation;
-        }
-
         public void Translate(Vector3 translation, Space relativeTo)
         {
             localPosition += translation;
@@ -100,32 +83,6 @@ namespace UnityEngine
         public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];
-
-        // A child by name, or a path of names separated by '/'.
-        public Transform Find(string name)
-        {
-            var t = this;
-            foreach (var part in name.Split('/'))
-            {
-                t = t.children.Find(c => c.name == part && !c.destroyed);
-                if (t == null) return null;
-            }
-            return t;
-        }
-
-        public void SetAsLastSibling()
-        {
-            var list = parentTransform != null ? parentTransform.children : null;
-            if (list != null)
-            {
-                list.Remove(this);
-                list.Add(this);
-            }
-            else if (Host.roots.Remove(gameObject))
-            {
-                Host.roots.Add(gameObject);
-            }
-        }
 
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }

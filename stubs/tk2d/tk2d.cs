@@ -46,19 +46,9 @@ public class tk2dUIManager : MonoBehaviour
 public class tk2dBaseSprite : MonoBehaviour
 {
     public Color color = Color.white;
-    string spriteName;
-
-    public void SetSprite(string name)
-    {
-        spriteName = name;
-    }
 }
 
 public class tk2dSlicedSprite : tk2dBaseSprite
-{
-}
-
-public class tk2dSprite : tk2dBaseSprite
 {
 }
 
@@ -77,7 +67,6 @@ public class tk2dUIProgressBar : MonoBehaviour
 public class tk2dTextMesh : MonoBehaviour, IScreenText
 {
     string content = "";
-    public Color color = Color.white;
 
     public string text
     {

@@ -18,10 +18,7 @@ public class Actor : MonoBehaviour
     {
         ready = isReady;
         sprite.color = isReady ? Color.white : Color.grey;
-        if (cell != null)
-        {
-            cell.UpdateCellDisplay();
-        }
+        cell.UpdateCellDisplay();
     }
 
     // Highlights the sectors this colonist can move to: explored sectors with room, one space per hydrogen,
@@ -78,13 +75,5 @@ public class Actor : MonoBehaviour
     static bool IsHomeworld(CardType type)
     {
         return ((int)type >= (int)CardType.Novalis && (int)type <= Card.MAX_HOMEWORLD) || type == CardType.Novalis2 || type == CardType.Carthagos2;
-    }
-
-    void OnDestroy()
-    {
-        if (cell != null)
-        {
-            cell.colonists.Remove(this);
-        }
     }
 }

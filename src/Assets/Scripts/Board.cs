@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-// The grid of sectors. The colony ship stands at the centre (4, 2), the homeworld at (3, 2); every other sector
-// starts face down. A sector d steps from the centre lies under a military block of d - 3 (none near the centre,
-// 1 to 3 further out); the corners, under 3, hold deep space.
+// The grid of sectors: the colony ship at the centre (4, 2), the homeworld at (3, 2), the rest face down.
+// A sector d steps from the centre lies under a military block of d - 3; those under 3 hold deep space.
 public class Board : Singleton<Board>
 {
     public const int WIDTH = 9;
@@ -23,9 +22,6 @@ public class Board : Singleton<Board>
     public RectCell exploreCell;
     [NonSerialized]
     public Action endOfMoveAction;
-    [NonSerialized]
-    public List<RectCell> highlightedCells = new List<RectCell>();
-    [NonSerialized]
     List<RectCell> cells = new List<RectCell>();
 
     public List<Actor> actorsOnBoard
@@ -50,8 +46,6 @@ public class Board : Singleton<Board>
             }
         }
         ClearBoard();
-        exploreCell = null;
-        endOfMoveAction = null;
         bool tutorial = Game.gameMode == GameMode.Tutorial;
         RectCell center = GetCenterCell();
         foreach (RectCell cell in cells)
@@ -90,8 +84,6 @@ public class Board : Singleton<Board>
 
     public void ClearBoard()
     {
-        RemoveSelection();
-        selectedActor = null;
         foreach (RectCell cell in cells)
         {
             cell.Clear();
@@ -105,7 +97,7 @@ public class Board : Singleton<Board>
 
     public RectCell GetCell(int x, int y)
     {
-        if (x < 0 || y < 0 || x >= WIDTH || y >= HEIGHT || cells.Count == 0)
+        if (x < 0 || y < 0 || x >= WIDTH || y >= HEIGHT)
         {
             return null;
         }
@@ -171,25 +163,16 @@ public class Board : Singleton<Board>
     public void ShowSelection(Vector2 point, Color color)
     {
         RectCell cell = GetCell((int)point.x, (int)point.y);
-        if (cell == null)
-        {
-            return;
-        }
         cell.highlight.enabled = true;
         cell.highlight.color = color;
-        if (!highlightedCells.Contains(cell))
-        {
-            highlightedCells.Add(cell);
-        }
     }
 
     public void RemoveSelection()
     {
-        foreach (RectCell cell in highlightedCells)
+        foreach (RectCell cell in cells)
         {
             cell.highlight.enabled = false;
         }
-        highlightedCells.Clear();
     }
 
     public void RemoveCellVisuals()

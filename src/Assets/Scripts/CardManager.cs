@@ -18,20 +18,17 @@ public class CardManager : Singleton<CardManager>
     public List<CardType> exploreDeck = new List<CardType>();
     public List<CardType> midExploreDeck = new List<CardType>();
     public List<CardType> discard = new List<CardType>();
-    public CardType castingCardType = CardType.None;
+    public CardType castingCardType;
     public bool canRewindCard;
 
     // A new game: the hand starts empty (the first card comes from the homeworld's production).
     public void Init()
     {
         DiscardTo(0);
-        Card.ResetLists();
         playerDeck.Clear();
         exploreDeck.Clear();
         midExploreDeck.Clear();
         discard.Clear();
-        castingCardType = CardType.None;
-        canRewindCard = false;
         for (int i = 0; i < PLAYER_DECK_SIZE; i++)
         {
             playerDeck.Add(Card.GetNextPlayerCard());
@@ -76,32 +73,21 @@ public class CardManager : Singleton<CardManager>
     // Discards the newest cards until n are left.
     public void DiscardTo(int n)
     {
-        while (hand.Count > Mathf.Max(0, n))
+        while (hand.Count > n)
         {
             int last = hand.Count - 1;
             discard.Add(hand[last]);
             hand.RemoveAt(last);
-            if (last < handCardObjects.Count)
-            {
-                Destroy(handCardObjects[last].gameObject);
-                handCardObjects.RemoveAt(last);
-            }
+            Destroy(handCardObjects[last].gameObject);
+            handCardObjects.RemoveAt(last);
         }
         LayoutHand();
     }
 
-    // The card kept from an event's choice of two: into the hand, and the choice goes away.
+    // The card kept from an event's choice of two (its button has closed the choice).
     public void ChooseCardType(CardType type)
     {
         DrawCard(type, 7, false);
-        this.CallActionDelayed(delegate
-        {
-            PopupTwoCardChoices choice = Singleton<PopupManager>.Instance.mCurrentPopup as PopupTwoCardChoices;
-            if (choice != null && (choice.cardOne.card.type == type || choice.cardTwo.card.type == type))
-            {
-                Singleton<PopupManager>.Instance.DismissPopup();
-            }
-        });
     }
 
     void LayoutHand()

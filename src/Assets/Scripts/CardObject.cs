@@ -1,4 +1,3 @@
-using System;
 using TMPro;
 using UnityEngine;
 
@@ -62,7 +61,7 @@ public class CardObject : MonoBehaviour
     // settled and the colonists there. A face-down sector shows its military block.
     public void UpdateDisplay(RectCell cell)
     {
-        CardType type = card != null ? card.type : CardType.None;
+        CardType type = card.type;
         if (type == CardType.None)
         {
             titleText.text = "Unexplored";
@@ -93,7 +92,7 @@ public class CardObject : MonoBehaviour
 
     public void SetDiscardResource()
     {
-        discardResourceType = (ResourceType)UnityEngine.Random.Range((int)ResourceType.Hydrogen, (int)ResourceType.Metal + 1);
+        discardResourceType = (ResourceType)Helpers.RandomIntFromRangeInclusive((int)ResourceType.Hydrogen, (int)ResourceType.Metal);
         UpdateDiscardResourceSprite();
     }
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
-// An amount of each resource. values holds hydrogen, oxygen, metal, cards, colonists in ResourceType order;
-// ResourceType starts at 1 (see there), so a type's slot is (int)type - 1.
+// An amount of each resource: values holds hydrogen, oxygen, metal, cards, colonists, so a type's slot is (int)type - 1.
 public class Cost
 {
     static readonly string[] iconCodes = { "{H}", "{O}", "{M}", "{C}", "{P}" };

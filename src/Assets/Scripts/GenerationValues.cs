@@ -5,11 +5,11 @@ public static class GenerationValues
 {
     public static int PlayerScoreGoal(int rank)
     {
-        return 6 + 2 * Mathf.Max(rank, 1);
+        return 6 + 2 * rank;
     }
 
     public static int GetNumRounds(int rank)
     {
-        return Mathf.Clamp(8 + (rank - 1) / 2, 8, 12);
+        return Mathf.Min(8 + (rank - 1) / 2, 12);
     }
 }

@@ -4,8 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 // A goal: a condition on the game state and a reward (resources or a card from the race's goal pool).
-// Progress is what the watched count has risen by since the goal was taken (decreases are not taken back);
-// goalProgress holds it, so it is saved with the game and a loaded goal carries on from there.
+// goalProgress (saved with the game) is what the watched count has risen by since the goal was taken.
 public class Goal
 {
     public static int goalProgress = 0;
@@ -26,29 +25,21 @@ public class Goal
 
     public RewardType rewardType;
     public ConditionType conditionType;
-    public Cost rewardResources = new Cost(0, 0, 0);
-    public CardType rewardCardType = CardType.None;
+    public Cost rewardResources;
+    public CardType rewardCardType;
 
-    bool watching = false;
-    int lastValue = 0;
+    bool watching;
+    int lastValue;
 
     public Goal(RewardType rewardType, CardType notThisCard, ConditionType notThisCondition)
     {
-        if (rewardType != RewardType.Resources && rewardType != RewardType.Card)
+        if (rewardType == RewardType.None)
         {
             rewardType = UnityEngine.Random.Range(0, 2) == 0 ? RewardType.Resources : RewardType.Card;
         }
         this.rewardType = rewardType;
 
-        List<ConditionType> conditions = new List<ConditionType>();
-        foreach (ConditionType condition in Enum.GetValues(typeof(ConditionType)))
-        {
-            if (condition != ConditionType.None && condition != notThisCondition)
-            {
-                conditions.Add(condition);
-            }
-        }
-        conditionType = conditions.RandomElement();
+        conditionType = Enum.GetValues(typeof(ConditionType)).Cast<ConditionType>().Where(x => x != ConditionType.None && x != notThisCondition).ToList().RandomElement();
 
         if (rewardType == RewardType.Card)
         {
@@ -58,8 +49,7 @@ public class Goal
         }
         else
         {
-            Cost cost = resourceRewards.RandomElement();
-            rewardResources = new Cost(cost.values[0], cost.values[1], cost.values[2]);
+            rewardResources = resourceRewards.RandomElement();
         }
     }
 
@@ -167,7 +157,6 @@ public class Goal
 
     public static void ProcessReward(Goal goal)
     {
-        goalCompleteOverride = false;
         if (goal.rewardType == RewardType.Card)
         {
             rewardCardTypes.Add(goal.rewardCardType);
@@ -181,7 +170,7 @@ public class Goal
 
     public static bool GoalInProgress()
     {
-        return Singleton<Game>.HasPrivateInstance() && Singleton<Game>.Instance.currentGoal != null && Singleton<Game>.Instance.GoalsEnabled();
+        return Singleton<Game>.Instance.currentGoal != null && Singleton<Game>.Instance.GoalsEnabled();
     }
 
     // Fission Reactor: the current goal counts as done.

@@ -32,7 +32,7 @@ public static class Helpers
         return int.Parse(hex.Substring(start, 2), NumberStyles.HexNumber) / 255f;
     }
 
-    public static Color Color255(int r, int g, int b, int a = 255)
+    public static Color Color255(int r, int g, int b, int a)
     {
         return new Color(r / 255f, g / 255f, b / 255f, a / 255f);
     }
@@ -50,10 +50,6 @@ public static class Helpers
 
     public static T RandomElement<T>(this List<T> list)
     {
-        if (list.Count == 0)
-        {
-            return default(T);
-        }
         return list[Random.Range(0, list.Count)];
     }
 

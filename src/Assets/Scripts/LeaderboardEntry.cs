@@ -1,10 +1,4 @@
-using System;
-
-// One row of a leaderboard.
-[Serializable]
+// ScreenIzu's list type: nothing reads a row.
 public class LeaderboardEntry
 {
-    public string name;
-    public int rank;
-    public int score;
 }

@@ -6,8 +6,6 @@ using UnityEngine;
 public class MainMenu : Singleton<MainMenu>
 {
     public TextMeshPro raceTextMesh;
-    public TextMeshPro playText;
-    public tk2dUIItem playButton;
     // the menu's screens, inactive until shown: linked by the scene builder (a blank filled in would be an extra, active screen)
     [NonSerialized]
     public ScreenIzu screenIzu;
@@ -18,17 +16,15 @@ public class MainMenu : Singleton<MainMenu>
 
     void Start()
     {
-        ShowScreen(null);
         Game.hardcoreMode = SaveManager.GetBool("hardcoreModeEnabled", false);
         Game.currentRace = (RaceType)SaveManager.GetInt("currentRace", (int)RaceType.Human);
         if (!UnlockManager.IsUnlocked(Game.currentRace))
         {
             Game.currentRace = RaceType.Human;
         }
-        RaceManager.GenerateWeeklyCards();   //the weekly screen and a weekly game need them (made before a saved weekly game's mode is taken up); a save from a past week is abandoned
+        RaceManager.GenerateWeeklyCards();   //before a saved weekly game is taken up: a save from a past week is abandoned
         UseSavedGame();
         LeaveWeeklyMode();
-        playButton.OnClick += LoadGame;
         UpdateRaceText();
     }
 
@@ -59,14 +55,12 @@ public class MainMenu : Singleton<MainMenu>
         {
             raceTextMesh.text += " (Random)";
         }
-        playText.text = QuickSaveManager.SaveExists() ? "Continue" : "Play";
         UpdateHardcoreColors();
     }
 
     public void UpdateHardcoreColors()
     {
-        raceTextMesh.color = Game.hardcoreMode ? Helpers.HexToColor("4EB785FF") : Color.white;
-        playText.color = raceTextMesh.color;
+        raceTextMesh.color = Game.hardcoreMode ? Constants.takeoverGreen : Color.white;
     }
 
     public void LoadGame()
@@ -75,7 +69,7 @@ public class MainMenu : Singleton<MainMenu>
         Application.LoadLevel("game");
     }
 
-    // The tutorial's game: TutorialManager takes the player through it, then a ranked game follows.
+    // Nothing else starts a tutorial game: TutorialManager takes the player through it, then a ranked game follows.
     public void LoadTutorial()
     {
         Game.gameMode = GameMode.Tutorial;
@@ -98,11 +92,6 @@ public class MainMenu : Singleton<MainMenu>
         Singleton<PopupManager>.Instance.ShowPopupQuests(UnlockManager.CurrentQuestNumber());
     }
 
-    void ShowQuestPopup()
-    {
-        ShowCurrentQuestPopup();
-    }
-
     public void ShowIzu()
     {
         ShowScreen(screenIzu);
@@ -110,7 +99,7 @@ public class MainMenu : Singleton<MainMenu>
 
     public void ShowUnlocks()
     {
-        ShowScreen(screenUnlocks);   //ScreenUnlocks fills itself when enabled
+        ShowScreen(screenUnlocks);
     }
 
     public void ShowLeaderboards()
@@ -118,18 +107,11 @@ public class MainMenu : Singleton<MainMenu>
         ShowScreen(screenLeaderboards);
     }
 
-    void ShowScreen(MainMenuScreen screen)
+    // one screen at a time
+    void ShowScreen(MainMenuScreen shown)
     {
-        SetShown(screenIzu, screen);
-        SetShown(screenUnlocks, screen);
-        SetShown(screenLeaderboards, screen);
-    }
-
-    static void SetShown(MainMenuScreen screen, MainMenuScreen shown)
-    {
-        if (screen != null)
-        {
-            screen.gameObject.SetActive(screen == shown);
-        }
+        screenIzu.gameObject.SetActive(screenIzu == shown);
+        screenUnlocks.gameObject.SetActive(screenUnlocks == shown);
+        screenLeaderboards.gameObject.SetActive(screenLeaderboards == shown);
     }
 }

@@ -17,26 +17,13 @@ public static class MonoExtensions
 
     static IEnumerator CallAfter(Action action, float delay)
     {
-        if (delay > 0f)
-        {
-            yield return new WaitForSeconds(delay);
-        }
-        else
-        {
-            yield return null;
-        }
-        if (action != null)
-        {
-            action();
-        }
+        yield return new WaitForSeconds(delay);
+        action();
     }
 
     public static void CallAction(this MonoBehaviour behaviour, Action action)
     {
-        if (action != null)
-        {
-            action();
-        }
+        action();
     }
 
     public static void SetLocalPositionX(this Transform transform, float x)

@@ -5,7 +5,6 @@ public class PingPongMover : MonoBehaviour
 {
     public Vector3 direction = Vector3.up;
     public float distance = 5f;
-    public float speed = 1f;
     Vector3 startPosition;
     float time;
 
@@ -17,12 +16,7 @@ public class PingPongMover : MonoBehaviour
 
     void Update()
     {
-        time += Time.deltaTime * speed;
+        time += Time.deltaTime;
         transform.localPosition = startPosition + direction * (Mathf.PingPong(time, 1f) * distance);
-    }
-
-    void OnDisable()
-    {
-        transform.localPosition = startPosition;
     }
 }

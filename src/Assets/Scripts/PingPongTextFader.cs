@@ -4,8 +4,6 @@ using UnityEngine;
 // Fades the alpha of its text back and forth while enabled.
 public class PingPongTextFader : MonoBehaviour
 {
-    public float minAlpha = 0.3f;
-    public float speed = 1f;
     TextMeshPro textMesh;
     float time;
 
@@ -17,23 +15,12 @@ public class PingPongTextFader : MonoBehaviour
 
     void Update()
     {
-        time += Time.deltaTime * speed;
-        SetAlpha(Mathf.Lerp(1f, minAlpha, Mathf.PingPong(time, 1f)));
-    }
-
-    void OnDisable()
-    {
-        SetAlpha(1f);
-    }
-
-    void SetAlpha(float alpha)
-    {
-        if (textMesh == null)
+        time += Time.deltaTime;
+        if (textMesh != null)
         {
-            return;
+            Color color = textMesh.color;
+            color.a = Mathf.Lerp(1f, 0.3f, Mathf.PingPong(time, 1f));
+            textMesh.color = color;
         }
-        Color color = textMesh.color;
-        color.a = alpha;
-        textMesh.color = color;
     }
 }

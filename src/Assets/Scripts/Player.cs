@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -6,11 +5,10 @@ using UnityEngine;
 // The player's hydrogen, oxygen and metal, and the totals shown around the board.
 public class Player : Singleton<Player>
 {
-    // Enough to move and explore through the first turn of the tutorial, 2 oxygen for the 2 colonists left
-    // standing at its end, and 1 metal that the Rock World brings to the 2 Novalis needs.
-    public const int STARTING_HYDROGEN = 5;
-    public const int STARTING_OXYGEN = 2;
-    public const int STARTING_METAL = 1;
+    // what the tutorial's first turns need
+    const int STARTING_HYDROGEN = 5;
+    const int STARTING_OXYGEN = 2;
+    const int STARTING_METAL = 1;
 
     public int hydrogen;
     public int oxygen;
@@ -43,15 +41,11 @@ public class Player : Singleton<Player>
                 return oxygen;
             case ResourceType.Metal:
                 return metal;
-            case ResourceType.Card:
-                return Singleton<CardManager>.Instance.hand.Count;
-            case ResourceType.Colonist:
-                return Singleton<Board>.Instance.NumExposedColonists();
         }
         return 0;
     }
 
-    // absolute: the amount becomes the new total (a loaded save). origin: where a gain text rises from.
+    // absolute: the amount becomes the new total (a loaded save)
     public void GainResource(ResourceType type, int amount, bool absolute = false, Vector3 origin = default(Vector3), bool silent = false)
     {
         switch (type)
@@ -75,12 +69,6 @@ public class Player : Singleton<Player>
         if (!silent && amount > 0)
         {
             Singleton<SoundManager>.Instance.PlaySound("coin");
-            if (origin != default(Vector3))
-            {
-                Cost gained = new Cost(0);
-                gained.Set(type, amount);
-                Singleton<Game>.Instance.ShowReminderText(Card.AddIcons("+" + gained.ResourceString()), 20f, origin, default(Color), false, false);
-            }
         }
         UpdateResourceDisplay();
     }
@@ -132,12 +120,7 @@ public class Player : Singleton<Player>
     // An event: a choice of two plans, one of which goes into the hand (CardManager.ChooseCardType).
     public void ShowFTLEvent(RectCell cell)
     {
-        Singleton<Board>.Instance.exploreCell = cell;
         List<CardType> cards = Card.GetAllPlayerCards(true);
-        if (cards.Count < 2)
-        {
-            cards = Card.GetAllPlayerCards(false);
-        }
         Singleton<PopupManager>.Instance.ShowChooseTwoCardsPopup("FTL Event!\n\nA passing freighter offers you two plans. Choose one to keep.", cards[0], cards[1]);
     }
 }

@@ -6,7 +6,6 @@ using UnityEngine;
 public class Popup : MonoBehaviour
 {
     Tween showTween;
-    bool closed;
 
     protected virtual void OnEnable()
     {
@@ -16,31 +15,16 @@ public class Popup : MonoBehaviour
 
     protected virtual void OnDisable()
     {
-        if (showTween != null)
-        {
-            showTween.Kill(true);
-            showTween = null;
-        }
+        showTween.Kill(true);
     }
 
-    protected void Wire(tk2dUIItem button, Action onClick)
-    {
-        button.OnClick += onClick;
-    }
-
-    // Dismisses this popup, then runs the callback (once: a second tap does nothing).
     protected void Close(Action callback)
     {
-        if (closed)
-        {
-            return;
-        }
-        closed = true;
         PopupManager popupManager = Singleton<PopupManager>.Instance;
         popupManager.DismissPopup();
         if (popupManager.mCurrentPopup == this)
         {
-            popupManager.mCurrentPopup = null;   //destroyed at the end of the frame: a popup the callback shows must not queue behind it
+            popupManager.mCurrentPopup = null;   //destroyed only at the end of the frame: a popup the callback shows must not queue behind it
         }
         if (callback != null)
         {

@@ -3,7 +3,6 @@ using TMPro;
 // Two goals offered; the one tapped becomes the current goal.
 public class PopupGoals : Popup
 {
-    public TextMeshPro mainText;
     public TextMeshPro goalOneText;
     public TextMeshPro goalTwoText;
     public tk2dUIItem buttonOne;
@@ -15,11 +14,10 @@ public class PopupGoals : Popup
     {
         goalOne = one;
         goalTwo = two;
-        mainText.text = "Choose a goal:";
         goalOneText.text = GoalText(one);
         goalTwoText.text = GoalText(two);
-        Wire(buttonOne, ChooseGoalOne);
-        Wire(buttonTwo, ChooseGoalTwo);
+        buttonOne.OnClick += ChooseGoalOne;
+        buttonTwo.OnClick += ChooseGoalTwo;
     }
 
     static string GoalText(Goal goal)

@@ -25,9 +25,9 @@ public class PopupThreeButtons : Popup
         buttonOneCallback = one;
         buttonTwoCallback = two;
         buttonThreeCallback = three;
-        Wire(buttonOne, ButtonOneClicked);
-        Wire(buttonTwo, ButtonTwoClicked);
-        Wire(buttonThree, ButtonThreeClicked);
+        buttonOne.OnClick += ButtonOneClicked;
+        buttonTwo.OnClick += ButtonTwoClicked;
+        buttonThree.OnClick += ButtonThreeClicked;
         if (setupCallback != null)
         {
             setupCallback(this);

@@ -8,15 +8,15 @@ public class PopupTwoButtons : Popup
     public TextMeshPro buttonTwoText;
     public tk2dUIItem buttonOne;
     public tk2dUIItem buttonTwo;
-    public Action buttonOneCallback;
+    Action buttonOneCallback;
     public Action buttonTwoCallback;
 
     public void Init(Action callback, string text)
     {
         buttonOneCallback = callback;
         mainText.text = text;
-        Wire(buttonOne, ButtonOneClicked);
-        Wire(buttonTwo, ButtonTwoClicked);
+        buttonOne.OnClick += ButtonOneClicked;
+        buttonTwo.OnClick += ButtonTwoClicked;
     }
 
     public void Init(string text, string buttonOneString, Action one, string buttonTwoString, Action two)

@@ -1,12 +1,11 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 // Rank and wins per game mode and race (expert mode apart, as its leaderboard is).
-// WINS_PER_RANK wins at a rank move up a rank; losses are counted but never lower it.
+// WINS_PER_RANK wins at a rank move up a rank; a loss never lowers it.
 public class RankManager : Singleton<RankManager>
 {
-    public const int WINS_PER_RANK = 2;
+    const int WINS_PER_RANK = 2;
 
     public int currentRank = 1;
     public int numWins;
@@ -17,16 +16,6 @@ public class RankManager : Singleton<RankManager>
     public GameObject rankDiamondObj;
 
     public static bool gameInProgress = false;
-
-    static readonly string[] rankTips =
-    {
-        "Move your colonists with {H} and settle them in habitats {D} before the final round.",
-        "Goals are now on offer: complete the goal on the right for its reward.",
-        "Tap and hold a card in your hand to discard it for a bonus resource.",
-        "Exposed colonists need {O} at the end of each turn: settle them early.",
-        "Outer sectors marked {A} are hostile: have enough Military {A} before you explore them.",
-        "The ability a sector uses is the one for the number of colonists on it, ready or not."
-    };
 
     static readonly string[] scrollTips =
     {
@@ -52,7 +41,7 @@ public class RankManager : Singleton<RankManager>
 
     public static int GetRank(GameMode mode, RaceType race)
     {
-        return Mathf.Max(1, SaveManager.GetInt(Key("Rank", mode, race), 1));
+        return SaveManager.GetInt(Key("Rank", mode, race), 1);
     }
 
     public static int GetNumWins(GameMode mode, RaceType race)
@@ -99,10 +88,6 @@ public class RankManager : Singleton<RankManager>
                 SaveManager.SetBool("NewRankReached", true);
             }
         }
-        else
-        {
-            SaveManager.SetInt(Key("Losses", mode, race), SaveManager.GetInt(Key("Losses", mode, race), 0) + 1);
-        }
         oneMoreWin = rankWins == WINS_PER_RANK - 1;
         SaveManager.SetInt(Key("Wins", mode, race), numWins);
         SaveManager.SetInt(Key("RankWins", mode, race), rankWins);
@@ -111,18 +96,16 @@ public class RankManager : Singleton<RankManager>
         {
             LeaderboardManager.SetLeaderboardValue(currentRank, RaceManager.GetLeaderboardName(race));
         }
-        gameInProgress = false;
     }
 
     // The rank a placement match earned, for ranked games with this race.
     public void SetRank(int rank)
     {
-        currentRank = Mathf.Max(1, rank);
+        currentRank = rank;
         SaveManager.SetInt(Key("Rank", GameMode.Ranked, Game.currentRace), currentRank);
         SaveManager.SetInt(Key("RankWins", GameMode.Ranked, Game.currentRace), 0);
         SaveManager.SetBool("NewRankReached", true);
         LeaderboardManager.SetLeaderboardValue(currentRank, RaceManager.GetLeaderboardName(Game.currentRace));
-        gameInProgress = false;
     }
 
     // Leaving a ranked game in progress counts as a loss.
@@ -138,12 +121,8 @@ public class RankManager : Singleton<RankManager>
     public static void ShowRankTip(Action callback)
     {
         int rank = Singleton<RankManager>.Instance.currentRank;
-        string text = string.Format("Rank {0}: Settle {1} {{P}} in {2} rounds.\n\n{3}", rank, GenerationValues.PlayerScoreGoal(rank),
-            GenerationValues.GetNumRounds(rank), rankTips[Mathf.Min(rank, rankTips.Length) - 1]);
-        if (Singleton<RankManager>.Instance.rankBarObject != null)
-        {
-            Singleton<RankManager>.Instance.rankBarObject.SetActive(true);
-        }
+        string text = string.Format("Rank {0}: Settle {1} {{P}} in {2} rounds.", rank, GenerationValues.PlayerScoreGoal(rank), GenerationValues.GetNumRounds(rank));
+        Singleton<RankManager>.Instance.rankBarObject.SetActive(true);
         Singleton<PopupManager>.Instance.ShowPopupOneButton(Card.AddIcons(text), callback);
     }
 

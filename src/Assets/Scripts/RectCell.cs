@@ -6,7 +6,7 @@ using UnityEngine;
 // One sector of the board: its card (face down until explored), its colonists (three at most) and its habitats.
 public class RectCell : MonoBehaviour
 {
-    public const int MAX_COLONISTS = 3;
+    const int MAX_COLONISTS = 3;
     static readonly Color ACTIVATION_COLOR = Helpers.HexToColor("67A52CFF");
 
     public Vector2 point;
@@ -23,7 +23,7 @@ public class RectCell : MonoBehaviour
     [NonSerialized]
     public List<Actor> colonists = new List<Actor>();
 
-    CardType cardType = CardType.None;
+    CardType cardType;
 
     public bool hasPlayerUnit
     {
@@ -83,11 +83,7 @@ public class RectCell : MonoBehaviour
 
     internal void Clear()
     {
-        foreach (Actor actor in colonists)
-        {
-            Destroy(actor.gameObject);
-        }
-        colonists.Clear();
+        Helpers.ClearAndDestroyList(colonists);
         cardType = CardType.None;
         previousCardType = CardType.None;
         faceDownCardType = CardType.None;

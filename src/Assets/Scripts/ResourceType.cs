@@ -1,5 +1,4 @@
-// Starts at 1: a stored 0 means "nothing" in saves (QuickSaveManager.LoadCards skips it), so every resource
-// saves as non-zero. Cost.values holds the five in this order at index (int)type - 1.
+// Starts at 1: QuickSaveManager.LoadCards skips a stored 0, and a hand card's discard resource must survive a load.
 public enum ResourceType
 {
     Hydrogen = 1,

@@ -1,7 +1,7 @@
 using UnityEngine;
 
-// Base of the game's one-of-a-kind behaviours. Instance finds the live one or makes it.
-// The instance registers itself in Awake; a subclass must not declare its own Awake (it would hide this one).
+// Base of the game's one-of-a-kind behaviours: Instance finds the live one or makes it.
+// It registers itself in Awake, so a subclass declares no Awake of its own.
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
     static T instance;

@@ -5,10 +5,6 @@ public class SpaceSceneManager : Singleton<SpaceSceneManager>
 {
     public void SwitchScene()
     {
-        if (transform.childCount == 0)
-        {
-            return;
-        }
         int shown = Random.Range(0, transform.childCount);
         for (int i = 0; i < transform.childCount; i++)
         {

@@ -16,7 +16,6 @@ public class TutorialArrow : MonoBehaviour
             case ArrowDirection.Right: pointing = Vector3.right; angle = 90f; break;
         }
         mover.enabled = false;
-        transform.SetParent(pointedObject, false);
         transform.localPosition = pointing * -arrowDistance + new Vector3(leftRightOffset, 0f, 0f);
         transform.localEulerAngles = new Vector3(0f, 0f, angle);
         if (!uiArrow)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 // Experience, levels and what they unlock, race unlocks by games played, and the quest line.
@@ -36,19 +37,8 @@ public static class UnlockManager
         QuestType.WinKuldas
     };
 
-    public static List<UnlockType> allUnlockables = new List<UnlockType>();
+    public static List<UnlockType> allUnlockables = Enum.GetValues(typeof(UnlockType)).Cast<UnlockType>().Where(x => x != UnlockType.None).ToList();
     public static List<QuestType> questConditionsMet = new List<QuestType>();
-
-    static UnlockManager()
-    {
-        foreach (UnlockType unlockType in Enum.GetValues(typeof(UnlockType)))
-        {
-            if (unlockType != UnlockType.None)
-            {
-                allUnlockables.Add(unlockType);
-            }
-        }
-    }
 
     // Read from the save each time, so the menu's count is right before any game.
     public static List<UnlockType> unlockedUnlockables
@@ -82,11 +72,7 @@ public static class UnlockManager
     public static bool IsUnlocked(CardType cardType)
     {
         UnlockType unlockType;
-        if (Enum.TryParse(cardType.ToString(), out unlockType) && GetCardTypeForUnlock(unlockType) == cardType)
-        {
-            return IsUnlocked(unlockType);
-        }
-        return true;
+        return !Enum.TryParse(cardType.ToString(), out unlockType) || IsUnlocked(unlockType);
     }
 
     public static bool IsUnlocked(RaceType raceType)
@@ -108,21 +94,13 @@ public static class UnlockManager
     public static UnlockType GetUnlockTypeForRace(RaceType raceType)
     {
         UnlockType unlockType;
-        if (raceType > RaceType.Human && Enum.TryParse(raceType.ToString(), out unlockType) && IsRaceUnlock(unlockType))
-        {
-            return unlockType;
-        }
-        return UnlockType.None;
+        return raceType > RaceType.Human && Enum.TryParse(raceType.ToString(), out unlockType) ? unlockType : UnlockType.None;
     }
 
     static RaceType GetRaceForUnlock(UnlockType unlockType)
     {
         RaceType raceType;
-        if (unlockType != UnlockType.None && Enum.TryParse(unlockType.ToString(), out raceType) && Enum.IsDefined(typeof(RaceType), raceType))
-        {
-            return raceType;
-        }
-        return RaceType.None;
+        return Enum.TryParse(unlockType.ToString(), out raceType) ? raceType : RaceType.None;
     }
 
     public static bool IsRaceUnlock(UnlockType unlockType)
@@ -133,27 +111,18 @@ public static class UnlockManager
     public static CardType GetCardTypeForUnlock(UnlockType unlockType)
     {
         CardType cardType;
-        if (unlockType != UnlockType.None && unlockType != UnlockType.HardcoreMode && !IsRaceUnlock(unlockType) &&
-            Enum.TryParse(unlockType.ToString(), out cardType) && Enum.IsDefined(typeof(CardType), cardType))
-        {
-            return cardType;
-        }
-        return CardType.None;
+        return Enum.TryParse(unlockType.ToString(), out cardType) ? cardType : CardType.None;
     }
 
     // Games to play with the race before it (or at random) to unlock a race; winning once at this rank with it does too.
     public static int GetUnlockGamesRequiredForRace(RaceType raceType)
     {
-        return Mathf.Max(0, (int)raceType + 1);
+        return (int)raceType + 1;
     }
 
     public static UnlockType CheckForRaceUnlock(bool playedPreviousRace)
     {
         RaceType race = RaceManager.GetNextUnlockableRace();
-        if (race == RaceType.None)
-        {
-            return UnlockType.None;
-        }
         int required = GetUnlockGamesRequiredForRace(race);
         RankManager rankManager = Singleton<RankManager>.Instance;
         bool rankWin = playedPreviousRace && Game.gameMode == GameMode.Ranked && rankManager.lastResultPlayerWon &&
@@ -250,7 +219,7 @@ public static class UnlockManager
         {
             return string.Format("The {0} race", RaceManager.GetRaceName(GetRaceForUnlock(unlockType)));
         }
-        return unlockType == UnlockType.HardcoreMode ? "Expert Mode" : "The Human race";
+        return "Expert Mode";
     }
 
     public static string GetUnlockDescText(UnlockType unlockType)
@@ -303,7 +272,7 @@ public static class UnlockManager
     // The quest with this number (1 to NumQuests()).
     public static QuestType GetQuest(int questNumber)
     {
-        return questOrder[Mathf.Clamp(questNumber, 1, questOrder.Count) - 1];
+        return questOrder[questNumber - 1];
     }
 
     public static bool QuestActive(QuestType quest)
@@ -355,9 +324,7 @@ public static class UnlockManager
 
     public static void PrintStatus()
     {
-        Debug.Log(string.Format("Level {0}, XP {1}/{2}, next unlock at level {3}, race games {4}, quest {5}/{6}, unlocked ({7}/{8}): {9}",
-            CurrentLevel(), CurrentExperience(), NextLevelRequirment(), GetNextUnlockLevel(), SaveManager.GetInt("raceUnlocksGamesTotal", 0),
-            CurrentQuestNumber(), questOrder.Count, unlockedUnlockables.Count, allUnlockables.Count, string.Join(", ", unlockedUnlockables)));
+        Debug.Log(string.Format("Level {0}, XP {1}/{2}, unlocked: {3}", CurrentLevel(), CurrentExperience(), NextLevelRequirment(), string.Join(", ", unlockedUnlockables)));
     }
 
     // full: also the level, experience, race unlock games and quests.
