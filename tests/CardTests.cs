@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -199,5 +200,70 @@ public class CardTests : GameTest, IDisposable
         Card.DoAbility(T.Tarova, 1, Put(5, 1, T.Tarova, 1));
         B.GetCell(5, 3).SetCardType(T.GasWorld, null, true);
         Assert.Equal((oxygen, 7), (P.oxygen, Card.scavengesList.Count));
+    }
+
+    [Fact]
+    public void AbilitiesSettlingAndExploring()
+    {
+        var log = new List<string>();
+        void Do(T type, int n, Action<RectCell> act = null)
+        {
+            B.GetCell(5, 2).Clear();
+            RectCell c = Put(5, 2, type, n);
+            (act ?? (x => Card.DoAbility(type, n, x)))(c);
+            log.Add($"{Res} {c.NumColonists()}{c.bonusMilitary}{c.bonusHabitats}{(Singleton<PopupManager>.Instance.IsShowingPopup() ? "?" : "")}");
+            DismissAllPopups();
+        }
+        foreach (T t in new[] { T.WatchfulHermit, T.FuelDepot, T.OrbitalLab, T.ProcessingFacility, T.Sirius, T.GenesisVats, T.WarriorCommune, T.JungleWorld, T.DesertedHabitats, T.AlienCloningCenter })
+        {
+            Do(t, 1);
+            Do(t, 2);
+        }
+        Do(T.Sirius, 3);
+        Do(T.JungleWorld, 1, c => { c.militaryBlock = 1; Card.DoAbility(T.JungleWorld, 1, c); });
+        Do(T.Arboretum, 0, c => { c.numSettled = 2; c.DoProductionAbility(); });
+        foreach (T t in new[] { T.UnderseaStation, T.IsolationPod, T.StripMine })
+            Do(t, 1, c => Card.DoSettleAbility(t, 1, c));
+        Assert.Equal(new[] { "5 2 2 1 100", "5 2 4 1 200", "9 2 4 1 100", "9 3 4 1 200", "9 3 4 1 100?", "9 4 4 2 200", "15 4 3 2 100", "15 8 2 2 200",
+            "15 8 2 3 100", "15 8 2 4 200", "15 8 2 4 200", "16 10 2 4 200", "16 13 2 4 100", "16 13 0 4 220", "16 16 0 4 100", "16 18 0 4 200", "16 18 -2 4 102",
+            "16 18 -4 4 202", "16 18 -4 4 200", "16 18 -4 4 300", "16 18 -4 6 300", "16 18 -4 6 200", "16 22 -4 6 000", "16 22 -4 7 100", "24 22 -4 7 100", "24 22 0 7 100" }, log);
+        // a full hand discards; exploring next to a Temple of Knowledge draws 2, Reptilius gives 1 oxygen
+        Put(6, 1, T.Reptilius);
+        Put(7, 3, T.TempleOfKnowledge);
+        B.GetCell(6, 3).SetCardType(T.GasWorld, null, true);
+        Assert.Equal(("24 23 0 7", 2), (Res, CM.discard.Count));
+        for (int i = 0; i < 7; i++) CM.hand[i] = T.Novalis;
+        Card.DoSettleAbility(T.MindWorms, 1, Put(5, 2, T.MindWorms));
+        Assert.DoesNotContain(T.Novalis, CM.hand);
+        Assert.Equal(CM.hand, CM.handCardObjects.Select(o => o.card.type));
+        Singleton<RankManager>.Instance.currentRank = 2;
+        G.currentGoal = new Goal(RewardType.None, T.None, ConditionType.None);
+        RectCell fission = Put(5, 2, T.FissionReactor);
+        fission.numSettled = 2;
+        Card.DoSettleAbility(T.FissionReactor, 1, fission);
+        Assert.NotNull(G.currentGoal);
+        fission.numSettled = 3;
+        Card.DoSettleAbility(T.FissionReactor, 1, fission);
+        Assert.Null(G.currentGoal);
+    }
+
+    [Fact]
+    public void MoveRanges()
+    {
+        RectCell home = B.GetCell(3, 2), ship = B.GetCell(4, 2), a = Put(6, 2, T.OpenSpace), b = Put(7, 2, T.OpenSpace);
+        RectCell worm = Put(8, 2, T.Wormhole, 1), from = Put(5, 2, T.StarBase, 1);
+        void Moves(RectCell cell, T type, params RectCell[] lit)
+        {
+            B.RemoveSelection();
+            cell.SetCardType(type);
+            cell.colonists[0].ShowMoves();
+            Lit(lit);
+        }
+        Moves(from, T.StarBase, ship, home, a, b);
+        Moves(from, T.PropulsionGelPlant, ship, home, a, b);
+        Moves(from, T.NovaGate, ship, home, a, b, worm);
+        Moves(worm, T.Wormhole, b, home);
+        home.SpawnColonists(1);
+        Moves(home, T.Novalis, ship, worm);
     }
 }

@@ -16,6 +16,7 @@ public class GameSceneTests : GameTest, System.IDisposable
     static RectCell Home => B.GetCell(3, 2);
     static string Reminder => G.currentReminderText.text.text;
     static bool EndTurnShown => G.endTurnButtonUp.transform.parent.gameObject.activeSelf;
+    static bool GoalShown => G.goalTitleText.transform.parent.gameObject.activeSelf;
     static bool Saved => QuickSaveManager.SaveExists();
 
     static void See(string text) => Assert.True(OnScreen(text), text);
@@ -61,18 +62,22 @@ public class GameSceneTests : GameTest, System.IDisposable
         Assert.EndsWith(" (Expert)", G.raceText.text);
         See("Settle as many colonists");
         Ok(); Assert.IsType<PopupGoals>(Pm.mCurrentPopup);
+        DismissAllPopups();
+        int oxygen = P.oxygen;
+        EndTurn(); Ok(); Assert.Equal(oxygen - 2, P.oxygen);
     }
 
     [Fact]
     public void EndTurnOxygenProductionNextRound()
     {
         Start();
-        Assert.False(G.goalTitleText.transform.parent.gameObject.activeSelf || G.raceSprite.gameObject.activeSelf);
+        G.finalRound = 2;
+        Assert.False(GoalShown || G.raceSprite.gameObject.activeSelf);
         EndTurn(); See("You have 1 ready colonists.");
         Ok(); Assert.Equal((EnemyTurn, 1, false), (G.inputState, P.oxygen, EndTurnShown));
         Host.Run(4.5f);
         Assert.Equal((Playing, 2, 2, 1), (G.inputState, G.currentRound, B.NumReadyColonists(), Singleton<CardManager>.Instance.hand.Count));
-        Assert.Contains("Round 2", Screen());
+        See("Final Round!");
         Host.Run(4f);
         Assert.True(EndTurnShown);
     }
@@ -117,6 +122,8 @@ public class GameSceneTests : GameTest, System.IDisposable
         Lit(UnitSelected, Home, space, rock);
         P.SpendResource(ResourceType.Hydrogen, 5);
         Lit(UnitSelected);
+        C.SetCardType(CardType.YangTi);
+        Lit(UnitSelected, C);
         Assert.Contains("left to move with!", Reminder);
         G.chooseCellCardType = CardType.YangTi;
         Lit(ChooseCellForCard, space, rock);
@@ -143,11 +150,16 @@ public class GameSceneTests : GameTest, System.IDisposable
         Pm.ShowPopupGoalChoices(card, gain);
         TapPopup("ChooseGoalTwo");
         Assert.StartsWith("Gain:", G.rewardContainer.GetComponentsInChildren<CardObject>().Last().passiveText.text);
-        Goal.CompleteGoal();
-        G.GoToNextTurn(); Host.Run(4f);
-        PopupGoals popup = (PopupGoals)Pm.mCurrentPopup;
-        Assert.NotEqual(popup.goalOneText.text, popup.goalTwoText.text);
-        TapPopup("ChooseGoalOne");
+        for (int i = 0; i < 30; i++)
+        {
+            Goal.CompleteGoal();
+            G.currentRound = 1;
+            P.GainResource(ResourceType.Oxygen, 2);
+            EndTurn(); Ok(); Host.Run(4.5f);
+            PopupGoals popup = (PopupGoals)Pm.mCurrentPopup;
+            Assert.NotEqual(popup.goalOneText.text.Split('\n')[0], popup.goalTwoText.text.Split('\n')[0]);
+            TapPopup("ChooseGoalOne");
+        }
         Assert.EndsWith("(0/" + G.currentGoal.GetConditionThreshold() + ")", G.currentGoalText.text);
     }
 
@@ -184,6 +196,7 @@ public class GameSceneTests : GameTest, System.IDisposable
         Ok(); Assert.True(G.unlockScreen.gameObject.activeSelf && !Saved);
 
         Start(PlacementMatch);
+        Assert.True(GoalShown);
         Home.numSettled = 11;
         Escape(); See("set your rank to 3.");
         Ok(); Assert.Equal(3, RankManager.GetRank(0, RaceType.Human));
@@ -193,6 +206,7 @@ public class GameSceneTests : GameTest, System.IDisposable
         Escape(); See("You have already loaded this save.");
 
         StartGame(Tutorial);
+        Assert.False(GoalShown);
         Escape(); Assert.True(G.tutorialQuitPopup.activeSelf);
     }
 
@@ -205,16 +219,27 @@ public class GameSceneTests : GameTest, System.IDisposable
         Assert.Contains(QuestType.WinHuman, UnlockManager.questConditionsMet);
         Assert.Equal(1, RankManager.GetNumWins(0, RaceType.Human));
         See("Game Over!");
+        Host.Frame();
+        Assert.True(Pm.fadeSprite.gameObject.activeSelf);
+        Assert.Equal("fanfare_full", Singleton<SoundManager>.Instance.lastSound);
         Ok(); Assert.True(G.unlockScreen.gameObject.activeSelf);
 
         SaveManager.SetBool("practiceModeEnabled", true);
-        UnlockManager.UnlockAll();
+        SaveManager.SetBool("Unlocked_" + UnlockManager.GetUnlockTypeForRace(RaceType.Yon), true);
         Game.randomClicked = true;
         Start();
         Over(false); See("Practice Mode Defeat! (Rank not adjusted)");
         Ok(); See("Play again?");
         Ok(); Assert.False(G.IsGameOver());
         Assert.True(G.raceText.text.EndsWith(" (Random)") && G.raceSprite.gameObject.activeSelf);
+        for (int i = 0; i < 9; i++)
+        {
+            RaceType race = Game.currentRace;
+            G.GoToNextGame();
+            Assert.NotEqual(race, Game.currentRace);
+        }
+        Host.Run(1.5f); DismissAllPopups();
+        Over(true); See("Practice Mode Victory! (Rank not adjusted)");
 
         RaceManager.GenerateWeeklyCards();
         Start(IzuMode);

@@ -197,4 +197,26 @@ public class ProgressTests : GameTest
         PopupQuests popup = Assert.IsType<PopupQuests>(Singleton<PopupManager>.Instance.mCurrentPopup);
         Assert.Equal("Quest 1/6\nQuest: Win a ranked game as Human\nReward: 100 XP", popup.mainText.text);
     }
+
+    [Fact]
+    public void SetRankSubmitsExpertApartAndResets()
+    {
+        LeaderboardService.submitted.Clear();
+        Game.currentRace = RaceType.Formids;
+        Rank.SetRank(7);
+        Assert.Equal(7, LeaderboardService.submitted[RaceManager.GetLeaderboardName(RaceType.Formids)]);
+        SaveManager.SetBool("hardcoreModeEnabled", true);
+        Rank.SetRank(3);
+        Assert.Equal(3, RankManager.GetRank(GameMode.Ranked, RaceType.Formids));
+        SaveManager.SetBool("hardcoreModeEnabled", false);
+        Assert.Equal(7, RankManager.GetRank(GameMode.Ranked, RaceType.Formids));
+        UnlockAll();
+        SaveManager.SetInt("UnlockLevel", 5);
+        SaveManager.SetInt("currentQuest", 3);
+        PrintStatus();
+        ResetUnlocks(false);
+        Assert.Equal((5, 3, false), (CurrentLevel(), SaveManager.GetInt("currentQuest"), IsUnlocked(CardType.Sirius)));
+        ResetUnlocks(true);
+        Assert.Equal((1, 1, false), (CurrentLevel(), SaveManager.GetInt("currentQuest"), IsUnlocked(UnlockType.Formids)));
+    }
 }

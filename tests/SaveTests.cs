@@ -59,6 +59,7 @@ public class SaveTests : GameTest
         string cards = CardState();
 
         Game.currentRace = RaceType.Formids;
+        Game.gameMode = GameMode.PlacementMatch;
         Game.randomClicked = false;
         game = Reload();
         GameObject loadingScreen = Saves.loadingScreen;
@@ -158,12 +159,13 @@ public class SaveTests : GameTest
     [Fact]
     public void LoadedScavengeIsTheSavedOne()
     {
-        StartGame();
+        StartGame().currentGoal = new Goal(RewardType.Card, 0, 0) { rewardCardType = CardType.Waystation };
         Cards.DrawCard();
         Card.scavengesList.Insert(0, new Cost(1, 2, 3));
         Saves.Save();
         Reload();
         Assert.Equal(new[] { 1, 2, 3, 0, 0 }, Card.GetCurrentScavenge().values);
+        Assert.Equal(CardType.Waystation, Singleton<Game>.Instance.currentGoal.rewardCardType);
     }
 
     // a new game saved with an empty hand must not take back the cards of an earlier, given-up save

@@ -1,14 +1,14 @@
 using UnityEngine;
 
-// The space backgrounds behind the board: each game shows one of them at random.
+// The space scene behind the board: each game shows one of its backgrounds at random
+// (accessibility mode hides the whole scene: Game.UpdateAccesibilityMode).
 public class SpaceSceneManager : Singleton<SpaceSceneManager>
 {
+    const int NUM_BACKGROUNDS = 3;
+    public SpriteRenderer background;
+
     public void SwitchScene()
     {
-        int shown = Random.Range(0, transform.childCount);
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            transform.GetChild(i).gameObject.SetActive(i == shown);
-        }
+        background.sprite = Resources.Load<Sprite>("SpaceBackground" + Random.Range(1, NUM_BACKGROUNDS + 1));
     }
 }
