@@ -29,6 +29,7 @@ public class MenuTests : GameTest
         Host.Run(0.2f);
         Assert.True(QuickSaveManager.SaveExists());
         LeaderboardService.submitted.Clear();
+        RankManager.gameInProgress = false;   // the program started again
         Host.Tap("MainMenu", "Abandon");
         Assert.False(QuickSaveManager.SaveExists());
         Assert.Equal(1, LeaderboardService.submitted[RaceManager.GetLeaderboardName(RaceType.Human)]);   // the loss is processed
@@ -138,18 +139,25 @@ public class MenuTests : GameTest
         Assert.Equal(-100f, t.position.x);
 
         tk2dUIManager.Instance.pressedUIItem = new GameObject("held").AddComponent<tk2dUIItem>();
-        Drag(0, 960);
+        Drag(960, 0);
         Host.Scroll(100f);
         Host.Frame();
         Assert.Equal(-100f, t.position.x);
         Assert.Equal(450f, cam.orthographicSize);
+        tk2dUIManager.Instance.hitUIItem = tk2dUIManager.Instance.pressedUIItem;
         tk2dUIManager.Instance.pressedUIItem = null;
+        Drag(960, 0);
+        Assert.Equal(-100f, t.position.x);
+        tk2dUIManager.Instance.hitUIItem = null;
 
         Host.Touches(Finger(0, 960, TouchPhase.Began));
         Host.Frame();
         Host.Touches(Finger(0, 0, TouchPhase.Moved));
         Host.Frame();
         Assert.Equal(-90f, t.position.x, 3);
+        Host.Touches(Finger(0, 0, TouchPhase.Moved, 20000f));
+        Host.Frame();
+        Assert.Equal(-100f, t.position.y);
         Host.Touches(Finger(0, 0, TouchPhase.Began), Finger(1, 100, TouchPhase.Began));
         Host.Frame();
         Host.Touches(Finger(0, 0, TouchPhase.Moved), Finger(1, 110, TouchPhase.Moved));
@@ -225,8 +233,8 @@ public class MenuTests : GameTest
         Host.Frame();
     }
 
-    static Touch Finger(int id, float x, TouchPhase phase)
+    static Touch Finger(int id, float x, TouchPhase phase, float y = 0f)
     {
-        return new Touch { fingerId = id, position = new Vector2(x, 0f), phase = phase };
+        return new Touch { fingerId = id, position = new Vector2(x, y), phase = phase };
     }
 }

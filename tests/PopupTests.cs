@@ -39,6 +39,7 @@ public class PopupTests : GameTest
         PopupTwoButtons two = Assert.IsType<PopupTwoButtons>(Popups.mCurrentPopup);
         Assert.Equal("PopupTwoButtonsSmall(Clone)", two.name);
         Assert.False(OnScreen("Three?"));
+        Assert.Contains(Card.AddIcons("3{O}"), Screen());
         two.buttonTwo.SimulateClick();
         Host.Frame();
         Assert.Equal(oxygen + 3, Singleton<Player>.Instance.NumResource(ResourceType.Oxygen));
@@ -175,6 +176,13 @@ public class PopupTests : GameTest
         Assert.Equal(chosen, cards.hand.Last());
         Assert.False(Popups.IsShowingPopup());
         Assert.False(Popups.fadeSprite.gameObject.activeSelf);
+        Singleton<Player>.Instance.ShowFTLEvent(Singleton<Board>.Instance.GetCenterCell());
+        popup = (PopupTwoCardChoices)Popups.mCurrentPopup;
+        chosen = popup.cardOne.card.type;
+        popup.cardOne.uiItem.SimulateClick();
+        Host.Run(0.3f);
+        Assert.Equal(hand + 2, cards.hand.Count);
+        Assert.Equal(chosen, cards.hand.Last());
         Assert.Empty(Host.exceptions);
     }
 

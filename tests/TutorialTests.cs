@@ -103,7 +103,7 @@ public class TutorialTests : GameTest
             if (TutorialManager.currentTutorialStep != step)
                 continue;   // step 35 goes on as soon as it shows
             if (TutorialManager.GetTutorialStepContinueButton(step))
-                TapPopup("ContinueClicked");
+                Assert.True(Host.Tap("continueButton", null));
             else
                 Act(step);
             for (int i = 0; i < 20 && TutorialManager.currentTutorialStep == step; i++)
@@ -119,6 +119,8 @@ public class TutorialTests : GameTest
         Game game = StartGame(GameMode.Tutorial);
         Assert.False(game.xpButton.gameObject.activeSelf || game.helpButton.gameObject.activeSelf);
         Assert.Equal(725, game.mainCamera.orthographicSize);
+        Assert.Equal(new Vector3(45, 275, -10), game.mainCamera.transform.position);
+        Assert.Equal(TutorialManager.GetTutorialStepPos(0), Singleton<PopupManager>.Instance.mCurrentPopup.transform.position);
         Assert.True(OnScreen("I am COM-78"));
         PlayTo(4);
         Assert.True(OnScreen(string.Format("for {0} colonists", game.playerScoreGoal)));
@@ -135,7 +137,9 @@ public class TutorialTests : GameTest
         Assert.Equal(1, Board.NumSettled());
         PlayTo(36);
         Assert.Equal(Board.AllCells().Count(c => c.militaryBlock > 1), Tutorial.tutorialArrows.Count);
+        Assert.NotEmpty(Tutorial.tutorialArrows);
         Assert.All(Tutorial.tutorialArrows, a => Assert.False(a.mover.enabled));
+        SaveManager.SetBool("NewRankReached", false);
         PlayTo(39);
         Assert.True(SaveManager.GetBool("achievement" + Achievement.FinishTutorials, false));
         Assert.Equal(GameMode.Ranked, Game.gameMode);

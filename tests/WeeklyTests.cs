@@ -153,6 +153,8 @@ public class WeeklyTests : GameTest
         izu.HandleBackClicked();
         ShowIzu();   // made again, not added
         Assert.Equal(16, izu.currentCardPool.GetComponentsInChildren<TooltipShower>().Length);
+        Host.Tap("CardTooltip(Clone)", null);
+        Assert.StartsWith(Card.GetTitleText(Players[0]) + "\n", ((PopupOneButton)Singleton<PopupManager>.Instance.mCurrentPopup).mainText.text);
 
         izu.isHardcore = true;
         Host.Tap("ScreenIzu", "PlayIzuMode");
