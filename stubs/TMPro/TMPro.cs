@@ -8,38 +8,14 @@ namespace TMPro
         TopLeft, Center
     }
 
-    public class TextMeshPro : MonoBehaviour, IScreenText
+    public class TextMeshPro : ScreenTextComponent
     {
-        string content = "";
         public Color color = Color.white;
         public TextAlignmentOptions alignment = TextAlignmentOptions.TopLeft;
         public float fontSize = 36f;
-
-        public string text
-        {
-            get { return content; }
-            set { content = value ?? ""; }
-        }
-
-        public string ScreenText
-        {
-            get { return content; }
-        }
     }
 
-    public class TMP_InputField : MonoBehaviour, IScreenText
+    public class TMP_InputField : ScreenTextComponent
     {
-        string content = "";
-
-        public string text
-        {
-            get { return content; }
-            set { content = value ?? ""; }
-        }
-
-        public string ScreenText
-        {
-            get { return content; }
-        }
     }
 }

@@ -214,9 +214,9 @@ namespace UnityEngine
             {
                 foreach (var c in go.components)
                 {
-                    if (c is IScreenText shown && !(c is Behaviour b && !b.enabledFlag))
+                    if (c is ScreenTextComponent shown && shown.enabledFlag)
                     {
-                        var text = shown.ScreenText;
+                        var text = shown.text;
                         if (!string.IsNullOrEmpty(text)) texts.Add(text);
                     }
                 }

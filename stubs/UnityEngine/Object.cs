@@ -31,10 +31,16 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => Host.SceneObjects(true).SelectMany(go => go.components.OfType<T>()).FirstOrDefault();
     }
 
-    // A component that shows text on screen; Host.ScreenText() collects them.
-    public interface IScreenText
+    // A component that shows text on screen (the text meshes and the input field); Host.ScreenText() collects them.
+    public class ScreenTextComponent : MonoBehaviour
     {
-        string ScreenText { get; }
+        string content = "";
+
+        public string text
+        {
+            get { return content; }
+            set { content = value ?? ""; }
+        }
     }
 
     // The component type named here is added first when the attributed component is added.

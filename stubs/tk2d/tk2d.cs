@@ -64,18 +64,6 @@ public class tk2dUIProgressBar : MonoBehaviour
     }
 }
 
-public class tk2dTextMesh : MonoBehaviour, IScreenText
+public class tk2dTextMesh : ScreenTextComponent
 {
-    string content = "";
-
-    public string text
-    {
-        get { return content; }
-        set { content = value ?? ""; }
-    }
-
-    public string ScreenText
-    {
-        get { return content; }
-    }
 }
