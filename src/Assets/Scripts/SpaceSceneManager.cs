@@ -9,6 +9,6 @@ public class SpaceSceneManager : Singleton<SpaceSceneManager>
 
     public void SwitchScene()
     {
-        background.sprite = Resources.Load<Sprite>("SpaceBackground" + Random.Range(1, NUM_BACKGROUNDS + 1));
+        background.sprite = Resources.Load<Sprite>("SpaceBackground" + Helpers.RandomIntFromRangeInclusive(1, NUM_BACKGROUNDS));
     }
 }
