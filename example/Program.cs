@@ -3,10 +3,14 @@
 //   key KEY                a key pressed and released (a Unity KeyCode name, e.g. Escape)
 //   show SCREEN / hide SCREEN   a main menu screen (ScreenIzu, ScreenUnlocks, ScreenLeaderboards)
 //   wait SECONDS           let time pass
-//   screen                 print the text of every active text mesh
+//   sector X Y             a tap on the board's sector in column X (0 to 8), row Y (0 to 4)
+//   card N / hold N        a tap on the hand's Nth card (1 is the first), or a hold on it (a second)
+//   screen                 print the text of every active text mesh, then what can be tapped
 // End of input quits.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 public static class Example
@@ -47,6 +51,11 @@ public static class Example
                 case "hide":
                     ShowScreen(words[1], words[0] == "show");
                     break;
+                case "sector":
+                case "card":
+                case "hold":
+                    TapGame(words);
+                    break;
                 case "wait":
                     Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                     break;
@@ -56,6 +65,7 @@ public static class Example
                     {
                         Console.WriteLine(text);
                     }
+                    PrintTaps();
                     Console.WriteLine("----------------");
                     break;
                 default:
@@ -82,6 +92,59 @@ public static class Example
         else
         {
             screen.HandleBackClicked();
+        }
+    }
+
+    // a sector or a hand card, through its 2D Toolkit item as a finger would
+    static void TapGame(string[] words)
+    {
+        Board board = UnityEngine.Object.FindObjectOfType<Board>();
+        CardManager cards = UnityEngine.Object.FindObjectOfType<CardManager>();
+        int x, y = 0;
+        if (words.Length < 2 || !int.TryParse(words[1], out x) || (words[0] == "sector" && (words.Length < 3 || !int.TryParse(words[2], out y))))
+        {
+            Console.WriteLine("usage: sector X Y, card N, hold N");
+            return;
+        }
+        RectCell cell = board == null || words[0] != "sector" ? null : board.GetCell(x, y);
+        CardObject card = cards == null || words[0] == "sector" || x < 1 || x > cards.handCardObjects.Count ? null : cards.handCardObjects[x - 1];
+        tk2dUIItem item = cell != null ? cell.cardObject.uiItem : card != null ? card.uiItem : null;
+        if (item == null)
+        {
+            Console.WriteLine("nothing there");
+        }
+        else if (words[0] == "hold")
+        {
+            item.SimulatePress(true);
+            Host.Run(1f);
+            item.SimulatePress(false);
+        }
+        else
+        {
+            item.SimulateClick();
+        }
+    }
+
+    // the sectors (marked: a tap there acts now), the hand's cards and the buttons
+    static void PrintTaps()
+    {
+        Console.WriteLine("---- taps ----");
+        Board board = UnityEngine.Object.FindObjectOfType<Board>();
+        CardManager cards = UnityEngine.Object.FindObjectOfType<CardManager>();
+        foreach (RectCell cell in board == null ? new List<RectCell>() : board.AllCells())
+        {
+            if (cell.GetCardType() != CardType.None || cell.highlight.enabled)
+            {
+                Console.WriteLine("sector {0} {1}: {2}{3}", cell.point.x, cell.point.y, cell.cardObject.titleText.text, cell.highlight.enabled ? " (marked)" : "");
+            }
+        }
+        for (int i = 0; cards != null && i < cards.handCardObjects.Count; i++)
+        {
+            Console.WriteLine("card {0}: {1}", i + 1, cards.handCardObjects[i].titleText.text);
+        }
+        foreach (string button in Host.Buttons().Where(x => x != "uiItem").Distinct())
+        {
+            Console.WriteLine("tap " + button);
         }
     }
 }

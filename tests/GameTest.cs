@@ -72,6 +72,44 @@ public abstract class GameTest
         Host.Frame();
     }
 
+    // a tap on a sector of the board, or on the hand's i-th card (or a hold on it), through its 2D Toolkit item
+    protected static void Tap(RectCell cell)
+    {
+        cell.cardObject.uiItem.SimulateClick();
+        Host.Frame();
+    }
+
+    // a colonist selected on the sector, then activated there
+    protected static void Activate(RectCell cell)
+    {
+        Tap(cell);
+        Tap(cell);
+    }
+
+    protected static void TapCard(int i, float hold = 0f)
+    {
+        tk2dUIItem item = Singleton<CardManager>.Instance.handCardObjects[i].uiItem;
+        item.SimulatePress(true);
+        Host.Run(hold);
+        item.SimulatePress(false);
+        Host.Frame();
+    }
+
+    // a sector of the board given a card and ready colonists
+    protected static RectCell Put(int x, int y, CardType type, int colonists = 0)
+    {
+        RectCell cell = Singleton<Board>.Instance.GetCell(x, y);
+        cell.SetCardType(type);
+        cell.SpawnColonists(colonists, true, true);
+        return cell;
+    }
+
+    // the sectors marked on the board
+    protected static void Lit(params RectCell[] cells)
+    {
+        Assert.Equal(cells.OrderBy(c => c.name), Singleton<Board>.Instance.AllCells().Where(c => c.highlight.enabled).OrderBy(c => c.name));
+    }
+
     protected static void DismissAllPopups()
     {
         for (int i = 0; i < 20 && Singleton<PopupManager>.Instance.IsShowingPopup(); i++)

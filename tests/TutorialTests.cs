@@ -9,87 +9,34 @@ public class TutorialTests : GameTest
     static CardManager Cards => Singleton<CardManager>.Instance;
     static TutorialManager Tutorial => Singleton<TutorialManager>.Instance;
 
-    // The board's taps, as its unwritten tap code would do them.
-    static void Move(RectCell from, RectCell to)
-    {
-        Actor actor = from.colonists.First(a => a.ready);
-        from.colonists.Remove(actor);
-        actor.transform.SetParent(to.transform, false);
-        actor.cell = to;
-        to.colonists.Add(actor);
-        Player.SpendResource(ResourceType.Hydrogen, 1);
-        from.UpdateCellDisplay();
-        to.UpdateCellDisplay();
-    }
-
-    static void Activate(RectCell cell)
-    {
-        Card.DoAbility(cell.GetCardType(), cell.NumColonists(), cell);
-        cell.colonists.First(a => a.ready).SetReady(false);
-    }
-
-    static void Settle(RectCell cell)
-    {
-        Actor actor = cell.colonists.First(a => a.ready);
-        cell.colonists.Remove(actor);
-        Object.Destroy(actor.gameObject);
-        cell.numSettled++;
-        Card.DoSettleAbility(cell.GetCardType(), cell.NumColonists(), cell);
-        cell.UpdateCellDisplay();
-    }
-
-    static void Place(RectCell cell)
-    {
-        CardType type = Cards.hand[0];
-        cell.SetCardType(type, null, false);
-        Card.DoComesIntoPlayAbility(type, cell);
-        Cards.hand.RemoveAt(0);
-        Object.Destroy(Cards.handCardObjects[0].gameObject);
-        Cards.handCardObjects.RemoveAt(0);
-        Cost cost = Card.GetCost(type);
-        Player.SpendResource(ResourceType.Oxygen, cost.Get(ResourceType.Oxygen));
-        Player.SpendResource(ResourceType.Metal, cost.Get(ResourceType.Metal));
-        Singleton<Game>.Instance.HandleCardPlayed(type);
-    }
-
-    // colonists chosen until the oxygen is paid, then the turn goes on
-    static void Suffocate()
-    {
-        for (; Player.NumResource(ResourceType.Oxygen) < 0; Host.Frame())
-        {
-            RectCell cell = Board.AllCells().First(c => c.hasPlayerUnit);
-            Object.Destroy(cell.colonists[0].gameObject);
-            cell.colonists.RemoveAt(0);
-            Player.GainResource(ResourceType.Oxygen, 1);
-        }
-        Singleton<Game>.Instance.GoToNextTurn();
-    }
-
     static void EndTurn() => Singleton<Game>.Instance.gameObject.SendMessage("EndTurnButtonClicked");
 
-    // what each step without a continue button asks for
+    // what each step without a continue button asks for, tapped on the board (a tap on a sector that is not marked
+    // leaves the choice of a sector to explore)
     static void Act(int step)
     {
         RectCell ship = Board.GetCenterCell(), novalis = Board.GetCell(3, 2), rock = Board.GetCell(2, 2), water = Board.GetCell(3, 1);
+        void Move(RectCell from, RectCell to, RectCell explore) { Tap(from); Tap(to); Tap(explore); }
         switch (step)
         {
-            case 6: Move(ship, novalis); break;
-            case 7: rock.SetCardType(rock.faceDownCardType, null, true); break;
-            case 9: Move(novalis, rock); break;
-            case 11: case 30: Activate(rock); break;
-            case 13: Move(ship, novalis); water.SetCardType(water.faceDownCardType, null, true); Activate(novalis); break;
-            case 14: Move(ship, novalis); Settle(novalis); break;
+            case 6: Tap(ship); Tap(novalis); break;
+            case 7: Tap(rock); break;
+            case 9: Move(novalis, rock, Board.GetCell(1, 2)); break;
+            case 11: case 30: Tap(rock); Tap(rock); break;
+            case 13: Move(ship, novalis, water); Tap(novalis); Tap(novalis); break;
+            case 14: Move(ship, novalis, novalis); Tap(novalis); Tap(novalis); break;
             case 19: EndTurn(); break;
-            case 25: Move(novalis, water); Move(novalis, water); break;
-            case 29: Activate(water); Activate(water); break;
-            case 31: Place(rock); break;
+            case 25: Move(novalis, water, water); Move(novalis, water, water); break;
+            case 29: Tap(water); Tap(water); Tap(water); Tap(water); break;
+            case 31: TapCard(0); Tap(rock); break;
             case 33:
                 EndTurn();
                 Host.Run(1.2f);
                 Assert.True(OnScreen("Choose a colonist to suffocate."));
-                Suffocate();
+                Tap(water);
+                Tap(water);
                 break;
-            case 34: Player.GainResource(Cards.handCardObjects[0].discardResourceType, 1); Cards.DiscardTo(0); break;
+            case 34: TapCard(0, 1f); break;
         }
     }
 

@@ -224,6 +224,9 @@ namespace UnityEngine
             return texts;
         }
 
+        // The names of the buttons (2D Toolkit items) on active objects, in hierarchy order.
+        public static List<string> Buttons() => SceneObjects(true).Where(go => go.GetComponent<tk2dUIItem>() != null).Select(go => go.name).ToList();
+
         // A tap on the named active object: its button's click, or the given message.
         public static bool Tap(string objectName, string message)
         {

@@ -18,6 +18,13 @@ public class tk2dUIItem : MonoBehaviour
             sendMessageTarget.SendMessage(SendMessageOnClickMethodName);
         }
     }
+
+    // A press held on the button (the manager's pressedUIItem) until it is let go over it, which is a click.
+    public void SimulatePress(bool down)
+    {
+        tk2dUIManager.Instance.pressedUIItem = down ? this : null;
+        if (!down) SimulateClick();
+    }
 }
 
 public class tk2dUIManager : MonoBehaviour

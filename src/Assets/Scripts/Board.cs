@@ -15,9 +15,12 @@ public class Board : Singleton<Board>
     static readonly Color PLACEMENT_COLOR = Helpers.HexToColor("D8C415FF");
     static readonly Color CHOOSE_COLOR = Helpers.HexToColor("D88215FF");
     static readonly Color ACTOR_COLOR = Helpers.HexToColor("C0392BFF");
+    // Yang'ti changes a world one step along: O. Space > Gas > Rock > Water > Jungle.
+    static readonly CardType[] WORLD_STEPS = { CardType.OpenSpace, CardType.GasWorld, CardType.RockWorld, CardType.WaterWorld, CardType.JungleWorld };
 
     [NonSerialized]
     public Actor selectedActor;
+    // the sector a colonist has just moved to: its marked neighbours may be explored
     [NonSerialized]
     public RectCell exploreCell;
     [NonSerialized]
@@ -44,6 +47,7 @@ public class Board : Singleton<Board>
                     cells.Add(cell);
                 }
             }
+            Singleton<Game>.Instance.undoButton.OnClick += Undo;
         }
         ClearBoard();
         bool tutorial = Game.gameMode == GameMode.Tutorial;
@@ -214,11 +218,9 @@ public class Board : Singleton<Board>
         ShowCells(x => x.hasPlayerUnit, ACTOR_COLOR);
     }
 
-    // Yang'ti: O. Space > Gas > Rock > Water > Jungle.
     public void ShowChangeWorldCells()
     {
-        CardType[] changeable = { CardType.OpenSpace, CardType.GasWorld, CardType.RockWorld, CardType.WaterWorld };
-        ShowCells(x => changeable.Contains(x.GetCardType()), CHOOSE_COLOR);
+        ShowCells(x => WORLD_STEPS.Take(WORLD_STEPS.Length - 1).Contains(x.GetCardType()), CHOOSE_COLOR);
     }
 
     public void ShowAllExplorable()
@@ -241,5 +243,223 @@ public class Board : Singleton<Board>
     public void ShowDestoryWorldCells()
     {
         ShowCells(x => (int)x.GetCardType() >= (int)CardType.JungleWorld && (int)x.GetCardType() <= Card.MAX_EXPLORE, CHOOSE_COLOR);
+    }
+
+    // A tap on a sector (its card's button), by the state of the turn. Nothing happens while a popup holds the board;
+    // a tap away from a "Use ability or settle" popup dismisses it.
+    public void CellTapped(RectCell cell)
+    {
+        Game game = Singleton<Game>.Instance;
+        PopupManager popups = Singleton<PopupManager>.Instance;
+        if (popups.DismissablePopup())
+        {
+            popups.DismissPopup();
+            game.GoToBaseState();
+            return;
+        }
+        if (popups.BlockBoardActions())
+        {
+            return;
+        }
+        bool marked = cell.highlight.enabled;
+        switch (game.inputState)
+        {
+            case InputState.Playing:
+                game.ShowHoveredCard(cell.GetCardType(), cell);
+                if (cell.HasReadyUnit())
+                {
+                    selectedActor = cell.colonists.First(x => x.ready);
+                    exploreCell = null;
+                    game.GoToState(InputState.UnitSelected);
+                }
+                break;
+            case InputState.UnitSelected:
+                if (exploreCell != null && marked)
+                {
+                    cell.SetCardType(cell.faceDownCardType, selectedActor, true);
+                    game.GoToBaseState();
+                }
+                else if (exploreCell == null && cell == selectedActor.cell)
+                {
+                    Activate(cell);
+                }
+                else if (exploreCell == null && marked)
+                {
+                    Move(cell);
+                }
+                else
+                {
+                    game.GoToBaseState();
+                }
+                break;
+            case InputState.CastingCard:
+                if (marked)
+                {
+                    Singleton<CardManager>.Instance.BuildCard(cell);
+                }
+                else
+                {
+                    game.GoToBaseState();
+                }
+                break;
+            case InputState.ChooseCellForCard:
+                if (marked)
+                {
+                    CompleteCardChoice(game.chooseCellCardType, cell);
+                }
+                game.GoToBaseState();
+                break;
+            case InputState.Suffocating:
+                if (cell.hasPlayerUnit)
+                {
+                    Suffocate(cell);
+                }
+                break;
+        }
+    }
+
+    // The selected colonist moves (1 hydrogen, unless its sector gives free moves) and stays ready; the unexplored
+    // neighbours of its new sector that the board's military can protect are marked for exploring.
+    void Move(RectCell to)
+    {
+        Actor actor = selectedActor;
+        RectCell from = actor.cell;
+        if (!Card.GivesFreeMoves(from.GetCardType()))
+        {
+            Singleton<Player>.Instance.SpendResource(ResourceType.Hydrogen, 1);
+        }
+        from.colonists.Remove(actor);
+        to.colonists.Add(actor);
+        actor.cell = to;
+        actor.transform.SetParent(to.transform, false);
+        from.UpdateCellDisplay();
+        to.UpdateCellDisplay();
+        if (TutorialManager.InTutorial())
+        {
+            Singleton<TutorialManager>.Instance.TutorialMoveDone();
+        }
+        RemoveSelection();
+        exploreCell = to;
+        ShowCells(x => x.GetCardType() == CardType.None && x.militaryBlock <= TotalMilitary() && to.Adjacent().Contains(x), CHOOSE_COLOR);
+        if (!cells.Any(x => x.highlight.enabled))
+        {
+            Singleton<Game>.Instance.GoToBaseState();
+        }
+    }
+
+    // A tap on the selected colonist's own sector: its ability (for the number of colonists there), or settling in a
+    // free habitat; a popup asks when both can be done.
+    void Activate(RectCell cell)
+    {
+        Actor actor = selectedActor;
+        Card.lastActivatedCell = cell;
+        Card.lastActivatedActor = actor;
+        bool ability = cell.CanActivate();
+        bool settle = cell.numSettled < cell.GetNumHouses();
+        if (ability && settle)
+        {
+            Singleton<PopupManager>.Instance.ShowPopupTwoButtons("Use ability or settle?", "Use Ability", () => UseAbility(actor), "Settle", () => Settle(actor), "PopupTwoButtons");
+        }
+        else if (ability)
+        {
+            UseAbility(actor);
+        }
+        else if (settle)
+        {
+            Settle(actor);
+        }
+        else
+        {
+            Singleton<Game>.Instance.GoToBaseState();
+        }
+    }
+
+    void UseAbility(Actor actor)
+    {
+        RectCell cell = actor.cell;
+        actor.SetReady(false);
+        Card.DoAbility(cell.GetCardType(), cell.NumColonists(), cell);
+        EndAction();
+    }
+
+    // The colonist leaves the board for a habitat; the game is won when the settled colonists reach the score goal.
+    void Settle(Actor actor)
+    {
+        RectCell cell = actor.cell;
+        RemoveColonist(actor);
+        cell.numSettled++;
+        Card.DoSettleAbility(cell.GetCardType(), cell.NumColonists(), cell);
+        cell.UpdateCellDisplay();
+        EndAction();
+        Singleton<Game>.Instance.CheckGameOver();
+    }
+
+    // Back to Playing, unless the ability asks for a sector (ChooseCellForCard).
+    void EndAction()
+    {
+        if (Singleton<Game>.Instance.inputState == InputState.UnitSelected)
+        {
+            Singleton<Game>.Instance.GoToBaseState();
+        }
+    }
+
+    void RemoveColonist(Actor actor)
+    {
+        actor.cell.colonists.Remove(actor);
+        Destroy(actor.gameObject);
+        actor.cell.UpdateCellDisplay();
+    }
+
+    // One colonist of the sector suffocates, paying back its oxygen; once the oxygen is paid, the turn goes on.
+    void Suffocate(RectCell cell)
+    {
+        Game game = Singleton<Game>.Instance;
+        RemoveColonist(cell.colonists[0]);
+        Singleton<Player>.Instance.GainResource(ResourceType.Oxygen, Game.GetColonistOxygenAmount(), false, default(Vector3), true);
+        if (Singleton<Player>.Instance.NumResource(ResourceType.Oxygen) < 0)
+        {
+            game.GoToState(InputState.Suffocating);
+            return;
+        }
+        game.GoToState(InputState.EnemyTurn);
+        game.GoToNextTurn();
+    }
+
+    // The sector chosen for a card's ability.
+    void CompleteCardChoice(CardType cardType, RectCell cell)
+    {
+        CardType type = cell.GetCardType();
+        switch (cardType)
+        {
+            case CardType.YangTi:
+                cell.SetCardType(WORLD_STEPS[Array.IndexOf(WORLD_STEPS, type) + 1], null, false);
+                break;
+            case CardType.ArazoaArchives:
+                cell.SetCardType(cell.faceDownCardType, null, true);
+                break;
+            case CardType.StimTrialDepot:
+                cell.colonists.ForEach(x => x.SetReady(true));
+                break;
+            case CardType.HabitatFactory:
+                cell.bonusHabitats++;
+                break;
+            case CardType.Origin:
+                // Origin's "Destroy Resources: Gas: 10{H} Jungle: 8{O} Rock: 5{M} Water: 3{C}"
+                Singleton<Player>.Instance.Gain(type == CardType.GasWorld ? new Cost(10) : type == CardType.JungleWorld ? new Cost(0, 8) :
+                    type == CardType.RockWorld ? new Cost(0, 0, 5) : new Cost(0, 0, 0, 3), cell);
+                cell.SetCardType(CardType.OpenSpace, null, false);
+                break;
+        }
+        cell.UpdateCellDisplay();
+    }
+
+    // The undo button: back from a selected colonist, or from a card not yet placed (it stays in the hand).
+    void Undo()
+    {
+        Game game = Singleton<Game>.Instance;
+        if (game.inputState == InputState.UnitSelected || (game.inputState == InputState.CastingCard && Singleton<CardManager>.Instance.canRewindCard))
+        {
+            game.GoToBaseState();
+        }
     }
 }

@@ -9,6 +9,7 @@ public class CardManager : Singleton<CardManager>
     const int EXPLORE_DECK_SIZE = 12;
     const int MID_EXPLORE_DECK_SIZE = 8;
     const float HAND_CARD_SPACING = 170f;
+    const float HOLD_TIME = 0.5f;
 
     [NonSerialized]
     public List<CardType> hand = new List<CardType>();
@@ -20,6 +21,8 @@ public class CardManager : Singleton<CardManager>
     public List<CardType> discard = new List<CardType>();
     public CardType castingCardType;
     public bool canRewindCard;
+    CardObject castingCard;
+    float holdTime;
 
     // A new game: the hand starts empty (the first card comes from the homeworld's production).
     public void Init()
@@ -66,6 +69,7 @@ public class CardManager : Singleton<CardManager>
         CardObject cardObject = Helpers.CreateInstance<CardObject>("Card", Singleton<Game>.Instance.handTransform, false);
         cardObject.SetCard(new Card(type), false);
         cardObject.SetDiscardResource();
+        cardObject.uiItem.OnClick += () => HandCardTapped(cardObject);
         handCardObjects.Add(cardObject);
         LayoutHand();
     }
@@ -75,13 +79,69 @@ public class CardManager : Singleton<CardManager>
     {
         while (hand.Count > n)
         {
-            int last = hand.Count - 1;
-            discard.Add(hand[last]);
-            hand.RemoveAt(last);
-            Destroy(handCardObjects[last].gameObject);
-            handCardObjects.RemoveAt(last);
+            discard.Add(RemoveFromHand(hand.Count - 1));
         }
+    }
+
+    CardType RemoveFromHand(int i)
+    {
+        CardType type = hand[i];
+        hand.RemoveAt(i);
+        Destroy(handCardObjects[i].gameObject);
+        handCardObjects.RemoveAt(i);
         LayoutHand();
+        return type;
+    }
+
+    // A tap on a card in the hand plays it when its cost can be paid: Card.Play marks where it can be built.
+    void HandCardTapped(CardObject cardObject)
+    {
+        Game game = Singleton<Game>.Instance;
+        Player player = Singleton<Player>.Instance;
+        if (!handCardObjects.Contains(cardObject) || Singleton<PopupManager>.Instance.BlockBoardActions() ||
+            (game.inputState != InputState.Playing && game.inputState != InputState.CastingCard))
+        {
+            return;
+        }
+        Cost cost = Card.GetCost(cardObject.card.type);
+        if (player.hydrogen < cost.Get(ResourceType.Hydrogen) || player.oxygen < cost.Get(ResourceType.Oxygen) || player.metal < cost.Get(ResourceType.Metal))
+        {
+            game.ShowReminderText(Card.AddIcons(string.Format("Not enough resources! {0} costs {1}", Card.GetTitleText(cardObject.card.type), cost.CostString())));
+            return;
+        }
+        castingCard = cardObject;
+        castingCardType = cardObject.card.type;
+        cardObject.card.Play();
+    }
+
+    // The card being played is built on the sector: the sector's card goes under it and its cost is paid.
+    public void BuildCard(RectCell cell)
+    {
+        CardType type = castingCardType;
+        Cost cost = Card.GetCost(type);
+        RemoveFromHand(handCardObjects.IndexOf(castingCard));
+        cell.SetCardType(type, null, false);
+        cell.stackSize = Mathf.Max(cell.stackSize, 1) + 1;   // the sector's own card is the first of the stack
+        Player player = Singleton<Player>.Instance;
+        player.SpendResource(ResourceType.Hydrogen, cost.Get(ResourceType.Hydrogen));
+        player.SpendResource(ResourceType.Oxygen, cost.Get(ResourceType.Oxygen));
+        player.SpendResource(ResourceType.Metal, cost.Get(ResourceType.Metal));
+        Card.DoComesIntoPlayAbility(type, cell);
+        Singleton<Game>.Instance.HandleCardPlayed(type);
+        Singleton<Game>.Instance.GoToBaseState();
+    }
+
+    // Holding a card in the hand discards it for one of the resource under it.
+    void Update()
+    {
+        int i = handCardObjects.FindIndex(x => x.uiItem == tk2dUIManager.Instance.pressedUIItem);
+        holdTime = i < 0 ? 0f : holdTime + Time.deltaTime;
+        if (holdTime >= HOLD_TIME && Singleton<Game>.Instance.inputState == InputState.Playing && !Singleton<PopupManager>.Instance.BlockBoardActions())
+        {
+            holdTime = 0f;
+            Singleton<Player>.Instance.GainResource(handCardObjects[i].discardResourceType, 1);
+            discard.Add(RemoveFromHand(i));
+        }
     }
 
     // The card kept from an event's choice of two (its button has closed the choice).

@@ -127,7 +127,9 @@ public class Game : Singleton<Game> {
     }
 
     internal void CheckGameOver() {
-        
+        if (Singleton<Board>.Instance.NumSettled() >= playerScoreGoal) {
+            GameOver(true);
+        }
     }
 
     internal void UpdateScores() {
@@ -623,6 +625,7 @@ public class Game : Singleton<Game> {
                 Singleton<Board>.Instance.RemoveCellVisuals();
                 Singleton<Board>.Instance.RemoveActorZoom();
                 Singleton<CardManager>.Instance.canRewindCard = false;
+                Singleton<CardManager>.Instance.castingCardType = CardType.None;
                 foreach (RectCell cell in Singleton<Board>.Instance.AllCells()) {
                     if (cell.HasReadyUnit()) {
                         Singleton<Board>.Instance.ShowSelection(cell.point, Helpers.HexToColor("67A52CFF"));

@@ -33,6 +33,7 @@ public class RectCell : MonoBehaviour
     void Awake()
     {
         cardObject = Helpers.CreateInstance<CardObject>("Card", transform, false);
+        cardObject.uiItem.OnClick += () => Singleton<Board>.Instance.CellTapped(this);
     }
 
     public CardType GetCardType()
@@ -164,10 +165,16 @@ public class RectCell : MonoBehaviour
         UpdateCellDisplay();
     }
 
+    // A colonist here could activate its ability now (a full sector spawns no more colonists).
+    public bool CanActivate()
+    {
+        return HasReadyUnit() && Card.CanActivateAbility(cardType, this, NumColonists()) && !(IsFull() && Card.ColonistSpawnAbility(cardType, NumColonists()));
+    }
+
     // Marks this sector when a colonist here could activate its ability now.
     public void ShowActivation()
     {
-        if (HasReadyUnit() && Card.CanActivateAbility(cardType, this, NumColonists()) && !(IsFull() && Card.ColonistSpawnAbility(cardType, NumColonists())))
+        if (CanActivate())
         {
             Singleton<Board>.Instance.ShowSelection(point, ACTIVATION_COLOR);
         }

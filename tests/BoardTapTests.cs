@@ -1,0 +1,208 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using T = CardType;
+using static InputState;
+
+// The board's taps (a new game: colony ship at 4,2 with one colonist, Novalis at 3,2, H5 O2 M1, no cards).
+public class BoardTapTests : GameTest, System.IDisposable
+{
+    static Game G => Singleton<Game>.Instance;
+    static Board B => Singleton<Board>.Instance;
+    static Player P => Singleton<Player>.Instance;
+    static CardManager CM => Singleton<CardManager>.Instance;
+    static PopupManager Pm => Singleton<PopupManager>.Instance;
+    static RectCell C => B.GetCenterCell();
+    static RectCell Home => B.GetCell(3, 2);
+    static string Res => string.Join(" ", P.hydrogen, P.oxygen, P.metal);
+
+    public BoardTapTests()
+    {
+        StartGame();
+        DismissAllPopups();
+    }
+
+    public void Dispose() => Assert.Empty(Host.exceptions);
+
+    [Fact]
+    public void SelectMoveExplore()
+    {
+        Pm.ShowPopupOneButton("busy");
+        Tap(C);
+        Assert.Equal(Playing, G.inputState);
+        DismissAllPopups();
+        Tap(Home);
+        Assert.Equal(("Novalis", Playing), (G.hoverCardContainer.GetComponentInChildren<CardObject>().titleText.text, G.inputState));
+        Tap(C);
+        Assert.Equal((UnitSelected, C), (G.inputState, B.selectedActor.cell));
+        Lit(Home);
+        Tap(Home);
+        Assert.Equal((UnitSelected, "4 2 1", 1, 0, true), (G.inputState, Res, Home.NumColonists(), C.NumColonists(), Home.colonists[0].ready));
+        Lit(B.GetCell(3, 1), B.GetCell(2, 2), B.GetCell(3, 3));
+        RectCell rock = B.GetCell(2, 2);
+        T faceDown = rock.faceDownCardType;
+        Tap(rock);
+        Assert.Equal((faceDown, Playing), (rock.GetCardType(), G.inputState));
+        Tap(Home); Tap(C); Tap(C);
+        Assert.Equal((T.None, Playing), (B.GetCell(5, 2).GetCardType(), G.inputState));   // a tap away leaves the sectors to explore
+
+        // sectors under a military block greater than the board's military are not marked
+        Put(6, 2, T.OpenSpace, 1);
+        RectCell edge = Put(7, 2, T.OpenSpace);
+        Tap(B.GetCell(6, 2)); Tap(edge);
+        Assert.Equal((Playing, 1), (G.inputState, edge.NumColonists()));
+        Lit(edge, C);
+    }
+
+    [Fact]
+    public void ActivateSettleOrChoose()
+    {
+        Activate(C);
+        Assert.Equal((Playing, true), (G.inputState, C.colonists[0].ready));   // the colony ship has nothing to do
+        Home.SpawnColonists(2);
+        Activate(Home);
+        Assert.Equal((T.Novalis, true), (Home.GetCardType(), Home.colonists[0].ready));   // 2 metal needed
+        P.GainResource(ResourceType.Metal, 1);
+        Activate(Home);
+        Assert.Equal((T.Novalis2, "5 2 0", Home, false), (Home.GetCardType(), Res, Card.lastActivatedCell, Home.colonists[0].ready));
+        Activate(Home);
+        Assert.Equal((1, 1, "1/8", Playing), (Home.numSettled, Home.NumColonists(), G.playerScoreText.text, G.inputState));
+
+        RectCell mine = Put(5, 2, T.MiningColony, 3);
+        Activate(mine);
+        Assert.True(OnScreen("Use ability or settle?"));
+        TapPopup("ButtonOneClicked");
+        Assert.Equal(("5 2 2", 2, Playing), (Res, mine.NumReadyUnits(), G.inputState));
+        Activate(mine);
+        Tap(C);
+        Assert.Equal((false, Playing, 2), (Pm.IsShowingPopup(), G.inputState, mine.NumReadyUnits()));   // a tap on the board dismisses the question
+        Activate(mine);
+        TapPopup("ButtonTwoClicked");
+        Assert.Equal((1, 2, "2/8"), (mine.numSettled, mine.NumColonists(), G.playerScoreText.text));
+
+        // a colonist-spawning choice lands on the activated sector; a full sector spawns no more
+        RectCell lab = Put(6, 2, T.OrbitalLab, 1);
+        Activate(lab);
+        TapPopup("ButtonOneClicked");
+        Assert.Equal(2, lab.NumColonists());
+        RectCell minos = Put(2, 2, T.Minos, 3);
+        Activate(minos);
+        Assert.Equal((3, 3), (minos.NumColonists(), minos.NumReadyUnits()));
+    }
+
+    [Fact]
+    public void PlayBuildDiscardUndo()
+    {
+        RectCell rock = Put(5, 2, T.RockWorld);
+        CM.DrawCard(T.MilitarySettlement);
+        CM.DrawCard(T.Metropolis);
+        TapCard(1);
+        Assert.Equal((Playing, "Not enough resources! Metropolis costs " + Card.AddIcons("3{M}")), (G.inputState, G.currentReminderText.text.text));
+        TapCard(0);
+        Assert.Equal((CastingCard, T.MilitarySettlement), (G.inputState, CM.castingCardType));
+        Lit(rock);
+        Host.Tap("undoButton", null);
+        Assert.Equal((Playing, 2, T.None), (G.inputState, CM.hand.Count, CM.castingCardType));
+        TapCard(0);
+        Tap(C);
+        Assert.Equal((Playing, T.RockWorld), (G.inputState, rock.GetCardType()));
+        TapCard(0);
+        Tap(rock);
+        Assert.Equal((T.MilitarySettlement, T.RockWorld, 2, "5 1 0", "2", Playing), (rock.GetCardType(), rock.previousCardType, rock.stackSize, Res, G.militaryTotalText.text, G.inputState));
+        Assert.Equal(new[] { T.Metropolis }, CM.hand);
+        Assert.Equal(new[] { T.Metropolis }, CM.handCardObjects.Select(x => x.card.type));
+
+        ResourceType under = CM.handCardObjects[0].discardResourceType;
+        int before = P.NumResource(under);
+        TapCard(0, 1f);
+        Assert.Equal((0, T.Metropolis, before + 1), (CM.hand.Count, CM.discard.Last(), P.NumResource(under)));
+
+        Tap(C);
+        Host.Tap("undoButton", null);
+        Assert.Equal(Playing, G.inputState);
+        Assert.Null(B.selectedActor);
+    }
+
+    [Fact]
+    public void SuffocateUntilTheOxygenIsPaid()
+    {
+        C.SpawnColonists(1, false);
+        Home.SpawnColonists(2, false);
+        C.colonists[0].SetReady(false);
+        G.gameObject.SendMessage("EndTurnButtonClicked");
+        Host.Frame();
+        Assert.Equal((Suffocating, -2), (G.inputState, P.oxygen));
+        Tap(B.GetCell(5, 2));
+        Tap(C);
+        Assert.Equal((Suffocating, -1, 1), (G.inputState, P.oxygen, C.NumColonists()));
+        Lit(C, Home);
+        Tap(Home);
+        Assert.Equal((EnemyTurn, 0, 2), (G.inputState, P.oxygen, B.NumExposedColonists()));
+        Tap(C);
+        Host.Run(4.5f);
+        Assert.Equal((2, Playing, 3), (G.currentRound, G.inputState, B.NumExposedColonists()));
+    }
+
+    [Fact]
+    public void ChooseASectorForTheCard()
+    {
+        RectCell gas = Put(5, 1, T.GasWorld), rock = Put(5, 3, T.RockWorld), water = Put(6, 3, T.WaterWorld), space = Put(6, 1, T.OpenSpace);
+        RectCell jungle = Put(4, 1, T.JungleWorld);
+        RectCell yang = Put(2, 2, T.YangTi, 1);
+        Activate(yang);
+        Assert.Equal(ChooseCellForCard, G.inputState);
+        Tap(gas);
+        Assert.Equal((T.RockWorld, Playing), (gas.GetCardType(), G.inputState));
+        yang.SpawnColonists(1);
+        Activate(yang);
+        Tap(space);
+        Assert.Equal(T.GasWorld, space.GetCardType());
+        yang.SpawnColonists(1);
+        Activate(yang);
+        Tap(C);
+        Assert.Equal((T.ColonyShip, Playing), (C.GetCardType(), G.inputState));   // not a world: the choice is given up
+
+        P.SpendResource(ResourceType.Metal, 1);
+        RectCell origin = Put(6, 2, T.Origin, 1);
+        Activate(origin);
+        Tap(space);
+        Assert.Equal((T.OpenSpace, "15 2 0", 1), (space.GetCardType(), Res, origin.numSettled));
+        foreach ((RectCell world, int y, string gain) in new[] { (jungle, 1, "15 10 0 0"), (water, 2, "15 10 0 3"), (rock, 3, "15 10 5 3") })
+        {
+            Activate(Put(7, y, T.Origin, 1));
+            Tap(world);
+            Assert.Equal(gain, Res + " " + CM.hand.Count);
+        }
+
+        RectCell factory = Put(1, 2, T.HabitatFactory, 1), pods = Put(4, 3, T.BubblePods, 2);
+        Activate(factory);
+        Tap(pods);
+        Assert.Equal((3, "15 10 3"), (pods.GetNumHouses(), Res));
+        pods.colonists.ForEach(x => x.SetReady(false));
+        Activate(Put(0, 2, T.StimTrialDepot, 1));
+        Tap(pods);
+        Assert.Equal(2, pods.NumReadyUnits());
+        RectCell unexplored = B.GetCell(8, 2);
+        Activate(Put(0, 1, T.ArazoaArchives, 1));
+        Tap(unexplored);
+        Assert.Equal((unexplored.faceDownCardType, Playing), (unexplored.GetCardType(), G.inputState));
+    }
+
+    [Fact]
+    public void SettlingTheLastColonistWinsAndRanksUp()
+    {
+        SaveManager.SetInt("RankWins_Ranked_Human", 1);   // one win at this rank already
+        Put(5, 2, T.Metropolis).numSettled = 5;
+        Home.SetCardType(T.Novalis2);
+        Home.numSettled = 2;
+        Tap(C); Tap(Home); Tap(Home);
+        Activate(Home);
+        Host.Frame();
+        Assert.Equal(("8/8", true), (G.playerScoreText.text, G.IsGameOver()));
+        Assert.True(OnScreen("Game Over!"));
+        Assert.Equal("fanfare_full", Singleton<SoundManager>.Instance.lastSound);
+        TapPopup("ButtonOneClicked");
+        Assert.Equal((2, true, true), (RankManager.GetRank(GameMode.Ranked, RaceType.Human), Singleton<RankManager>.Instance.rankedUp, G.unlockScreen.gameObject.activeSelf));
+        Assert.Contains(QuestType.WinHuman, UnlockManager.questConditionsMet);
+    }
+}
