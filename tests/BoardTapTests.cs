@@ -65,7 +65,9 @@ public class BoardTapTests : GameTest, System.IDisposable
         P.GainResource(ResourceType.Metal, 1);
         Activate(Home);
         Assert.Equal((T.Novalis2, "5 2 0", Home, false), (Home.GetCardType(), Res, Card.lastActivatedCell, Home.colonists[0].ready));
-        Activate(Home);
+        Tap(Home);
+        Lit(C, Home);   // marked for settling
+        Tap(Home);
         Assert.Equal((1, 1, "1/8", Playing), (Home.numSettled, Home.NumColonists(), G.playerScoreText.text, G.inputState));
 
         RectCell mine = Put(5, 2, T.MiningColony, 3);

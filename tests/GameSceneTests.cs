@@ -25,11 +25,6 @@ public class GameSceneTests : GameTest, System.IDisposable
     static void EndTurn() { G.gameObject.SendMessage("EndTurnButtonClicked"); Host.Frame(); }
     static void Over(bool won) { G.GameOver(won); Host.Frame(); }
     static void Escape() { Host.PressKey(KeyCode.Escape); Host.Run(0.3f); }
-    static void Lit(InputState state, params RectCell[] cells)
-    {
-        G.GoToState(state);
-        Assert.Equal(cells.OrderBy(c => c.name), B.AllCells().Where(c => c.highlight.enabled).OrderBy(c => c.name));
-    }
 
     [Fact]
     public void StartTipsRoundTextSave()
@@ -86,13 +81,13 @@ public class GameSceneTests : GameTest, System.IDisposable
     public void EndTurnSuffocateExpertFinalRound()
     {
         Start();
-        G.GoToState(CastingCard);
+        Tap(C);
         EndTurn(); Assert.Equal("Finish your action first", Reminder);
-        G.GoToBaseState();
+        Host.Tap("undoButton", null);
         C.colonists[0].SetReady(false);
         C.SpawnColonists(2, false);
         EndTurn(); Assert.Equal((Suffocating, -1), (G.inputState, P.oxygen));
-        Lit(Suffocating, C);
+        Lit(C);
         Assert.Contains("! 1 more suffocate!", Reminder);
 
         Game.hardcoreMode = true;
@@ -114,21 +109,18 @@ public class GameSceneTests : GameTest, System.IDisposable
         RectCell space = B.GetCell(5, 2), rock = B.GetCell(4, 1);
         space.SetCardType(CardType.OpenSpace);
         rock.SetCardType(CardType.RockWorld);
-        Lit(Playing, C);
+        Lit(C);
         Assert.Equal(Helpers.HexToColor("D88215FF"), G.endTurnButtonUp.color);
-        Singleton<CardManager>.Instance.castingCardType = CardType.OrbitalLab;
-        Lit(CastingCard, space);
-        B.selectedActor = C.colonists[0];
-        Lit(UnitSelected, Home, space, rock);
-        P.SpendResource(ResourceType.Hydrogen, 5);
-        Lit(UnitSelected);
-        C.SetCardType(CardType.YangTi);
-        Lit(UnitSelected, C);
+        Singleton<CardManager>.Instance.DrawCard(CardType.OrbitalLab);
+        TapCard(0); Lit(space);
+        Tap(C); Tap(C); Lit(Home, space, rock);
+        Tap(C); P.SpendResource(ResourceType.Hydrogen, 5);
+        Tap(C); Lit();
+        Tap(C); C.SetCardType(CardType.YangTi);
+        Tap(C); Lit(C);
         Assert.Contains("left to move with!", Reminder);
-        G.chooseCellCardType = CardType.YangTi;
-        Lit(ChooseCellForCard, space, rock);
-        C.colonists[0].SetReady(false);
-        Lit(Playing);
+        Tap(C); Lit(space, rock);
+        Tap(space); Lit();
         Assert.Equal(Color.green, G.endTurnButtonUp.color);
     }
 

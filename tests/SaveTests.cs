@@ -155,7 +155,7 @@ public class SaveTests : GameTest
         Assert.Empty(Host.exceptions);
     }
 
-    // shared/GAPS.md gap 4
+    // the scavenge loaded is the saved one, not a new Cost made inside the loading loop
     [Fact]
     public void LoadedScavengeIsTheSavedOne()
     {

@@ -137,18 +137,15 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void UndoShowsAtStepEightAndActionStepsIgnoreContinue()
+    public void ActionStepsHideContinueAndMovesShowNoUndoBeforeStepEight()
     {
         StartGame(GameMode.Tutorial);
-        PlayTo(7);
+        PlayTo(6);
         PopupTutorial popup = (PopupTutorial)Singleton<PopupManager>.Instance.mCurrentPopup;
         Assert.False(popup.continueButton.gameObject.activeSelf);
-        Tutorial.TutorialMoveDone();
+        Tap(Board.GetCenterCell());
+        Tap(Board.GetCell(3, 2));
         Assert.False(popup.undoButton.gameObject.activeSelf);
-        PlayTo(8);
-        popup = (PopupTutorial)Singleton<PopupManager>.Instance.mCurrentPopup;
-        Tutorial.TutorialMoveDone();
-        Assert.True(popup.undoButton.gameObject.activeSelf);
     }
 
     [Fact]

@@ -113,7 +113,7 @@ public class Player : Singleton<Player>
         game.militaryTotalText.text = board.TotalMilitary().ToString();
         game.readyColonistsText.text = string.Format("{0}/{1}", board.NumReadyColonists(), board.NumExposedColonists());
         game.oxygenDepletionText.text = string.Format("-{0}", board.NumExposedColonists() * Game.GetColonistOxygenAmount());
-        // what a goal watches changed: check it (shared/GAPS.md gap 5)
+        // what a goal watches changed: check it
         game.CheckGoalCompletion();
     }
 

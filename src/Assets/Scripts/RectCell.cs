@@ -171,10 +171,10 @@ public class RectCell : MonoBehaviour
         return HasReadyUnit() && Card.CanActivateAbility(cardType, this, NumColonists()) && !(IsFull() && Card.ColonistSpawnAbility(cardType, NumColonists()));
     }
 
-    // Marks this sector when a colonist here could activate its ability now.
+    // Marks this sector when a colonist here could activate its ability, or settle in a free habitat, now.
     public void ShowActivation()
     {
-        if (CanActivate())
+        if (CanActivate() || numSettled < GetNumHouses())
         {
             Singleton<Board>.Instance.ShowSelection(point, ACTIVATION_COLOR);
         }
