@@ -150,9 +150,10 @@ public class BoardTapTests : GameTest, System.IDisposable
     {
         RectCell gas = Put(5, 1, T.GasWorld), rock = Put(5, 3, T.RockWorld), water = Put(6, 3, T.WaterWorld), space = Put(6, 1, T.OpenSpace);
         RectCell jungle = Put(4, 1, T.JungleWorld);
-        RectCell yang = Put(2, 2, T.YangTi, 1);
+        RectCell yang = Put(2, 2, T.YangTi, 1), mine = Put(0, 3, T.MiningColony), metropolis = Put(1, 3, T.Metropolis);
         Activate(yang);
         Assert.Equal(ChooseCellForCard, G.inputState);
+        Lit(gas, rock, water, space);
         Tap(gas);
         Assert.Equal((T.RockWorld, Playing), (gas.GetCardType(), G.inputState));
         yang.SpawnColonists(1);
@@ -167,6 +168,7 @@ public class BoardTapTests : GameTest, System.IDisposable
         P.SpendResource(ResourceType.Metal, 1);
         RectCell origin = Put(6, 2, T.Origin, 1);
         Activate(origin);
+        Lit(gas, rock, water, space, jungle);
         Tap(space);
         Assert.Equal((T.OpenSpace, "15 2 0", 1), (space.GetCardType(), Res, origin.numSettled));
         foreach ((RectCell world, int y, string gain) in new[] { (jungle, 1, "15 10 0 0"), (water, 2, "15 10 0 3"), (rock, 3, "15 10 5 3") })
@@ -178,14 +180,17 @@ public class BoardTapTests : GameTest, System.IDisposable
 
         RectCell factory = Put(1, 2, T.HabitatFactory, 1), pods = Put(4, 3, T.BubblePods, 2);
         Activate(factory);
+        Lit(mine, pods, origin, B.GetCell(7, 1), B.GetCell(7, 2), B.GetCell(7, 3));
         Tap(pods);
         Assert.Equal((3, "15 10 3"), (pods.GetNumHouses(), Res));
         pods.colonists.ForEach(x => x.SetReady(false));
         Activate(Put(0, 2, T.StimTrialDepot, 1));
+        Lit(yang, factory, pods);
         Tap(pods);
         Assert.Equal(2, pods.NumReadyUnits());
         RectCell unexplored = B.GetCell(8, 2);
         Activate(Put(0, 1, T.ArazoaArchives, 1));
+        Lit(B.AllCells().Where(c => c.GetCardType() == T.None).ToArray());
         Tap(unexplored);
         Assert.Equal((unexplored.faceDownCardType, Playing), (unexplored.GetCardType(), G.inputState));
     }

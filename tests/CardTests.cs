@@ -12,6 +12,7 @@ public class CardTests : GameTest, IDisposable
     static Board B => Singleton<Board>.Instance;
     static Player P => Singleton<Player>.Instance;
     static CardManager CM => Singleton<CardManager>.Instance;
+    static RectCell C => B.GetCenterCell();
     static string Res => string.Join(" ", P.hydrogen, P.oxygen, P.metal, CM.hand.Count);
     static string I(string s) => Card.AddIcons(s);
 
@@ -22,16 +23,6 @@ public class CardTests : GameTest, IDisposable
     }
 
     public void Dispose() => Assert.Empty(Host.exceptions);
-
-    static RectCell Put(int x, int y, T type, int colonists = 0)
-    {
-        RectCell cell = B.GetCell(x, y);
-        cell.SetCardType(type);
-        cell.SpawnColonists(colonists, true, true);
-        return Card.lastActivatedCell = cell;
-    }
-
-    static void Lit(params RectCell[] cells) => Assert.Equal(cells.OrderBy(c => c.name), B.AllCells().Where(c => c.highlight.enabled).OrderBy(c => c.name));
 
     static void Showcase(T type)
     {
@@ -86,10 +77,10 @@ public class CardTests : GameTest, IDisposable
     public void AbilityByColonistCount()
     {
         RectCell water = Put(5, 2, T.WaterWorld, 1);
-        Card.DoAbility(T.WaterWorld, water.NumColonists(), water);
+        Activate(water);
         Assert.Equal("5 2 1 1", Res);
         water.SpawnColonists(2);
-        Card.DoAbility(T.WaterWorld, water.NumColonists(), water);
+        Activate(water);
         Assert.Equal("7 3 1 1", Res);
     }
 
@@ -100,74 +91,57 @@ public class CardTests : GameTest, IDisposable
         RectCell space = Put(5, 2, T.OpenSpace), mine = Put(6, 1, T.MiningColony);
         Put(5, 3, T.GasWorld);
         mine.stackSize = 3;
-        foreach (T type in new[] { T.MilitarySettlement, T.OrbitalLab, T.CloudCity })
+        P.GainResource(ResourceType.Metal, 1);   // Cloud City costs 1 hydrogen and 2 metal
+        foreach (T type in new[] { T.MilitarySettlement, T.OrbitalLab, T.CloudCity }) CM.DrawCard(type);
+        for (int i = 0; i < 3; i++)
         {
-            CM.castingCardType = type;
-            new Card(type).Play();
+            TapCard(i);
             Assert.Equal((InputState.CastingCard, true), (G.inputState, CM.canRewindCard));
-            Lit(type == T.OrbitalLab ? new[] { space, vista } : type == T.CloudCity ? new[] { mine, vista } : new[] { rock, water, vista, mine });
+            Lit(i == 1 ? new[] { space, vista } : i == 2 ? new[] { mine, vista } : new[] { rock, water, vista, mine });
         }
-    }
-
-    [Fact]
-    public void ChooseASectorStates()
-    {
-        RectCell rock = Put(5, 1, T.RockWorld), water = Put(5, 3, T.WaterWorld), space = Put(6, 2, T.OpenSpace);
-        RectCell jungle = Put(6, 3, T.JungleWorld), mine = Put(6, 1, T.MiningColony), pods = Put(2, 2, T.BubblePods, 2);
-        Put(1, 2, T.Metropolis);
-        Card.DoAbility(T.YangTi, 1, Put(5, 2, T.YangTi, 1));
-        Assert.Equal((InputState.ChooseCellForCard, T.YangTi), (G.inputState, G.chooseCellCardType));
-        Lit(rock, water, space);
-        Card.DoSettleAbility(T.Origin, 1, space);
-        Lit(rock, water, jungle);
-        P.GainResource(ResourceType.Metal, 1);
-        Card.DoAbility(T.HabitatFactory, 1, space);
-        Lit(mine, pods);
-        Card.DoSettleAbility(T.ArazoaArchives, 1, space);
-        Lit(B.AllCells().Where(c => c.GetCardType() == T.None).ToArray());
-        pods.colonists[1].SetReady(false);
-        Card.DoSettleAbility(T.StimTrialDepot, 1, space);
-        Lit(pods);
     }
 
     [Fact]
     public void UpgradesAndRuins()
     {
-        RectCell home = B.GetCell(3, 2), carthagos = Put(5, 2, T.Carthagos), ruins = Put(6, 2, T.AlienRuins);
-        Assert.False(Card.CanActivateAbility(T.Novalis, home, 1));
+        RectCell home = Put(3, 2, T.Novalis, 1), carthagos = Put(5, 2, T.Carthagos, 1), ruins = Put(6, 2, T.AlienRuins, 1);
         P.GainResource(ResourceType.Metal, 3);
-        Card.DoAbility(T.Novalis, 1, home);
-        Assert.Equal((T.Novalis2, 3, I("0/3{D}")), (home.GetCardType(), home.GetNumHouses(), home.cardObject.placementText.text));
-        Card.DoAbility(T.Carthagos, 1, carthagos);
-        Card.DoAbility(T.AlienRuins, 1, ruins);
-        Card.DoAbility(T.AlienRuins, 2, ruins);
+        Activate(home);
+        Assert.Equal((T.Novalis2, 3, I("0/3{D}  1{P} (0 ready)")), (home.GetCardType(), home.GetNumHouses(), home.cardObject.placementText.text));
+        Activate(carthagos);
+        Activate(ruins);
+        ruins.SpawnColonists(1);
+        Activate(ruins);
         Assert.Equal(("7 6 4 1", T.Carthagos2, "3", T.OpenSpace), (Res, carthagos.GetCardType(), G.militaryTotalText.text, ruins.GetCardType()));
     }
 
     [Fact]
     public void ComesIntoPlay()
     {
-        RectCell terraform = Put(5, 2, T.TerraformWorld), space = Put(6, 2, T.OpenSpace), mirror = Put(5, 3, T.RockWorld);
-        Card.DoComesIntoPlayAbility(T.TerraformWorld, terraform);
+        RectCell terraform = Put(5, 2, T.RockWorld), space = Put(6, 2, T.OpenSpace), mirror = Put(5, 3, T.RockWorld), jungle = Put(5, 1, T.JungleWorld);
+        void Build(T type, RectCell cell) { CM.DrawCard(type); TapCard(0); Tap(cell); }
+        Build(T.TerraformWorld, terraform);
         TapPopup("ButtonTwoClicked");
-        Card.DoComesIntoPlayAbility(T.TempleOfDiscovery, Put(5, 1, T.TempleOfDiscovery));
+        Build(T.TempleOfDiscovery, jungle);
         Assert.Equal("Water World|Unexplored", terraform.cardObject.titleText.text + "|" + space.cardObject.titleText.text);
         Assert.NotEqual(T.None, space.faceDownCardType);
-        mirror.SetCardType(T.MirrorAnomaly);
-        Card.DoComesIntoPlayAbility(T.MirrorAnomaly, mirror);
+        Build(T.MirrorAnomaly, mirror);
         Assert.True(OnScreen("Rock World"));
         TapPopup("ButtonTwoClicked");
         Assert.Equal((6, 3, T.None), (P.hydrogen, P.metal, Card.choosingCardOption));
+        RectCell blocked = Put(8, 2, T.JungleWorld);
+        Build(T.MirrorAnomaly, blocked);
+        TapPopup("ButtonOneClicked");
+        Assert.Equal(1, blocked.NumColonists());   // a {P} copied by the mirror lands on it
     }
 
     [Fact]
     public void SettleAbilities()
     {
-        RectCell cell = Put(5, 2, T.UtopiaColony);
-        Card.DoSettleAbility(T.UtopiaColony, 1, cell);
-        cell.numSettled = 2;
-        Card.DoSettleAbility(T.UtopiaColony, 1, cell);
-        Card.DoSettleAbility(T.StarCantina, 1, cell);
+        RectCell cell = Put(5, 2, T.UtopiaColony, 2);
+        Activate(cell);
+        Activate(cell);
+        Activate(Put(6, 2, T.StarCantina, 1));
         Assert.True(OnScreen("FTL Event!"));
         var choice = (PopupTwoCardChoices)Singleton<PopupManager>.Instance.mCurrentPopup;
         choice.cardTwo.uiItem.SimulateClick();
@@ -192,13 +166,13 @@ public class CardTests : GameTest, IDisposable
     {
         RectCell cell = Put(5, 2, T.CarefulScrapbots, 1);
         var s = Card.GetCurrentScavenge().values;
-        Card.DoAbility(T.CarefulScrapbots, 1, cell);
-        Card.Scavenge(cell, true);
+        Activate(cell);
+        Activate(Put(5, 1, T.Tarova, 1));
         Assert.Equal(string.Join(" ", 5 + 2 * s[0], 2 + 2 * s[1], 1 + 2 * s[2], 2 * s[3]), Res);
         Put(6, 2, T.DiligenceTribunal).numSettled = 1;
         int oxygen = P.oxygen + Card.GetCurrentScavenge().Get(ResourceType.Oxygen) + 1;
-        Card.DoAbility(T.Tarova, 1, Put(5, 1, T.Tarova, 1));
-        B.GetCell(5, 3).SetCardType(T.GasWorld, null, true);
+        Activate(Put(5, 1, T.Tarova, 1));
+        Tap(C); Tap(cell); Tap(B.GetCell(5, 3));   // a move, then exploring with Tarova on the board rerolls
         Assert.Equal((oxygen, 7), (P.oxygen, Card.scavengesList.Count));
     }
 
@@ -210,7 +184,7 @@ public class CardTests : GameTest, IDisposable
         {
             B.GetCell(5, 2).Clear();
             RectCell c = Put(5, 2, type, n);
-            (act ?? (x => Card.DoAbility(type, n, x)))(c);
+            (act ?? Activate)(c);
             log.Add($"{Res} {c.NumColonists()}{c.bonusMilitary}{c.bonusHabitats}{(Singleton<PopupManager>.Instance.IsShowingPopup() ? "?" : "")}");
             DismissAllPopups();
         }
@@ -220,30 +194,28 @@ public class CardTests : GameTest, IDisposable
             Do(t, 2);
         }
         Do(T.Sirius, 3);
-        Do(T.JungleWorld, 1, c => { c.militaryBlock = 1; Card.DoAbility(T.JungleWorld, 1, c); });
+        Do(T.JungleWorld, 1, c => { c.militaryBlock = 1; Activate(c); });
         Do(T.Arboretum, 0, c => { c.numSettled = 2; c.DoProductionAbility(); });
-        foreach (T t in new[] { T.UnderseaStation, T.IsolationPod, T.StripMine })
-            Do(t, 1, c => Card.DoSettleAbility(t, 1, c));
+        foreach (T t in new[] { T.UnderseaStation, T.IsolationPod, T.StripMine }) Do(t, 1);   // no ability: the colonist settles
         Assert.Equal(new[] { "5 2 2 1 100", "5 2 4 1 200", "9 2 4 1 100", "9 3 4 1 200", "9 3 4 1 100?", "9 4 4 2 200", "15 4 3 2 100", "15 8 2 2 200",
-            "15 8 2 3 100", "15 8 2 4 200", "15 8 2 4 200", "16 10 2 4 200", "16 13 2 4 100", "16 13 0 4 220", "16 16 0 4 100", "16 18 0 4 200", "16 18 -2 4 102",
-            "16 18 -4 4 202", "16 18 -4 4 200", "16 18 -4 4 300", "16 18 -4 6 300", "16 18 -4 6 200", "16 22 -4 6 000", "16 22 -4 7 100", "24 22 -4 7 100", "24 22 0 7 100" }, log);
+            "15 8 2 3 100", "15 8 2 4 200", "15 8 2 4 200", "16 10 2 4 200", "16 13 2 4 100", "16 13 0 4 220", "16 16 0 4 100", "16 18 0 4 200", "16 18 0 4 100",
+            "16 18 0 4 200", "16 18 0 4 200", "16 18 0 4 300", "16 18 0 6 300", "16 18 0 6 200", "16 22 0 6 000", "16 22 0 7 000", "24 22 0 7 000", "24 22 4 7 000" }, log);
         // a full hand discards; exploring next to a Temple of Knowledge draws 2, Reptilius gives 1 oxygen
         Put(6, 1, T.Reptilius);
-        Put(7, 3, T.TempleOfKnowledge);
-        B.GetCell(6, 3).SetCardType(T.GasWorld, null, true);
-        Assert.Equal(("24 23 0 7", 2), (Res, CM.discard.Count));
+        Put(6, 3, T.TempleOfKnowledge);
+        Tap(C); Tap(B.GetCell(5, 2)); Tap(B.GetCell(6, 2));   // the colony ship's colonist moves (1 hydrogen) and explores
+        Assert.Equal(("23 23 4 7", 2), (Res, CM.discard.Count));
         for (int i = 0; i < 7; i++) CM.hand[i] = T.Novalis;
-        Card.DoSettleAbility(T.MindWorms, 1, Put(5, 2, T.MindWorms));
+        Activate(Put(5, 1, T.MindWorms, 1));
         Assert.DoesNotContain(T.Novalis, CM.hand);
         Assert.Equal(CM.hand, CM.handCardObjects.Select(o => o.card.type));
         Singleton<RankManager>.Instance.currentRank = 2;
         G.currentGoal = new Goal(RewardType.None, T.None, ConditionType.None);
-        RectCell fission = Put(5, 2, T.FissionReactor);
-        fission.numSettled = 2;
-        Card.DoSettleAbility(T.FissionReactor, 1, fission);
+        RectCell fission = Put(5, 3, T.FissionReactor, 2);
+        fission.numSettled = 1;
+        Activate(fission);
         Assert.NotNull(G.currentGoal);
-        fission.numSettled = 3;
-        Card.DoSettleAbility(T.FissionReactor, 1, fission);
+        Activate(fission);
         Assert.Null(G.currentGoal);
     }
 
@@ -254,12 +226,12 @@ public class CardTests : GameTest, IDisposable
         RectCell worm = Put(8, 2, T.Wormhole, 1), from = Put(5, 2, T.StarBase, 1);
         void Moves(RectCell cell, T type, params RectCell[] lit)
         {
-            B.RemoveSelection();
             cell.SetCardType(type);
-            cell.colonists[0].ShowMoves();
+            Tap(cell);
             Lit(lit);
+            Host.Tap("undoButton", null);
         }
-        Moves(from, T.StarBase, ship, home, a, b);
+        Moves(from, T.StarBase, ship, home, a, b, from);   // its habitat: marked for settling
         Moves(from, T.PropulsionGelPlant, ship, home, a, b);
         Moves(from, T.NovaGate, ship, home, a, b, worm);
         Moves(worm, T.Wormhole, b, home);

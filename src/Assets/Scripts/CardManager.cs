@@ -126,9 +126,10 @@ public class CardManager : Singleton<CardManager>
         player.SpendResource(ResourceType.Hydrogen, cost.Get(ResourceType.Hydrogen));
         player.SpendResource(ResourceType.Oxygen, cost.Get(ResourceType.Oxygen));
         player.SpendResource(ResourceType.Metal, cost.Get(ResourceType.Metal));
+        Singleton<Game>.Instance.GoToBaseState();   // the card that Mirror Anomaly copies shows in Playing
+        Card.lastActivatedCell = cell;   // Mirror Anomaly activates the card under it here
         Card.DoComesIntoPlayAbility(type, cell);
         Singleton<Game>.Instance.HandleCardPlayed(type);
-        Singleton<Game>.Instance.GoToBaseState();
     }
 
     // Holding a card in the hand discards it for one of the resource under it.
