@@ -140,7 +140,7 @@ public static class Example
         }
         for (int i = 0; cards != null && i < cards.handCardObjects.Count; i++)
         {
-            Console.WriteLine("card {0}: {1}", i + 1, cards.handCardObjects[i].titleText.text);
+            Console.WriteLine("card {0}: {1} (hold: {2})", i + 1, cards.handCardObjects[i].titleText.text, cards.handCardObjects[i].discardResourceType);
         }
         foreach (string button in Host.Buttons().Where(x => x != "uiItem").Distinct())
         {
