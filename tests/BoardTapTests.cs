@@ -39,12 +39,16 @@ public class BoardTapTests : GameTest, System.IDisposable
         Tap(Home);
         Assert.Equal((UnitSelected, "4 2 1", 1, 0, true), (G.inputState, Res, Home.NumColonists(), C.NumColonists(), Home.colonists[0].ready));
         Lit(B.GetCell(3, 1), B.GetCell(2, 2), B.GetCell(3, 3));
+        Assert.Same(Home.transform, Home.colonists[0].transform.parent);
+        Assert.Equal(("", Card.AddIcons("1{P} (1 ready)")), (C.cardObject.placementText.text, Home.cardObject.placementText.text));
         RectCell rock = B.GetCell(2, 2);
         T faceDown = rock.faceDownCardType;
         Tap(rock);
         Assert.Equal((faceDown, Playing), (rock.GetCardType(), G.inputState));
         Tap(Home); Tap(C); Tap(C);
         Assert.Equal((T.None, Playing), (B.GetCell(5, 2).GetCardType(), G.inputState));   // a tap away leaves the sectors to explore
+        Tap(C); Tap(B.GetCell(0, 0));
+        Assert.Equal((Playing, 1, 3), (G.inputState, C.NumColonists(), P.hydrogen));   // no move to a sector that is not marked
 
         // sectors under a military block greater than the board's military are not marked
         Put(6, 2, T.OpenSpace, 1);
@@ -96,33 +100,49 @@ public class BoardTapTests : GameTest, System.IDisposable
     public void PlayBuildDiscardUndo()
     {
         RectCell rock = Put(5, 2, T.RockWorld);
-        CM.DrawCard(T.MilitarySettlement);
         CM.DrawCard(T.Metropolis);
+        CM.DrawCard(T.MilitarySettlement);
+        Pm.ShowPopupOneButton("busy");
+        TapCard(1, 1f);
+        Assert.Equal((Playing, 2), (G.inputState, CM.hand.Count));   // a popup holds the hand too
+        DismissAllPopups();
+        Tap(C);
+        TapCard(1, 1f);
+        Assert.Equal((UnitSelected, 2), (G.inputState, CM.hand.Count));   // not with a colonist selected
+        Host.Tap("undoButton", null);
+        Assert.Equal(Playing, G.inputState);
+        Assert.Null(B.selectedActor);
+        P.SpendResource(ResourceType.Oxygen, 2);
         TapCard(1);
-        Assert.Equal((Playing, "Not enough resources! Metropolis costs " + Card.AddIcons("3{M}")), (G.inputState, G.currentReminderText.text.text));
-        TapCard(0);
+        Assert.Equal(Playing, G.inputState);   // 1 oxygen short
+        P.GainResource(ResourceType.Oxygen, 2);
+        TapCard(1);
         Assert.Equal((CastingCard, T.MilitarySettlement), (G.inputState, CM.castingCardType));
         Lit(rock);
+        TapCard(0);
+        Assert.Equal((CastingCard, "Not enough resources! Metropolis costs " + Card.AddIcons("3{M}")), (G.inputState, G.currentReminderText.text.text));
         Host.Tap("undoButton", null);
         Assert.Equal((Playing, 2, T.None), (G.inputState, CM.hand.Count, CM.castingCardType));
-        TapCard(0);
+        for (int i = 0; i < 2; i++)
+        {
+            TapCard(1, 0.3f);   // short presses are taps, not a hold
+            Host.Tap("undoButton", null);
+        }
+        TapCard(1);
         Tap(C);
-        Assert.Equal((Playing, T.RockWorld), (G.inputState, rock.GetCardType()));
-        TapCard(0);
+        Assert.Equal((Playing, T.RockWorld, 2), (G.inputState, rock.GetCardType(), CM.hand.Count));
+        TapCard(1);
         Tap(rock);
         Assert.Equal((T.MilitarySettlement, T.RockWorld, 2, "5 1 0", "2", Playing), (rock.GetCardType(), rock.previousCardType, rock.stackSize, Res, G.militaryTotalText.text, G.inputState));
         Assert.Equal(new[] { T.Metropolis }, CM.hand);
         Assert.Equal(new[] { T.Metropolis }, CM.handCardObjects.Select(x => x.card.type));
+        Assert.Equal((1, 0f), (G.handTransform.childCount, CM.handCardObjects[0].transform.localPosition.x));
 
+        P.GainResource(ResourceType.Metal, 3);
         ResourceType under = CM.handCardObjects[0].discardResourceType;
         int before = P.NumResource(under);
         TapCard(0, 1f);
-        Assert.Equal((0, T.Metropolis, before + 1), (CM.hand.Count, CM.discard.Last(), P.NumResource(under)));
-
-        Tap(C);
-        Host.Tap("undoButton", null);
-        Assert.Equal(Playing, G.inputState);
-        Assert.Null(B.selectedActor);
+        Assert.Equal((0, T.Metropolis, before + 1, Playing), (CM.hand.Count, CM.discard.Last(), P.NumResource(under), G.inputState));
     }
 
     [Fact]
@@ -131,12 +151,16 @@ public class BoardTapTests : GameTest, System.IDisposable
         C.SpawnColonists(1, false);
         Home.SpawnColonists(2, false);
         C.colonists[0].SetReady(false);
+        Tap(C);
+        Assert.Equal(Playing, G.inputState);   // no ready colonist to select
         G.gameObject.SendMessage("EndTurnButtonClicked");
         Host.Frame();
         Assert.Equal((Suffocating, -2), (G.inputState, P.oxygen));
         Tap(B.GetCell(5, 2));
         Tap(C);
         Assert.Equal((Suffocating, -1, 1), (G.inputState, P.oxygen, C.NumColonists()));
+        Assert.Single(C.GetComponentsInChildren<Actor>());
+        Assert.Equal(Card.AddIcons("1{P} (0 ready)"), C.cardObject.placementText.text);
         Lit(C, Home);
         Tap(Home);
         Assert.Equal((EnemyTurn, 0, 2), (G.inputState, P.oxygen, B.NumExposedColonists()));
@@ -189,10 +213,12 @@ public class BoardTapTests : GameTest, System.IDisposable
         Tap(pods);
         Assert.Equal(2, pods.NumReadyUnits());
         RectCell unexplored = B.GetCell(8, 2);
+        Put(8, 0, T.Reptilius);
+        int oxygen = P.oxygen;
         Activate(Put(0, 1, T.ArazoaArchives, 1));
         Lit(B.AllCells().Where(c => c.GetCardType() == T.None).ToArray());
         Tap(unexplored);
-        Assert.Equal((unexplored.faceDownCardType, Playing), (unexplored.GetCardType(), G.inputState));
+        Assert.Equal((unexplored.faceDownCardType, Playing, oxygen + 1), (unexplored.GetCardType(), G.inputState, P.oxygen));   // explored: Reptilius gives 1 oxygen
     }
 
     [Fact]
@@ -201,7 +227,11 @@ public class BoardTapTests : GameTest, System.IDisposable
         SaveManager.SetInt("RankWins_Ranked_Human", 1);   // one win at this rank already
         Put(5, 2, T.Metropolis).numSettled = 5;
         Home.SetCardType(T.Novalis2);
-        Home.numSettled = 2;
+        Home.numSettled = 1;
+        Home.SpawnColonists(1);
+        Activate(Home);
+        Host.Frame();
+        Assert.Equal(("7/8", false), (G.playerScoreText.text, G.IsGameOver()));
         Tap(C); Tap(Home); Tap(Home);
         Activate(Home);
         Host.Frame();
