@@ -386,10 +386,9 @@ public class Board : Singleton<Board>
     void Settle(Actor actor)
     {
         RectCell cell = actor.cell;
-        RemoveColonist(actor);
         cell.numSettled++;
+        RemoveColonist(actor);
         Card.DoSettleAbility(cell.GetCardType(), cell.NumColonists(), cell);
-        cell.UpdateCellDisplay();
         EndAction();
         Singleton<Game>.Instance.CheckGameOver();
     }
@@ -425,7 +424,7 @@ public class Board : Singleton<Board>
         game.GoToNextTurn();
     }
 
-    // The sector chosen for a card's ability.
+    // The sector chosen for a card's ability (going back to Playing then shows every sector anew).
     void CompleteCardChoice(CardType cardType, RectCell cell)
     {
         CardType type = cell.GetCardType();
@@ -450,7 +449,6 @@ public class Board : Singleton<Board>
                 cell.SetCardType(CardType.OpenSpace, null, false);
                 break;
         }
-        cell.UpdateCellDisplay();
     }
 
     // The undo button: back from a selected colonist, or from a card not yet placed (it stays in the hand).
