@@ -7,13 +7,6 @@ using static InputState;
 // The board's taps (a new game: colony ship at 4,2 with one colonist, Novalis at 3,2, H5 O2 M1, no cards).
 public class BoardTapTests : GameTest, System.IDisposable
 {
-    static Game G => Singleton<Game>.Instance;
-    static Board B => Singleton<Board>.Instance;
-    static Player P => Singleton<Player>.Instance;
-    static CardManager CM => Singleton<CardManager>.Instance;
-    static PopupManager Pm => Singleton<PopupManager>.Instance;
-    static RectCell C => B.GetCenterCell();
-    static RectCell Home => B.GetCell(3, 2);
     static string Res => string.Join(" ", P.hydrogen, P.oxygen, P.metal);
 
     public BoardTapTests()

@@ -8,11 +8,6 @@ using T = CardType;
 // A new game: colony ship at 4,2, Novalis at 3,2, H5 O2 M1, no cards.
 public class CardTests : GameTest, IDisposable
 {
-    static Game G => Singleton<Game>.Instance;
-    static Board B => Singleton<Board>.Instance;
-    static Player P => Singleton<Player>.Instance;
-    static CardManager CM => Singleton<CardManager>.Instance;
-    static RectCell C => B.GetCenterCell();
     static string Res => string.Join(" ", P.hydrogen, P.oxygen, P.metal, CM.hand.Count);
     static string I(string s) => Card.AddIcons(s);
 

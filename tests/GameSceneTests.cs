@@ -8,12 +8,6 @@ public class GameSceneTests : GameTest, System.IDisposable
 {
     public void Dispose() => Assert.Empty(Host.exceptions);
 
-    static Game G => Singleton<Game>.Instance;
-    static Board B => Singleton<Board>.Instance;
-    static Player P => Singleton<Player>.Instance;
-    static PopupManager Pm => Singleton<PopupManager>.Instance;
-    static RectCell C => B.GetCenterCell();
-    static RectCell Home => B.GetCell(3, 2);
     static string Reminder => G.currentReminderText.text.text;
     static bool EndTurnShown => G.endTurnButtonUp.transform.parent.gameObject.activeSelf;
     static bool GoalShown => G.goalTitleText.transform.parent.gameObject.activeSelf;

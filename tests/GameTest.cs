@@ -34,6 +34,14 @@ public abstract class GameTest
         return value is IList list && value.GetType().IsGenericType ? Activator.CreateInstance(value.GetType(), list) : value;
     }
 
+    protected static Game G => Singleton<Game>.Instance;
+    protected static Board B => Singleton<Board>.Instance;
+    protected static Player P => Singleton<Player>.Instance;
+    protected static CardManager CM => Singleton<CardManager>.Instance;
+    protected static PopupManager Pm => Singleton<PopupManager>.Instance;
+    protected static RectCell C => B.GetCenterCell();
+    protected static RectCell Home => B.GetCell(3, 2);
+
     protected GameTest()
     {
         Host.Reset();
