@@ -215,6 +215,33 @@ public class BoardTapTests : GameTest, System.IDisposable
     }
 
     [Fact]
+    public void SettlePassivesOfOtherSectors()
+    {
+        RectCell metropolis = Put(5, 2, T.Metropolis, 1), nursery = Put(6, 1, T.HydrogenNusery), far = Put(0, 0, T.HydrogenNusery);
+        Put(6, 2, T.GalacticLibrary); Put(0, 1, T.GalacticLibrary); Put(5, 1, T.Kuldar); Put(5, 3, T.NomadicTribe); Put(0, 2, T.NomadicTribe);
+        Cost scavenge = Card.GetCurrentScavenge();
+        Activate(metropolis);
+        Assert.Equal((1, Playing), (metropolis.numSettled, G.inputState));
+        Assert.Equal(string.Join(" ", 5 + 2 + scavenge.Get(ResourceType.Hydrogen), 2 + 1 + scavenge.Get(ResourceType.Oxygen), 1 + scavenge.Get(ResourceType.Metal)), Res);
+        int hand = 1 + scavenge.Get(ResourceType.Card);
+        Assert.Equal((hand, 1, 0, 1), (CM.hand.Count, nursery.NumColonists(), nursery.NumReadyUnits(), far.NumColonists()));
+        Assert.NotSame(scavenge, Card.GetCurrentScavenge());   // rerolled
+        scavenge = Card.GetCurrentScavenge();
+        Activate(Put(1, 4, T.Metropolis, 1));   // no Library beside it: no card but the scavenge's
+        Assert.Equal((hand + scavenge.Get(ResourceType.Card), 2), (CM.hand.Count, nursery.NumColonists()));
+    }
+
+    [Fact]
+    public void FormicaryGainsAColonistForEachCardBuilt()
+    {
+        RectCell formicary = Put(5, 1, T.Formicary), rock = Put(5, 2, T.RockWorld);
+        CM.DrawCard(T.MilitarySettlement);
+        TapCard(0);
+        Tap(rock);
+        Assert.Equal((T.MilitarySettlement, 1, 1), (rock.GetCardType(), formicary.NumColonists(), formicary.NumReadyUnits()));
+    }
+
+    [Fact]
     public void SettlingTheLastColonistWinsAndRanksUp()
     {
         SaveManager.SetInt("RankWins_Ranked_Human", 1);   // one win at this rank already

@@ -389,6 +389,22 @@ public class Board : Singleton<Board>
         cell.numSettled++;
         RemoveColonist(actor);
         Card.DoSettleAbility(cell.GetCardType(), cell.NumColonists(), cell);
+        // the settle passives of the board: Kuldar, Nomadic Tribe (once), each Hydrogen Nursery, each Galactic Library beside
+        Player player = Singleton<Player>.Instance;
+        if (HasCardPlayed(CardType.Kuldar))
+        {
+            player.GainResource(ResourceType.Hydrogen, 2);
+        }
+        if (HasCardPlayed(CardType.NomadicTribe))
+        {
+            Card.Scavenge(cell);
+        }
+        cells.Where(x => x.GetCardType() == CardType.HydrogenNusery).ToList().ForEach(x => x.SpawnColonists(1, false, false));
+        foreach (RectCell library in cell.Adjacent().Where(x => x.GetCardType() == CardType.GalacticLibrary))
+        {
+            Singleton<CardManager>.Instance.DrawCard(CardType.None, 7, false);
+            player.GainResource(ResourceType.Oxygen, 1);
+        }
         EndAction();
         Singleton<Game>.Instance.CheckGameOver();
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 // The hand, the player's deck and discard pile, and the decks that the board's face-down sectors come from.
@@ -129,6 +130,8 @@ public class CardManager : Singleton<CardManager>
         Singleton<Game>.Instance.GoToBaseState();   // the card that Mirror Anomaly copies shows in Playing
         Card.lastActivatedCell = cell;   // Mirror Anomaly activates the card under it here
         Card.DoComesIntoPlayAbility(type, cell);
+        // Formicary: "When you upgrade a world, gain {P}"
+        Singleton<Board>.Instance.AllCells().Where(x => x.GetCardType() == CardType.Formicary).ToList().ForEach(x => x.SpawnColonists(1, true, false));
         Singleton<Game>.Instance.HandleCardPlayed(type);
     }
 
