@@ -15,7 +15,7 @@ public class TutorialTests : GameTest
     // leaves the choice of a sector to explore)
     static void Act(int step)
     {
-        RectCell ship = Board.GetCenterCell(), novalis = Board.GetCell(3, 2), rock = Board.GetCell(2, 2), water = Board.GetCell(3, 1);
+        RectCell ship = Board.GetCenterCell(), novalis = Board.GetCell(3, 2), rock = Board.GetCell(2, 2), water = Board.GetCell(3, 3);
         void Move(RectCell from, RectCell to, RectCell explore) { Tap(from); Tap(to); Tap(explore); }
         switch (step)
         {

@@ -58,7 +58,7 @@ public class Board : Singleton<Board>
             cell.SetMilitaryBlock(Mathf.Max(0, distance - 3));
             if (tutorial && cell.faceDownCardType == CardType.WaterWorld)
             {
-                cell.faceDownCardType = CardType.JungleWorld; // the tutorial's only Water World is the one by the homeworld
+                cell.faceDownCardType = CardType.JungleWorld; // the tutorial's Water Worlds are the two by the homeworld that step 13 may explore
             }
         }
         center.SetCardType(CardType.ColonyShip, null, false);
@@ -68,6 +68,7 @@ public class Board : Singleton<Board>
         {
             GetCell(2, 2).faceDownCardType = CardType.RockWorld;
             GetCell(3, 1).faceDownCardType = CardType.WaterWorld;
+            GetCell(3, 3).faceDownCardType = CardType.WaterWorld;
         }
         Singleton<Player>.Instance.UpdateResourceDisplay();
     }
