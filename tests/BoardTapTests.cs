@@ -168,6 +168,9 @@ public class BoardTapTests : GameTest, System.IDisposable
         RectCell gas = Put(5, 1, T.GasWorld), rock = Put(5, 3, T.RockWorld), water = Put(6, 3, T.WaterWorld), space = Put(6, 1, T.OpenSpace);
         RectCell jungle = Put(4, 1, T.JungleWorld);
         RectCell yang = Put(2, 2, T.YangTi, 1), mine = Put(0, 3, T.MiningColony), metropolis = Put(1, 3, T.Metropolis);
+        RectCell stim = Put(0, 2, T.StimTrialDepot, 1);
+        Activate(stim);
+        Assert.Equal((1, Playing), (stim.numSettled, G.inputState));   // no exhausted colonist to refresh: play goes on
         Activate(yang);
         Assert.Equal(ChooseCellForCard, G.inputState);
         Lit(gas, rock, water, space);
@@ -180,7 +183,9 @@ public class BoardTapTests : GameTest, System.IDisposable
         yang.SpawnColonists(1);
         Activate(yang);
         Tap(C);
-        Assert.Equal((T.ColonyShip, Playing), (C.GetCardType(), G.inputState));   // not a world: the choice is given up
+        Assert.Equal((T.ColonyShip, ChooseCellForCard), (C.GetCardType(), G.inputState));   // not a world: the choice waits
+        Tap(gas);
+        Assert.Equal((T.WaterWorld, Playing), (gas.GetCardType(), G.inputState));
 
         P.SpendResource(ResourceType.Metal, 1);
         RectCell origin = Put(6, 2, T.Origin, 1);
@@ -197,11 +202,11 @@ public class BoardTapTests : GameTest, System.IDisposable
 
         RectCell factory = Put(1, 2, T.HabitatFactory, 1), pods = Put(4, 3, T.BubblePods, 2);
         Activate(factory);
-        Lit(mine, pods, origin, B.GetCell(7, 1), B.GetCell(7, 2), B.GetCell(7, 3));
+        Lit(mine, pods, origin, stim, B.GetCell(7, 1), B.GetCell(7, 2), B.GetCell(7, 3));
         Tap(pods);
         Assert.Equal((3, "15 10 3"), (pods.GetNumHouses(), Res));
         pods.colonists.ForEach(x => x.SetReady(false));
-        Activate(Put(0, 2, T.StimTrialDepot, 1));
+        Activate(Put(8, 4, T.StimTrialDepot, 1));
         Lit(yang, factory, pods);
         Tap(pods);
         Assert.Equal(2, pods.NumReadyUnits());

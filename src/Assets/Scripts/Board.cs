@@ -307,8 +307,8 @@ public class Board : Singleton<Board>
                 if (marked)
                 {
                     CompleteCardChoice(game.chooseCellCardType, cell);
+                    game.GoToBaseState();
                 }
-                game.GoToBaseState();
                 break;
             case InputState.Suffocating:
                 if (cell.hasPlayerUnit)
@@ -410,10 +410,11 @@ public class Board : Singleton<Board>
         Singleton<Game>.Instance.CheckGameOver();
     }
 
-    // Back to Playing, unless the ability asks for a sector (ChooseCellForCard).
+    // Back to Playing, unless the ability asks for a sector (ChooseCellForCard) and marks one.
     void EndAction()
     {
-        if (Singleton<Game>.Instance.inputState == InputState.UnitSelected)
+        InputState state = Singleton<Game>.Instance.inputState;
+        if (state == InputState.UnitSelected || (state == InputState.ChooseCellForCard && !cells.Any(x => x.highlight.enabled)))
         {
             Singleton<Game>.Instance.GoToBaseState();
         }
