@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -9,6 +10,110 @@ public class MenuTests : GameTest
         Host.LoadScene("mainmenu");
         Host.Frame();
         return Singleton<MainMenu>.Instance;
+    }
+
+    // a button of the main menu, then (for a game) the game as the menu starts it, its popups tapped away
+    static void Send(string message) => Host.Tap("MainMenu", message);
+
+    static void Play()
+    {
+        Send("LoadGame");
+        Host.Run(2f);
+        DismissAllPopups();
+    }
+
+    // End Turn (confirmed, once the popups are tapped away), colonists suffocating on the first sectors tapped, until the next round or the game's end
+    static void EndTurn()
+    {
+        DismissAllPopups();
+        G.gameObject.SendMessage("EndTurnButtonClicked");
+        Host.Frame();
+        if (Pm.IsShowingPopup())
+            TapPopup("ButtonOneClicked");
+        for (int i = 0; i < 9 && G.inputState == InputState.Suffocating; i++)
+            Tap(B.AllCells().First(c => c.hasPlayerUnit));
+        Host.Run(5f);
+    }
+
+    [Fact]
+    public void NextRaceGoesThroughTheUnlockedRacesThenRandom()
+    {
+        SaveManager.SetBool("Unlocked_" + UnlockType.Yon, true);
+        MainMenu menu = Menu();
+        Send("NextRace");
+        Assert.Equal(("Yon", (int)RaceType.Yon), (menu.raceTextMesh.text, PlayerPrefs.GetInt("currentRace")));   // Formids and Rak'Thun are locked
+        Play();
+        Assert.Equal((CardType.YangTi, "Yon"), (Home.GetCardType(), G.raceText.text));
+        menu = Menu();
+        Send("NextRace");
+        Assert.Matches("^(Human|Yon) \\(Random\\)$", menu.raceTextMesh.text);
+        Send("NextRace");
+        Assert.Equal(("Human", false), (menu.raceTextMesh.text, Game.randomClicked));
+    }
+
+    [Fact]
+    public void RandomPlaysARandomUnlockedRaceAndMeetsTheRandomQuest()
+    {
+        SaveManager.SetInt("currentQuest", 2);
+        SaveManager.SetBool("Unlocked_" + UnlockType.Yon, true);
+        Menu();
+        Send("NextRace"); Send("NextRace");
+        Play();
+        Assert.Equal((Game.currentRace == RaceType.Yon ? CardType.YangTi : CardType.Novalis, RaceManager.GetRaceName(Game.currentRace) + " (Random)"), (Home.GetCardType(), G.raceText.text));
+        EndTurn();
+        Host.PressKey(KeyCode.Escape);
+        Host.Run(0.3f);
+        TapPopup("ButtonOneClicked");   // Abandon: a loss in round 2
+        Assert.Contains(QuestType.RandomRace, UnlockManager.questConditionsMet);
+    }
+
+    [Fact]
+    public void ExpertOnlyOnceUnlockedThenTwoOxygenPerColonist()
+    {
+        MainMenu menu = Menu();
+        Send("ToggleHardcore");
+        Assert.Equal((false, Color.white), (SaveManager.GetBool("hardcoreModeEnabled", false), menu.raceTextMesh.color));
+        SaveManager.SetBool("Unlocked_" + UnlockType.HardcoreMode, true);
+        Send("ToggleHardcore");
+        Assert.Equal((true, Constants.takeoverGreen), (SaveManager.GetBool("hardcoreModeEnabled", false), menu.raceTextMesh.color));
+        Play();
+        Assert.Equal("Human (Expert)", G.raceText.text);
+        EndTurn();
+        Assert.Equal((2, 0), (G.currentRound, P.oxygen));   // 2 oxygen for the colonist (1 in a game not Expert)
+    }
+
+    [Fact]
+    public void PracticeLeavesTheRankAsItWas()
+    {
+        SaveManager.SetInt("RankWins_Ranked_Human", 1);   // one more win would rank up
+        MainMenu menu = Menu();
+        Send("TogglePractice");
+        Assert.Equal("Human (Practice)", menu.raceTextMesh.text);
+        Play();
+        Put(5, 2, CardType.Metropolis).numSettled = 8;
+        Home.SetCardType(CardType.Novalis2);
+        Home.SpawnColonists(1);
+        Activate(Home);
+        Host.Frame();
+        Assert.True(OnScreen("Practice Mode Victory! (Rank not adjusted)"));
+        TapPopup("ButtonOneClicked");
+        Assert.Equal(1, RankManager.GetRank(GameMode.Ranked, RaceType.Human));
+    }
+
+    [Fact]
+    public void PlacementMatchOffersTheRankAtItsEnd()
+    {
+        Menu();
+        Send("LoadPlacementMatch");
+        Host.Run(2f);
+        Assert.True(OnScreen("Settle as many colonists as you can"));
+        DismissAllPopups();
+        for (int i = 0; i < 8; i++)
+            EndTurn();
+        Assert.True(OnScreen("Would you like to set your rank to 1."));
+        TapPopup("ButtonOneClicked");
+        Host.Frame();
+        Assert.Equal(("mainmenu", GameMode.Ranked), (Host.activeScene, Game.gameMode));   // Play is a ranked game again
     }
 
     [Fact]

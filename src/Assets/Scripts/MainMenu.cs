@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 
@@ -39,10 +40,11 @@ public class MainMenu : Singleton<MainMenu>
         }
     }
 
-    // With no saved game, Play is a ranked game: a weekly game starts from its screen (ScreenIzu.PlayIzuMode).
+    // With no saved game, Play is a ranked game: a weekly game starts from its screen (ScreenIzu.PlayIzuMode), a
+    // placement match from its button.
     static void LeaveWeeklyMode()
     {
-        if (!QuickSaveManager.SaveExists() && Game.gameMode == GameMode.IzuMode)
+        if (!QuickSaveManager.SaveExists() && (Game.gameMode == GameMode.IzuMode || Game.gameMode == GameMode.PlacementMatch))
         {
             Game.gameMode = GameMode.Ranked;
         }
@@ -55,7 +57,51 @@ public class MainMenu : Singleton<MainMenu>
         {
             raceTextMesh.text += " (Random)";
         }
+        if (SaveManager.GetBool("practiceModeEnabled", false))
+        {
+            raceTextMesh.text += " (Practice)";
+        }
         UpdateHardcoreColors();
+    }
+
+    // The race button: the unlocked races in order, then Random (a random unlocked race, a new one each game), then the first again.
+    public void NextRace()
+    {
+        var races = RaceManager.GetAllRaceTypes().Where(UnlockManager.IsUnlocked).ToList();
+        if (Game.randomClicked)
+        {
+            Game.randomClicked = false;
+            Game.currentRace = races[0];
+        }
+        else if (Game.currentRace == races.Last())
+        {
+            Game.randomClicked = true;
+            Game.currentRace = races.RandomElement();
+        }
+        else
+        {
+            Game.currentRace = races[races.IndexOf(Game.currentRace) + 1];
+        }
+        SaveManager.SetInt("currentRace", (int)Game.currentRace);
+        UpdateRaceText();
+    }
+
+    // Expert Mode on or off, once it is unlocked.
+    public void ToggleHardcore()
+    {
+        if (UnlockManager.IsUnlocked(UnlockType.HardcoreMode))
+        {
+            Game.hardcoreMode = !Game.hardcoreMode;
+            SaveManager.SetBool("hardcoreModeEnabled", Game.hardcoreMode);
+            UpdateHardcoreColors();
+        }
+    }
+
+    // Practice Mode on or off: its games leave the rank as it is.
+    public void TogglePractice()
+    {
+        SaveManager.SetBool("practiceModeEnabled", !SaveManager.GetBool("practiceModeEnabled", false));
+        UpdateRaceText();
     }
 
     public void UpdateHardcoreColors()
@@ -66,6 +112,12 @@ public class MainMenu : Singleton<MainMenu>
     public void LoadGame()
     {
         UseSavedGame();
+        Application.LoadLevel("game");
+    }
+
+    public void LoadPlacementMatch()
+    {
+        Game.gameMode = GameMode.PlacementMatch;
         Application.LoadLevel("game");
     }
 
