@@ -18,7 +18,6 @@ public class GameSceneTests : GameTest, System.IDisposable
     static void Start(GameMode mode = 0) { StartGame(mode); DismissAllPopups(); }
     static void EndTurn() { G.gameObject.SendMessage("EndTurnButtonClicked"); Host.Frame(); }
     static void Over(bool won) { G.GameOver(won); Host.Frame(); }
-    static void Escape() { Host.PressKey(KeyCode.Escape); Host.Run(0.3f); }
 
     [Fact]
     public void StartTipsRoundTextSave()

@@ -118,6 +118,13 @@ public abstract class GameTest
         Assert.Equal(cells.OrderBy(c => c.name), Singleton<Board>.Instance.AllCells().Where(c => c.highlight.enabled).OrderBy(c => c.name));
     }
 
+    // Escape in a game: its menu popup shows after a short delay
+    protected static void Escape()
+    {
+        Host.PressKey(KeyCode.Escape);
+        Host.Run(0.3f);
+    }
+
     protected static void DismissAllPopups()
     {
         for (int i = 0; i < 20 && Singleton<PopupManager>.Instance.IsShowingPopup(); i++)

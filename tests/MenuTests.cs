@@ -61,8 +61,7 @@ public class MenuTests : GameTest
         Play();
         Assert.Equal((Game.currentRace == RaceType.Yon ? CardType.YangTi : CardType.Novalis, RaceManager.GetRaceName(Game.currentRace) + " (Random)"), (Home.GetCardType(), G.raceText.text));
         EndTurn();
-        Host.PressKey(KeyCode.Escape);
-        Host.Run(0.3f);
+        Escape();
         TapPopup("ButtonOneClicked");   // Abandon: a loss in round 2
         Assert.Contains(QuestType.RandomRace, UnlockManager.questConditionsMet);
     }

@@ -21,8 +21,7 @@ public class ProgressTests : GameTest
         if (abandon)
         {
             game.currentRound = 2;
-            Host.PressKey(KeyCode.Escape);
-            Host.Run(0.3f);
+            Escape();
             TapPopup("ButtonOneClicked");
         }
         else

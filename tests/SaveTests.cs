@@ -120,8 +120,7 @@ public class SaveTests : GameTest
     {
         StartGame();
         DismissAllPopups();
-        Host.PressKey(KeyCode.Escape);
-        Host.Run(0.3f);
+        Escape();
         Assert.True(OnScreen("Save and quit?"));
 
         Reload();
