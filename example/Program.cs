@@ -49,7 +49,14 @@ public static class Example
                     break;
                 case "show":
                 case "hide":
-                    ShowScreen(words[1], words[0] == "show");
+                    if (words.Length > 1)
+                    {
+                        ShowScreen(words[1], words[0] == "show");
+                    }
+                    else
+                    {
+                        Console.WriteLine("usage: show SCREEN, hide SCREEN");
+                    }
                     break;
                 case "sector":
                 case "card":
@@ -57,7 +64,14 @@ public static class Example
                     TapGame(words);
                     break;
                 case "wait":
-                    Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    if (words.Length > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+                    {
+                        Host.Run(seconds);
+                    }
+                    else
+                    {
+                        Console.WriteLine("usage: wait SECONDS");
+                    }
                     break;
                 case "screen":
                     Console.WriteLine("---- screen ----");

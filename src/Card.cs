@@ -178,7 +178,10 @@ public class Card {
             homeworldCards.Shuffle();
         }
         CardType result = homeworldCards.First<CardType>();
-        homeworldCards.RemoveAt(0);
+        if (remove)
+        {
+            homeworldCards.RemoveAt(0);
+        }
         return result;
     }
 
@@ -1785,7 +1788,7 @@ public class Card {
                 }
                 break;
             case CardType.RockWorld:
-                if (unitCount >= 2 && cell.militaryBlock < 3)
+                if (unitCount >= 2 && cell.militaryBlock < 1)
                 {
                     Player.Instance.GainResource(ResourceType.Hydrogen, 1, false, default(Vector3), false);
                     Player.Instance.GainResource(ResourceType.Metal, 2, false, default(Vector3), false);

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -18,5 +20,27 @@ public class StartTests : GameTest
         Assert.True(QuickSaveManager.SaveExists());
         Assert.Contains(Screen(), t => t.Contains("Round 1"));
         Assert.Empty(Host.exceptions);
+    }
+
+    [Fact]
+    public void ExampleStartsAtTheMenuAndAnswersAnIncompleteLineWithItsUsage()
+    {
+        TextWriter output = Console.Out;
+        TextReader input = Console.In;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        Console.SetIn(new StringReader("show\nhide\nwait\nwait soon\ntap MainMenu LoadGame\nwait 2\nscreen\n"));
+        try
+        {
+            Example.Main();
+        }
+        finally
+        {
+            Console.SetOut(output);
+            Console.SetIn(input);
+        }
+        Assert.Contains("usage: show SCREEN, hide SCREEN", printed.ToString());
+        Assert.Contains("usage: wait SECONDS", printed.ToString());
+        Assert.Contains(string.Format("Round 1/{0}", Singleton<Game>.Instance.finalRound), printed.ToString());
     }
 }

@@ -37,6 +37,7 @@ public class TutorialTests : GameTest
                 Tap(water);
                 break;
             case 34: TapCard(0, 1f); break;
+            case 35: Tap(rock); break;
         }
     }
 
@@ -47,8 +48,6 @@ public class TutorialTests : GameTest
         {
             int step = TutorialManager.currentTutorialStep;
             Host.Run(0.5f);
-            if (TutorialManager.currentTutorialStep != step)
-                continue;   // step 35 goes on as soon as it shows
             if (TutorialManager.GetTutorialStepContinueButton(step))
                 Assert.True(Host.Tap("continueButton", null));
             else
@@ -82,6 +81,9 @@ public class TutorialTests : GameTest
         Assert.Equal(new[] { CardType.Metropolis }, Cards.hand);
         Assert.Equal(3, game.currentRound);
         Assert.Equal(1, Board.NumSettled());
+        PlayTo(35);
+        Host.Run(2f);
+        Assert.True(OnScreen("tap on sector cards on the board to see them closer"));
         PlayTo(36);
         Assert.Equal(Board.AllCells().Count(c => c.militaryBlock > 1), Tutorial.tutorialArrows.Count);
         Assert.NotEmpty(Tutorial.tutorialArrows);

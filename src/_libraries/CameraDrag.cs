@@ -58,9 +58,8 @@ public class CameraDrag : MonoBehaviour
         {
             // Single touch
             case 1:
-                wasZoomingLastFrame = false;
                 var t = Input.GetTouch(0);
-                if (t.phase == TouchPhase.Began)
+                if (t.phase == TouchPhase.Began || wasZoomingLastFrame)
                 {
                     lastPanPosition = t.position;
                     panFingerId = t.fingerId;
@@ -69,6 +68,7 @@ public class CameraDrag : MonoBehaviour
                 {
                     PanCamera(t.position);
                 }
+                wasZoomingLastFrame = false;
                 break;
 
             // Zooming

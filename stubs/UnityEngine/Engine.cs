@@ -9,23 +9,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
 
-        public static void Log(string format, params object[] args)
-        {
-            if (args == null || args.Length == 0)
-            {
-                Console.WriteLine(format);
-                return;
-            }
-            try
-            {
-                Console.WriteLine(string.Format(format, args));
-            }
-            catch (FormatException)
-            {
-                Console.WriteLine(format + " " + string.Join(" ", args));
-            }
-        }
-
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 

@@ -440,7 +440,7 @@ public class Game : Singleton<Game> {
         Helpers.StartWhileLoopCounter();
         for(; Helpers.WhileLoopTick(true) && Singleton<Board>.Instance.NumSettled() > GenerationValues.PlayerScoreGoal(i); i++) {
         }
-        return i;
+        return Mathf.Min(i, Constants.PLACEMENT_MATCH_MAX_RANK);
     }
 
     void SetPlacementRank() {
@@ -959,7 +959,7 @@ public class Game : Singleton<Game> {
         goalTitleText.text = string.Empty;
         rewardTitleText.text = string.Empty;
         if (rewardObject != null) {
-            rewardObject.gameObject.SetActive(false);
+            rewardObject.DestroySelf();
         }
         rewardObject = null;
         rewardCard = null;

@@ -22,10 +22,6 @@ public class Popup : MonoBehaviour
     {
         PopupManager popupManager = Singleton<PopupManager>.Instance;
         popupManager.DismissPopup();
-        if (popupManager.mCurrentPopup == this)
-        {
-            popupManager.mCurrentPopup = null;   //destroyed only at the end of the frame: a popup the callback shows must not queue behind it
-        }
         if (callback != null)
         {
             callback();

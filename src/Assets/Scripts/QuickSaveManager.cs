@@ -91,7 +91,7 @@ public class QuickSaveManager  : Singleton<QuickSaveManager>
             savedBoard = savedBoard + rectCell.militaryBlock + ":";
             savedBoard = savedBoard + rectCell.numSettled + ":";
             savedBoard = savedBoard + (int)rectCell.faceDownCardType + ":";
-            savedBoard.TrimEnd(':');
+            savedBoard = savedBoard.TrimEnd(':');
             savedBoard += ",";
         }
         SaveManager.SetString("savedBoard", savedBoard);

@@ -13,6 +13,7 @@ public class TutorialManager : Singleton<TutorialManager>
 	public List<TutorialArrow> tutorialArrows = new List<TutorialArrow>();
 	
 	private bool halfStepDone;
+	private CardObject hoverCardAtStep;
 	
 	void Update()
 	{
@@ -64,7 +65,7 @@ public class TutorialManager : Singleton<TutorialManager>
 			Singleton<PopupManager>.Instance.ShowTutorialPopup(stepText, GetTutorialStepContinueButton(currentTutorialStep), GetTutorialStepPos(currentTutorialStep), "PopupTutorial");
 			tutorialStepDone = false;
 			
-			Debug.Log("Showing tutorial step Popup {0}", currentTutorialStep);
+			Debug.Log(string.Format("Showing tutorial step Popup {0}", currentTutorialStep));
 			CheckTutorialStepDone();
 		}, 0.3f);
 		
@@ -219,7 +220,7 @@ public class TutorialManager : Singleton<TutorialManager>
 			case 31: return Singleton<Board>.Instance.AllCells().Any(x => x.GetCardType() == CardType.MilitarySettlement);
 			case 33: return Singleton<Game>.Instance.currentRound >= 3 && Singleton<CardManager>.Instance.handCardObjects.Count >= 1 && Singleton<Game>.Instance.endTurnButtonUp.transform.parent.gameObject.activeSelf;
 			case 34: return Singleton<CardManager>.Instance.hand.Count < 1 && Singleton<CardManager>.Instance.castingCardType == CardType.None;
-			case 35: return true;
+			case 35: return Singleton<Game>.Instance.hoverCardContainer.GetComponentInChildren<CardObject>() != hoverCardAtStep;
 			case 25: return Singleton<Board>.Instance.AllCells().First(x => x.GetCardType() == CardType.WaterWorld).NumReadyUnits() >= 2 && (Singleton<Game>.Instance.inputState == InputState.Playing || Singleton<Game>.Instance.inputState == InputState.UnitSelected);
 		}
 		return false;
@@ -400,6 +401,7 @@ public class TutorialManager : Singleton<TutorialManager>
 				break;
 			}
 			case 34: SpawnTutorialArrow(Singleton<CardManager>.Instance.handCardObjects[0].discardResourceSprite.transform, ArrowDirection.Right, true, 2.5f); break;
+			case 35: hoverCardAtStep = Singleton<Game>.Instance.hoverCardContainer.GetComponentInChildren<CardObject>(); break;
 			case 36: 
 			{
 				foreach (RectCell cell in Singleton<Board>.Instance.AllCells())

@@ -100,6 +100,7 @@ public class PopupManager : Singleton<PopupManager>
         if (mCurrentPopup != null)
         {
             Destroy(mCurrentPopup.gameObject);
+            mCurrentPopup = null;
             Singleton<SoundManager>.Instance.PlaySound("ClickHigh");
         }
 

@@ -238,8 +238,7 @@ public class RaceManager
 
     public static string GetWeeklyCardScreen()
     {
-        int day = RaceManager.dateToUse.DayOfYear;
-        int week = day / 7;
+        int week = RaceManager.GetWeekNum(RaceManager.dateToUse);
 
         int year = RaceManager.dateToUse.Year;
 
