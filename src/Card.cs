@@ -23,7 +23,7 @@ public class Card {
     public static List<CardType> GetAllExploreCards(bool mustBeUnlocked = false)
     {
         List<CardType> list = new List<CardType>();
-        for (int i = 10; i <= MAX_EXPLORE; i++)
+        for (int i = (int)CardType.JungleWorld; i <= MAX_EXPLORE; i++)
         {
             if (UnlockManager.IsUnlocked((CardType)i) || !mustBeUnlocked)
             {
@@ -37,7 +37,7 @@ public class Card {
     public static List<CardType> GetAllHomeworlds(bool mustBeUnlocked, bool shuffle = true)
     {
         List<CardType> list = new List<CardType>();
-        for (int i = 20; i <= MAX_HOMEWORLD; i++)
+        for (int i = (int)CardType.Novalis; i <= MAX_HOMEWORLD; i++)
         {
             if (UnlockManager.IsUnlocked((CardType)i) || !mustBeUnlocked)
             {
@@ -54,7 +54,7 @@ public class Card {
     public static List<CardType> GetAllPlayerCards(bool mustBeUnlocked, bool shuffle = true, bool overrideIzu = false)
     {
         List<CardType> list = new List<CardType>();
-        for (int i = 100; i <= MAX_PLAYER; i++)
+        for (int i = (int)CardType.WarriorCommune; i <= MAX_PLAYER; i++)
         {
             if (UnlockManager.IsUnlocked((CardType)i) || !mustBeUnlocked)
             {
@@ -76,7 +76,7 @@ public class Card {
         }
         if (shuffle)
         {
-            list.Shuffle<CardType>();
+            list.Shuffle();
         }
         return list;
     }
@@ -84,7 +84,7 @@ public class Card {
     public static List<CardType> GetAllDeepSpaceCards(bool mustBeUnlocked)
     {
         List<CardType> list = new List<CardType>();
-        for (int i = 300; i <= MAX_DEEP_SPACE; i++)
+        for (int i = (int)CardType.AlienRuins; i <= MAX_DEEP_SPACE; i++)
         {
             if (UnlockManager.IsUnlocked((CardType)i) || !mustBeUnlocked)
             {
@@ -110,7 +110,7 @@ public class Card {
         {
             return CardType.None;
         }
-        CardType result = exploreCards.First<CardType>();
+        CardType result = exploreCards.First();
         exploreCards.RemoveAt(0);
         return result;
     }
@@ -153,7 +153,7 @@ public class Card {
             deepSpaceCards.Remove(UnlockManager.GetShowcaseCard(false));
             deepSpaceCards.Insert(0, UnlockManager.GetShowcaseCard(true));
         }
-        CardType result = deepSpaceCards.First<CardType>();
+        CardType result = deepSpaceCards.First();
         if (remove)
         {
             deepSpaceCards.RemoveAt(0);
@@ -163,7 +163,7 @@ public class Card {
 
     internal static CardType GetNextHomeworld(bool remove = true, bool mustBeUnlocked = true, bool shuffle = false)
     {
-        homeworldCards.RemoveAll((CardType x) => !RaceManager.GetAllHomeworldsForRace(Game.currentRace).Contains(x));
+        homeworldCards.RemoveAll(x => !RaceManager.GetAllHomeworldsForRace(Game.currentRace).Contains(x));
         if (homeworldCards.Count < 1 || GetAllHomeworlds(true, true).Contains(UnlockManager.GetShowcaseCard(false)))
         {
             homeworldCards = RaceManager.GetAllHomeworldsForRace(Game.currentRace);
@@ -177,7 +177,7 @@ public class Card {
         {
             homeworldCards.Shuffle();
         }
-        CardType result = homeworldCards.First<CardType>();
+        CardType result = homeworldCards.First();
         if (remove)
         {
             homeworldCards.RemoveAt(0);
@@ -271,17 +271,17 @@ public class Card {
 
     internal static string GetPassiveText(CardType type, RectCell cell = null)
     {
-        string input = string.Empty;
+        string text = string.Empty;
         if (Card.GetNumMilitary(type, cell) > 0)
         {
-            input = input + Card.GetNumMilitary(type, cell).ToString() + " {A}";
+            text = text + Card.GetNumMilitary(type, cell).ToString() + " {A}";
         }
-        if (input != string.Empty && Card.GetPassiveTextInternal(type, cell) != string.Empty)
+        if (text != string.Empty && Card.GetPassiveTextInternal(type, cell) != string.Empty)
         {
-            input += "\n";
+            text += "\n";
         }
-        input += Card.GetPassiveTextInternal(type, cell);
-        return Card.AddIcons(input);
+        text += Card.GetPassiveTextInternal(type, cell);
+        return Card.AddIcons(text);
     }
 
     public static string AddIcons(string input)
@@ -302,9 +302,9 @@ public class Card {
     public static bool BuiltOnWorld(CardType type)
     {
         List<CardType> buildableCardTypes = GetBuildableCardTypes(type);
-        foreach (CardType type2 in buildableCardTypes)
+        foreach (CardType buildableType in buildableCardTypes)
         {
-            if (type2.ToString().Contains("World"))
+            if (buildableType.ToString().Contains("World"))
             {
                 return true;
             }
@@ -1513,7 +1513,7 @@ public class Card {
 				}
 				else if (unitCount >= 1)
 				{
-					PopupManager.Instance.ShowPopupTwoButtons(string.Empty, AddIcons("3{H}"), new Action(Card.GainThreeHydrogen), AddIcons("3{O}"), new Action(Card.GainThreeOxygen), "PopupTwoButtonsSmall");
+					PopupManager.Instance.ShowPopupTwoButtons(string.Empty, AddIcons("3{H}"), GainThreeHydrogen, AddIcons("3{O}"), GainThreeOxygen, "PopupTwoButtonsSmall");
 				}
 				break;
             case CardType.OrbitalLab:
@@ -1524,7 +1524,7 @@ public class Card {
 				}
 				else if (unitCount >= 1)
 				{
-					PopupManager.Instance.ShowPopupTwoButtons(string.Empty, AddIcons("{P}"), new Action(Card.SpawnColonist), AddIcons("2{H}"), new Action(Card.GainTwoHydrogen), "PopupTwoButtonsSmall");
+					PopupManager.Instance.ShowPopupTwoButtons(string.Empty, AddIcons("{P}"), SpawnColonist, AddIcons("2{H}"), GainTwoHydrogen, "PopupTwoButtonsSmall");
 				}
 				break;
             case CardType.BubblePods:
@@ -1541,7 +1541,7 @@ public class Card {
 				}
 				else if (unitCount >= 1)
 				{
-					PopupManager.Instance.ShowPopupTwoButtons(string.Empty, AddIcons("{P}"), new Action(Card.SpawnColonist), AddIcons("{C}"), new Action(Card.DrawCard), "PopupTwoButtonsSmall");
+					PopupManager.Instance.ShowPopupTwoButtons(string.Empty, AddIcons("{P}"), SpawnColonist, AddIcons("{C}"), DrawCard, "PopupTwoButtonsSmall");
 				}
 				break;
             case CardType.MiningColony:
@@ -1749,7 +1749,7 @@ public class Card {
                 }
                 else if (unitCount >= 1 && cell != null && cell.militaryBlock > 0)
                 {
-                    PopupManager.Instance.ShowPopupTwoButtons(string.Empty, AddIcons("{P}"), new Action(Card.SpawnColonist), AddIcons("{C}"), new Action(Card.DrawCard), "PopupTwoButtonsSmall");
+                    PopupManager.Instance.ShowPopupTwoButtons(string.Empty, AddIcons("{P}"), SpawnColonist, AddIcons("{C}"), DrawCard, "PopupTwoButtonsSmall");
                 }
                 else if (unitCount >= 1)
                 {
@@ -1821,8 +1821,8 @@ public class Card {
             case CardType.SchematicDatabase:
                 if (unitCount >= 2)
                 {
-                    CardType cType = RaceManager.GetRandomCard(CardType.OpenSpace, true);
-                    CardManager.Instance.DrawCard(cType, 7, false);
+                    CardType newCardType = RaceManager.GetRandomCard(CardType.OpenSpace, true);
+                    CardManager.Instance.DrawCard(newCardType, 7, false);
                     Player.Instance.GainResource(ResourceType.Oxygen, 1, false, default(Vector3), false);
                 }
                 else if (unitCount >= 1)
@@ -2247,12 +2247,12 @@ public class Card {
             scavengesList.Add(new Cost(0, 1, 0, 1));
             scavengesList.Shuffle();
         }
-        Cost r = scavengesList[0];
+        Cost scavenge = scavengesList[0];
         if (remove)
         {
             scavengesList.RemoveAt(0);
         }
-        return r;
+        return scavenge;
     }
 
     public static bool IsWorldType(CardType cType)
