@@ -979,7 +979,7 @@ public class Card {
 		case CardType.PropulsionGelPlant:
 			return "Move 2 spaces for 1{H}";
         case CardType.AsteroidRefinery:
-			return (!(cell == null)) ? string.Empty : "*1 Per Adjacent Non-Planet Sector";
+			return cell == null ? "*1 Per Adjacent Non-Planet Sector" : string.Empty;
         case CardType.Wormhole:
 			return "You can move from Wormhole to your Homeworld or vice versa.\nFree moves off this sector.\n\n";
         case CardType.UnderseaStation:
@@ -1077,7 +1077,7 @@ public class Card {
 		case CardType.SchematicDatabase:
 			return AddIcons("        Draw Open Space Card + 1{O}\n\n\n\n\n");
         case CardType.MatterCollector:
-            return (!(cell == null)) ? string.Empty : "*1 Per Adjacent Non-Planet Sector\n\n\n";
+            return cell == null ? "*1 Per Adjacent Non-Planet Sector\n\n\n" : string.Empty;
         case CardType.SensitiveServerFarm:
 			return "10{D} - Number of Non-Gas Worlds";
 		}
@@ -1171,7 +1171,7 @@ public class Card {
 		case CardType.WarriorCommune:
 			return "{P} : 3{O}\n\n{P}{P} :  2{M} {>} 2{A}";
         case CardType.AsteroidRefinery:
-			return (!(cell == null)) ? string.Format(AddIcons("{P} : {0} {M}"), cell.NumAdjacentNonPlanet()) : "{P} : *{M}";
+			return cell != null ? string.Format(AddIcons("{P} : {0} {M}"), cell.NumAdjacentNonPlanet()) : "{P} : *{M}";
         case CardType.ProcessingFacility:
 			return "{P} : {M} {>} 6{H}\n\n{P}{P} : {M} {>} 4{O}";
 		case CardType.MutationRange:
@@ -1219,13 +1219,13 @@ public class Card {
         case CardType.Origin:
             return "{P} :  1{M} {>} +1{D}\n        ";
 		case CardType.JiShrine:
-			return (!(cell == null)) ? string.Format(AddIcons("{P} : {0} {O}\n{P}{P} : {M} 2{H}"), Singleton<Board>.Instance.NumCardPlayed(CardType.JungleWorld)) : "{P} : *{O}\n{P}{P} : {M} 2{H}";
+			return cell != null ? string.Format(AddIcons("{P} : {0} {O}\n{P}{P} : {M} 2{H}"), Singleton<Board>.Instance.NumCardPlayed(CardType.JungleWorld)) : "{P} : *{O}\n{P}{P} : {M} 2{H}";
 		case CardType.YinShrine:
 			return "{P} : {H} {O} {M}";
 		case CardType.SchematicDatabase:
 			return "{P} : {C}\n\n{P}{P} :";
 		case CardType.MatterCollector:
-			return (!(cell == null)) ? string.Format(AddIcons("{P} : {0} {H}"), cell.NumAdjacentNonPlanet()) : "{P} : *{H}";
+			return cell != null ? string.Format(AddIcons("{P} : {0} {H}"), cell.NumAdjacentNonPlanet()) : "{P} : *{H}";
 		}
 		switch (type)
 		{

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using DG.Tweening;
 
@@ -13,13 +12,13 @@ public class RightLeftMover : MonoBehaviour
 
     private void MoveLeft()
     {
-        this.transform.DOLocalMoveX(-1600f, duration, false).OnComplete(new TweenCallback(this.StepTwo));
+        this.transform.DOLocalMoveX(-1600f, duration, false).OnComplete(StepTwo);
     }
 
     private void StepTwo()
     {
         this.transform.SetLocalPositionX(1600);
-        this.CallActionDelayed(new Action(this.MoveLeft), 3f);
+        this.CallActionDelayed(MoveLeft, 3f);
     }
 
 }

@@ -10,21 +10,21 @@ public class RoundText : MonoBehaviour
 
     private void Start()
     {
-        this.transform.DOMove(this.MIDDLE, 1.5f, false).OnComplete(new TweenCallback(this.StepTwo));
+        this.transform.DOMove(this.MIDDLE, 1.5f, false).OnComplete(StepTwo);
     }
 
     private void StepTwo()
     {
         this.CallActionDelayed(delegate
         {
-            this.transform.DOMove(this.MIDDLE + new Vector3(0, 900f, 0), 1.5f, false).OnComplete(new TweenCallback(this.StepThree));
+            this.transform.DOMove(this.MIDDLE + new Vector3(0, 900f, 0), 1.5f, false).OnComplete(StepThree);
         }, 1f);
     }
 
     private void StepThree()
     {
         Singleton<Game>.Instance.roundOverText = null;
-        MonoExtensions.DestroySelf(gameObject);
+        gameObject.DestroySelf();
     }
 
     private void OnDestroy()

@@ -23,7 +23,7 @@ public class RulesPage : MonoBehaviour
         {
             return;
         }
-        int numPages = (!UnlockManager.IsUnlocked(UnlockType.HardcoreMode)) ? 3 : 4;
+        int numPages = UnlockManager.IsUnlocked(UnlockType.HardcoreMode) ? 4 : 3;
         pageNumText.text = string.Format("{0}/{1}", pageNum, numPages);
     }
 }

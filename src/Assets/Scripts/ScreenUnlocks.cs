@@ -79,7 +79,7 @@ public class ScreenUnlocks : MainMenuScreen
                     numRaceTrophies++;
                 }
                 numUnlockedRaces++;
-                RaceType nextRace = (RaceType)((int)raceType + 1);
+                RaceType nextRace = raceType + 1;
                 if (UnlockManager.IsUnlocked(UnlockManager.GetUnlockTypeForRace(raceType)))
                 {
                     description += string.Format("\n\nWins: {0}", RankManager.GetNumWins(GameMode.Ranked, raceType));
