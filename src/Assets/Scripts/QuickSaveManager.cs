@@ -113,14 +113,14 @@ public class QuickSaveManager  : Singleton<QuickSaveManager>
     private void LoadBoard()
     {
         Singleton<Board>.Instance.ClearBoard();
-        string[] savedBoard = SaveManager.GetString("savedBoard", string.Empty).Split(new char[]{','});
+        string[] savedBoard = SaveManager.GetString("savedBoard", string.Empty).Split(',');
         for (int i = 0; i < savedBoard.Length - 1; i++)
         {
             string cellSave = savedBoard[i];
             if (i < Singleton<Board>.Instance.AllCells().Count)
             {
                 RectCell rectCell = Singleton<Board>.Instance.AllCells()[i];
-                string[] cellData = cellSave.Split(new char[]{':'});
+                string[] cellData = cellSave.Split(':');
                 int currentCardInt = 0;
                 int.TryParse(cellData[0], out currentCardInt);
                 if (currentCardInt != 0)
@@ -174,7 +174,7 @@ public class QuickSaveManager  : Singleton<QuickSaveManager>
 
     private void LoadFaceDownBoard()
     {
-        string[] savedBoard = SaveManager.GetString("faceDownBoard", string.Empty).Split(new char[]{','});
+        string[] savedBoard = SaveManager.GetString("faceDownBoard", string.Empty).Split(',');
         for (int i = 0; i < savedBoard.Length - 1; i++)
         {
             if (i < Singleton<Board>.Instance.AllCells().Count)
@@ -249,8 +249,7 @@ public class QuickSaveManager  : Singleton<QuickSaveManager>
             Goal.goalProgress = SaveManager.GetInt("currentGoalProgressInt", -1);
             if (goal.rewardType == RewardType.Resources)
             {
-                Cost rewardResources = new Cost(SaveManager.GetInt("currentGoalRewardHydrogen", -1), SaveManager.GetInt("currentGoalRewardOxygen", -1), SaveManager.GetInt("currentGoalRewardMetal", -1), 0, 0);
-                goal.rewardResources = rewardResources;
+                goal.rewardResources = new Cost(SaveManager.GetInt("currentGoalRewardHydrogen", -1), SaveManager.GetInt("currentGoalRewardOxygen", -1), SaveManager.GetInt("currentGoalRewardMetal", -1), 0, 0);
             }
             else
             {
@@ -263,56 +262,56 @@ public class QuickSaveManager  : Singleton<QuickSaveManager>
 
     private void SaveCards()
     {
-        string hand = string.Empty;
+        string cards = string.Empty;
         foreach (CardType c in CardManager.Instance.hand)
         {
-            hand += (int)c;
-            hand += ",";
+            cards += (int)c;
+            cards += ",";
         }
-        SaveManager.SetString("playerHand", hand);
+        SaveManager.SetString("playerHand", cards);
 
-        hand = string.Empty;
+        cards = string.Empty;
         foreach (CardObject c in CardManager.Instance.handCardObjects)
         {
-            hand += (int)c.discardResourceType;
-            hand += ",";
+            cards += (int)c.discardResourceType;
+            cards += ",";
         }
-        SaveManager.SetString("playerHandDiscardResources", hand);
-        hand = string.Empty;
+        SaveManager.SetString("playerHandDiscardResources", cards);
+        cards = string.Empty;
         foreach (CardType c in CardManager.Instance.playerDeck)
         {
-            hand += (int)c;
-            hand += ",";
+            cards += (int)c;
+            cards += ",";
         }
-        SaveManager.SetString("playerDeck", hand);
-        hand = string.Empty;
+        SaveManager.SetString("playerDeck", cards);
+        cards = string.Empty;
         foreach (CardType c in CardManager.Instance.exploreDeck)
         {
-            hand += (int)c;
-            hand += ",";
+            cards += (int)c;
+            cards += ",";
         }
-        SaveManager.SetString("exploreDeck", hand);
-        hand = string.Empty;
+        SaveManager.SetString("exploreDeck", cards);
+        cards = string.Empty;
         foreach (CardType c in CardManager.Instance.midExploreDeck)
         {
-            hand += (int)c;
-            hand += ",";
+            cards += (int)c;
+            cards += ",";
         }
-        SaveManager.SetString("midExploreDeck", hand);
-        hand = string.Empty;
+        SaveManager.SetString("midExploreDeck", cards);
+        cards = string.Empty;
         foreach (CardType c in CardManager.Instance.discard)
         {
-            hand += (int)c;
-            hand += ",";
+            cards += (int)c;
+            cards += ",";
         }
-        SaveManager.SetString("playerDiscard", hand);
-        hand = string.Empty;
+        SaveManager.SetString("playerDiscard", cards);
+        cards = string.Empty;
         foreach (int i in Card.GetCurrentScavenge(false).values)
         {
-            hand += i;
-            hand += ",";
+            cards += i;
+            cards += ",";
         }
-        SaveManager.SetString("currentScavenge", hand);
+        SaveManager.SetString("currentScavenge", cards);
     }
 
     private void LoadCards()
@@ -323,7 +322,7 @@ public class QuickSaveManager  : Singleton<QuickSaveManager>
         CardType cardType = CardType.None;
         Card.playerCards = Card.GetAllPlayerCards(true, true, false);
         Card.exploreCards = Card.GetAllExploreCards(true);
-        string[] cards = SaveManager.GetString("playerHand", string.Empty).Split(new char[]{','});
+        string[] cards = SaveManager.GetString("playerHand", string.Empty).Split(',');
         for (int i = 0; i < cards.Length - 1; i++)
         {
             int cardInt = 0;
@@ -338,19 +337,18 @@ public class QuickSaveManager  : Singleton<QuickSaveManager>
                 }
             }
         }
-        cards = SaveManager.GetString("playerHandDiscardResources", string.Empty).Split(new char[]{','});
+        cards = SaveManager.GetString("playerHandDiscardResources", string.Empty).Split(',');
         for (int i = 0; i < cards.Length - 1; i++)
         {
             int cardInt = 0;
             int.TryParse(cards[i], out cardInt);
             if (cardInt != 0)
             {
-                ResourceType resourceType = (ResourceType)cardInt;
-                CardManager.Instance.handCardObjects[i].discardResourceType = resourceType;
+                CardManager.Instance.handCardObjects[i].discardResourceType = (ResourceType)cardInt;
                 CardManager.Instance.handCardObjects[i].UpdateDiscardResourceSprite();
             }
         }
-        cards = SaveManager.GetString("playerDeck", string.Empty).Split(new char[]{','});
+        cards = SaveManager.GetString("playerDeck", string.Empty).Split(',');
         for (int i = 0; i < cards.Length - 1; i++)
         {
             int cardInt = 0;
@@ -365,7 +363,7 @@ public class QuickSaveManager  : Singleton<QuickSaveManager>
                 }
             }
         }
-        cards = SaveManager.GetString("exploreDeck", string.Empty).Split(new char[]{','});
+        cards = SaveManager.GetString("exploreDeck", string.Empty).Split(',');
         for (int i = 0; i < cards.Length - 1; i++)
         {
             int cardInt = 0;
@@ -380,7 +378,7 @@ public class QuickSaveManager  : Singleton<QuickSaveManager>
                 }
             }
         }
-        cards = SaveManager.GetString("midExploreDeck", string.Empty).Split(new char[]{','});
+        cards = SaveManager.GetString("midExploreDeck", string.Empty).Split(',');
         if (cards.Length > 1)
         {
             CardManager.Instance.midExploreDeck.Clear();
@@ -395,7 +393,7 @@ public class QuickSaveManager  : Singleton<QuickSaveManager>
                 }
             }
         }
-        cards = SaveManager.GetString("playerDiscard", string.Empty).Split(new char[]{','});
+        cards = SaveManager.GetString("playerDiscard", string.Empty).Split(',');
         for (int i = 0; i < cards.Length - 1; i++)
         {
             int cardInt = 0;
@@ -410,7 +408,7 @@ public class QuickSaveManager  : Singleton<QuickSaveManager>
                 }
             }
         }
-        cards = SaveManager.GetString("currentScavenge", string.Empty).Split(new char[]{','});
+        cards = SaveManager.GetString("currentScavenge", string.Empty).Split(',');
         Cost cost = new Cost(0, 0, 0, 0, 0);
         for (int i = 0; i < cards.Length - 1; i++)
         {
