@@ -11,7 +11,7 @@ public class RaceManager
     static List<CardType> weeklyGoalCards = new List<CardType>();
     static CardType weeklyHomeworld = CardType.None;
 
-    static MersenneTwister mersenneTwiser = new MersenneTwister();
+    static MersenneTwister mersenneTwister = new MersenneTwister();
 
     public static List<RaceType> GetAllRaceTypes()
     {
@@ -31,7 +31,7 @@ public class RaceManager
         if (Game.gameMode == GameMode.IzuMode && !generating) {
             List<CardType> weeklyChallengePool = new List<CardType>();
             weeklyChallengePool.AddRange(GetWeeklyGoalCards());
-            Helpers.Shuffle(weeklyChallengePool);
+            weeklyChallengePool.Shuffle();
             return weeklyChallengePool;
         }
 
@@ -82,8 +82,7 @@ public class RaceManager
         List<CardType> homeworlds = new List<CardType>();
 
         if (Game.gameMode == GameMode.IzuMode) {
-            homeworlds = new List<CardType> { GetWeeklyHomeworld() };
-            return homeworlds;
+            return new List<CardType> { GetWeeklyHomeworld() };
         }
 
         switch (type)
@@ -119,14 +118,12 @@ public class RaceManager
         DateTime dateToUse = RaceManager.dateToUse;
         dateToUse = dateToUse.AddDays(-7);
         var week = RaceManager.GetWeekNum(dateToUse);
-        string lastWeekString = (week % 4).ToString();
-        return lastWeekString;
+        return (week % 4).ToString();
     }
     internal static string GetWeekString()
     {
         var week = RaceManager.GetWeekNum(dateToUse);
-        string weekString = (week % 4).ToString();
-        return weekString;
+        return (week % 4).ToString();
     }
 
     public static List<CardType> GetWeeklyPlayerCards()
@@ -159,14 +156,14 @@ public class RaceManager
 
         var week = GetWeekNum(dateToUse);
         var year = dateToUse.Year;
-        mersenneTwiser.Seed = (uint)(week + year);
+        mersenneTwister.Seed = (uint)(week + year);
 
         weeklyPlayerCards = GenerateWeeklyPlayerCards();
 
         CheckWeeklySaveDeletion(week);
 
         weeklyGoalCards = GenerateWeeklyGoalCards();
-        weeklyHomeworld = Card.GetAllHomeworlds(false, false)[mersenneTwiser.Next(0, Card.GetAllHomeworlds(false, true).Count - 1)];
+        weeklyHomeworld = Card.GetAllHomeworlds(false, false)[mersenneTwister.Next(0, Card.GetAllHomeworlds(false, true).Count - 1)];
 
         if (weeklyGoalCards.Contains(CardType.DecrepitBoostDepot)) {
             weeklyHomeworld = CardType.Tarova;
@@ -211,7 +208,7 @@ public class RaceManager
 
         List<CardType> weeklyPlayerCards = new List<CardType>();
         for (int i = 0; i < 10; i++) {
-            int index = mersenneTwiser.Next(0, cardPool.Count - 1);
+            int index = mersenneTwister.Next(0, cardPool.Count - 1);
             weeklyPlayerCards.Add(cardPool[index]);
             cardPool.RemoveAt(index);
         }
@@ -229,7 +226,7 @@ public class RaceManager
         }
 
         for (int i = 0; i < 5; i++) {
-            int index = mersenneTwiser.Next(0, cardPool.Count - 1);
+            int index = mersenneTwister.Next(0, cardPool.Count - 1);
             weeklyGoalCards.Add(cardPool[index]);
             cardPool.RemoveAt(index);
         }
@@ -296,7 +293,7 @@ public class RaceManager
         }
 
         if (cardCategory != CardType.None) {
-            cards.RemoveAll(x => !(Card.GetFoundationCategory(x) == cardCategory));
+            cards.RemoveAll(x => Card.GetFoundationCategory(x) != cardCategory);
         }
 
         return cards.RandomElement();
