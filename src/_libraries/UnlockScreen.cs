@@ -38,7 +38,7 @@ public class UnlockScreen : MonoBehaviour
             child.gameObject.DestroySelf();
         }
 
-        int total = ShowTotalTween();
+        ShowTotalTween();
 
         unlockSprite.gameObject.SetActive(false);
 
@@ -102,13 +102,13 @@ public class UnlockScreen : MonoBehaviour
 
         if (RaceManager.GetNextUnlockableRace() != RaceType.None)
         {
-            RaceType raceNow = Game.currentRace + 1;
-            if (RaceManager.GetNextUnlockableRace() == raceNow || Game.randomClicked)
+            RaceType nextRace = Game.currentRace + 1;
+            if (RaceManager.GetNextUnlockableRace() == nextRace || Game.randomClicked)
             {
                 int raceUnlockGameTotal = SaveManager.GetInt("raceUnlocksGamesTotal");
                 raceUnlockGameTotal++;
                 SaveManager.SetInt("raceUnlocksGamesTotal", raceUnlockGameTotal);
-                unlocked = UnlockManager.CheckForRaceUnlock(RaceManager.GetNextUnlockableRace() == raceNow);
+                unlocked = UnlockManager.CheckForRaceUnlock(RaceManager.GetNextUnlockableRace() == nextRace);
             }
 
             raceUnlockProgressText.text += string.Format("Race Unlock Progress\n{2}: {0}/{1} Games\n(Unlock with {3} or Random)", SaveManager.GetInt("raceUnlocksGamesTotal"), UnlockManager.GetUnlockGamesRequiredForRace(RaceManager.GetNextUnlockableRace()), RaceManager.GetRaceName(RaceManager.GetNextUnlockableRace()), RaceManager.GetRaceName(RaceManager.GetNextUnlockableRace() - 1));
@@ -148,7 +148,7 @@ public class UnlockScreen : MonoBehaviour
             levelText.text = string.Format("Level {0}", UnlockManager.CurrentLevel());
             buttonOkay.gameObject.SetActive(true);
             buttonQuit.gameObject.SetActive(true);
-            tweenText.text = string.Format("{0}/{1}", (float)UnlockManager.CurrentExperience(), nextLevelRequirement);
+            tweenText.text = string.Format("{0}/{1}", UnlockManager.CurrentExperience(), nextLevelRequirement);
 
             progressBar.Value = endBarValue;
             if (gainedLevel)

@@ -40,10 +40,10 @@ public class ScreenIzu : MainMenuScreen
             yPos -= 4f;
         }
         yPos -= 4f;
-        TooltipShower tooltipShower2 = Helpers.CreateInstance<TooltipShower>("CardTooltip", currentCardPool.transform, true);
-        tooltipShower2.cardType = RaceManager.GetWeeklyHomeworld();
-        tooltipShower2.transform.SetLocalPositionY(yPos);
-        tooltipShower2.transform.SetLocalPositionX(-15f);
+        TooltipShower homeworldTooltipShower = Helpers.CreateInstance<TooltipShower>("CardTooltip", currentCardPool.transform, true);
+        homeworldTooltipShower.cardType = RaceManager.GetWeeklyHomeworld();
+        homeworldTooltipShower.transform.SetLocalPositionY(yPos);
+        homeworldTooltipShower.transform.SetLocalPositionX(-15f);
         yPos -= 4f;
         yPos -= 4f;
         foreach (CardType c in RaceManager.GetWeeklyGoalCards())

@@ -425,8 +425,7 @@ public class TutorialManager : Singleton<TutorialManager>
 	
 	private void NextTutorialButtonClicked()
 	{
-		GameMode g = Game.gameMode;
-		if (g == GameMode.Tutorial)
+		if (Game.gameMode == GameMode.Tutorial)
 		{
 			AchievementManager.CheckAchivement(Achievement.FinishTutorials);
 			SaveManager.SetBool("NewRankReached", true);
