@@ -7,7 +7,7 @@ using TMPro;
 using UnityStandardAssets.ImageEffects;
 
 public class Game : Singleton<Game> {
-    public float turnTimer = 90;
+    public float turnTimer = TURN_LIMIT;
     public int finalRound = 8;
 
     public static bool randomClicked = false;
@@ -409,8 +409,8 @@ public class Game : Singleton<Game> {
         }
 
         if (hardcoreMode) {
-            roundText.color = Helpers.HexToColor("4EB785FF");
-            raceText.color = Helpers.HexToColor("4EB785FF");
+            roundText.color = Constants.takeoverGreen;
+            raceText.color = Constants.takeoverGreen;
             oxygenTooltip.textToShow = "You require two oxygen for each exposed colonist at the end of the turn.";
         }
 
@@ -436,7 +436,6 @@ public class Game : Singleton<Game> {
 
     public int PlacementMatchRankResult() {
         var i = 1;
-        var currentPlayerScoreGoal = GenerationValues.PlayerScoreGoal(i);
         Helpers.StartWhileLoopCounter();
         for(; Helpers.WhileLoopTick(true) && Singleton<Board>.Instance.NumSettled() > GenerationValues.PlayerScoreGoal(i); i++) {
         }
