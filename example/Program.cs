@@ -113,7 +113,7 @@ public static class Example
     static void TapGame(string[] words)
     {
         Board board = UnityEngine.Object.FindObjectOfType<Board>();
-        CardManager cards = UnityEngine.Object.FindObjectOfType<CardManager>();
+        CardManager cardManager = UnityEngine.Object.FindObjectOfType<CardManager>();
         int x, y = 0;
         if (words.Length < 2 || !int.TryParse(words[1], out x) || (words[0] == "sector" && (words.Length < 3 || !int.TryParse(words[2], out y))))
         {
@@ -121,7 +121,7 @@ public static class Example
             return;
         }
         RectCell cell = board == null || words[0] != "sector" ? null : board.GetCell(x, y);
-        CardObject card = cards == null || words[0] == "sector" || x < 1 || x > cards.handCardObjects.Count ? null : cards.handCardObjects[x - 1];
+        CardObject card = cardManager == null || words[0] == "sector" || x < 1 || x > cardManager.handCardObjects.Count ? null : cardManager.handCardObjects[x - 1];
         tk2dUIItem item = cell != null ? cell.cardObject.uiItem : card != null ? card.uiItem : null;
         if (item == null)
         {
@@ -144,7 +144,7 @@ public static class Example
     {
         Console.WriteLine("---- taps ----");
         Board board = UnityEngine.Object.FindObjectOfType<Board>();
-        CardManager cards = UnityEngine.Object.FindObjectOfType<CardManager>();
+        CardManager cardManager = UnityEngine.Object.FindObjectOfType<CardManager>();
         foreach (RectCell cell in board == null ? new List<RectCell>() : board.AllCells())
         {
             if (cell.GetCardType() != CardType.None || cell.highlight.enabled)
@@ -152,9 +152,9 @@ public static class Example
                 Console.WriteLine("sector {0} {1}: {2}{3}", cell.point.x, cell.point.y, cell.cardObject.titleText.text, cell.highlight.enabled ? " (marked)" : "");
             }
         }
-        for (int i = 0; cards != null && i < cards.handCardObjects.Count; i++)
+        for (int i = 0; cardManager != null && i < cardManager.handCardObjects.Count; i++)
         {
-            Console.WriteLine("card {0}: {1} (hold: {2})", i + 1, cards.handCardObjects[i].titleText.text, cards.handCardObjects[i].discardResourceType);
+            Console.WriteLine("card {0}: {1} (hold: {2})", i + 1, cardManager.handCardObjects[i].titleText.text, cardManager.handCardObjects[i].discardResourceType);
         }
         foreach (string button in Host.Buttons().Where(x => x != "uiItem").Distinct())
         {

@@ -23,7 +23,7 @@ public class CardManager : Singleton<CardManager>
     public CardType castingCardType;
     public bool canRewindCard;
     CardObject castingCard;
-    float holdTime;
+    float heldFor;
 
     // A new game: the hand starts empty (the first card comes from the homeworld's production).
     public void Init()
@@ -139,10 +139,10 @@ public class CardManager : Singleton<CardManager>
     void Update()
     {
         int i = handCardObjects.FindIndex(x => x.uiItem == tk2dUIManager.Instance.pressedUIItem);
-        holdTime = i < 0 ? 0f : holdTime + Time.deltaTime;
-        if (holdTime >= HOLD_TIME && Singleton<Game>.Instance.inputState == InputState.Playing && !Singleton<PopupManager>.Instance.BlockBoardActions())
+        heldFor = i < 0 ? 0f : heldFor + Time.deltaTime;
+        if (heldFor >= HOLD_TIME && Singleton<Game>.Instance.inputState == InputState.Playing && !Singleton<PopupManager>.Instance.BlockBoardActions())
         {
-            holdTime = 0f;
+            heldFor = 0f;
             Singleton<Player>.Instance.GainResource(handCardObjects[i].discardResourceType, 1);
             discard.Add(RemoveFromHand(i));
         }

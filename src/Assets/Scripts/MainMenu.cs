@@ -25,7 +25,7 @@ public class MainMenu : Singleton<MainMenu>
         }
         RaceManager.GenerateWeeklyCards();   //before a saved weekly game is taken up: a save from a past week is abandoned
         UseSavedGame();
-        LeaveWeeklyMode();
+        DefaultToRanked();
         UpdateRaceText();
     }
 
@@ -42,7 +42,7 @@ public class MainMenu : Singleton<MainMenu>
 
     // With no saved game, Play is a ranked game: a weekly game starts from its screen (ScreenIzu.PlayIzuMode), a
     // placement match from its button.
-    static void LeaveWeeklyMode()
+    static void DefaultToRanked()
     {
         if (!QuickSaveManager.SaveExists() && (Game.gameMode == GameMode.IzuMode || Game.gameMode == GameMode.PlacementMatch))
         {
@@ -135,7 +135,7 @@ public class MainMenu : Singleton<MainMenu>
         QuickSaveManager.DeleteSave();
         RankManager.gameInProgress = true;
         Singleton<RankManager>.Instance.Exit();
-        LeaveWeeklyMode();
+        DefaultToRanked();
         UpdateRaceText();
     }
 

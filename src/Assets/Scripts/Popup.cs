@@ -20,8 +20,7 @@ public class Popup : MonoBehaviour
 
     protected void Close(Action callback)
     {
-        PopupManager popupManager = Singleton<PopupManager>.Instance;
-        popupManager.DismissPopup();
+        Singleton<PopupManager>.Instance.DismissPopup();
         if (callback != null)
         {
             callback();
